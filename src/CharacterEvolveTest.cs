@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CharacterEvolveTest : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

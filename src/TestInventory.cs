@@ -1,0 +1,182 @@
+using UnityEngine;
+using zaltanix.coreserver.controllers;
+using zaltanix.coreserver.calls.buildingservice.craft;
+using zaltanix.buildings;
+using System;
+using zaltanix.coreserver.engine;
+using zaltanix.coreserver.calls.user;
+using zaltanix.corebase.user;
+using zaltanix.corebase;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.inventoryService;
+using Zenject;
+
+/// <summary>
+/// Runs swap, move and remove in that order on the fresh guest's inventories; each step reads the
+/// slot layout the previous step left behind.
+/// </summary>
+public class TestInventory : MonoBehaviour  {
+    [Inject]
+    public IWebCallEngine webEngine;
+    [Inject]
+    public ServerTimeController timeController;
+    private CallUserRegister callRegister;
+    private UserController player;
+
+    private void Start()
+    {
+        SceneContext sceneContext = FindObjectOfType<SceneContext>();
+        DiContainer container = sceneContext.Container;
+        callRegister = container.Resolve<CallUserRegister>();
+        player = container.Resolve<UserController>();
+        timeController = container.Resolve<ServerTimeController>();
+        callRegister.device = "EDITOR TEST DEVICE";
+        callRegister.Call(
+            (CallBase callObject) => {
+                CallUserRegister callObjectUserRegister = ((CallUserRegister)callObject);
+                if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callObjectUserRegister.session))
+                {
+                    IntegrationTest.Fail();
+                }else
+                {
+                    DoSwapTest();
+                }
+            },(CallBase callObject) => { IntegrationTest.Fail(); }
+        );
+    }
+
+    private void DoSwapTest()
+    {
+        Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
+        Zenject.DiContainer container = sceneContext.Container;
+        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
+        CallSwap swapSlot = container.Resolve<CallSwap>();
+        Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)swapSlot.dynamicData;
+        InventoryDynamicModel inv = null;
+        // Picks the first inventory whose template is "PLAYERBASE"; if none exists, inv stays null
+        // and the next line throws.
+        foreach (InventoryDynamicModel i in model.inventories.Values)
+        {
+            if (i.templateId == "PLAYERBASE")
+            {
+                inv = i;
+                break;
+            }
+        }
+        Slot source = inv.GetSlotByPosition(0);
+        Slot target = inv.GetSlotByPosition(1);
+        swapSlot.SourceInventoryId = inv.id;
+        // Swaps slots 1 and 0; the slots are taken by position before the call so the items can be
+        // compared afterwards.
+        swapSlot.SoruceSlotID = "1";
+        swapSlot.TargetSlotID = "0";
+        swapSlot.Time = timeController.GetServerTimestamp();
+        swapSlot.Call((CallBase callObject) =>
+        {
+            Slot oldSource = source;
+            Slot oldTarget = target;
+            Slot currentSource = inv.GetSlotByPosition(0);
+            Slot currentTarget = inv.GetSlotByPosition(1);
+            if (object.ReferenceEquals(oldSource, currentSource))
+            {
+                Debug.Log("Iguales");
+            }
+            // Passes only if the item ids crossed over. It compares the ids captured before the
+            // call, not the slot objects, which may be reused.
+            if(currentSource.itemId == target.itemId && currentTarget.itemId == source.itemId)
+            {
+                DoMoveTest();
+            }else
+            {
+                IntegrationTest.Fail();
+            }
+        }, (CallBase callObject) => { IntegrationTest.Fail(); }
+        );
+    }
+
+    private void DoMoveTest()
+    {
+        Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
+        Zenject.DiContainer container = sceneContext.Container;
+        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
+        CallMove moveSlot = container.Resolve<CallMove>();
+        Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)moveSlot.dynamicData;
+        InventoryDynamicModel playeBase = null;
+        InventoryDynamicModel equipement = null;
+        foreach (InventoryDynamicModel i in model.inventories.Values)
+        {
+            if (i.templateId.Equals("PLAYERBASE"))
+            {
+                playeBase = i;
+            }
+            else if (i.templateId.Equals("EQUIPMENT"))
+            {
+                equipement = i;
+            }
+        }
+        // After the swap, position 0 holds the item that started in position 1.
+        Slot itemGold = playeBase.GetSlotByPosition(0);
+        moveSlot.SourceInventoryId = playeBase.id;
+        moveSlot.TargetInventoryId = equipement.id;
+        moveSlot.SoruceSlotID = "0";
+        moveSlot.TargetSlotID = "1";
+        moveSlot.Time = timeController.GetServerTimestamp();
+        moveSlot.Call((CallBase callObject) =>
+        {
+            Slot slot = equipement.GetSlotByPosition(1);
+            // Fail does not return here, so the id check below still runs.
+            if (slot == Slot.NullSlot)
+            {
+                IntegrationTest.Fail();
+            }
+                
+            if(slot.itemId == itemGold.itemId)
+            {
+                DoRemoveTest();
+            }else
+            {
+                IntegrationTest.Fail();
+            }
+        }, (CallBase callObject) => { IntegrationTest.Fail(); }
+        );
+    }
+
+    private void DoRemoveTest()
+    {
+        Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
+        Zenject.DiContainer container = sceneContext.Container;
+        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
+        CallRemove callRemove = container.Resolve<CallRemove>();
+        Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)callRemove.dynamicData;
+        InventoryDynamicModel playeBase = null;
+        foreach (InventoryDynamicModel i in model.inventories.Values)
+        {
+            if (i.templateId.Equals("PLAYERBASE"))
+            {
+                playeBase = i;
+            }
+        }
+        // Position 1 of the base now holds what the swap put there, since position 0 was moved
+        // out; one unit of that item is removed.
+        Slot itemGold = playeBase.GetSlotByPosition(1);
+        callRemove.SourceInventoryId = playeBase.id;
+        callRemove.ItemId = itemGold.itemId;
+        callRemove.Quantity = 1;
+        callRemove.Time = timeController.GetServerTimestamp();
+        // Count is taken before the call so it can be compared after: for example, 5 before should
+        // give 4 after.
+        int numItems = playeBase.Count();
+        callRemove.Call((CallBase callObject) =>
+        {
+            Slot slot = playeBase.GetSlotByItemId(itemGold.itemId);
+            int i = playeBase.Count();
+            // Neither Pass nor Fail is called when this check fails, so the test then ends only by
+            // its 30-second timeout.
+            if (slot == Slot.NullSlot && (numItems - 1) == i)
+            {
+                IntegrationTest.Pass();
+            }       
+        }, (CallBase callObject) => { IntegrationTest.Fail(); }
+        );
+    }
+}

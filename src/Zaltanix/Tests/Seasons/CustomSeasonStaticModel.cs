@@ -1,0 +1,11 @@
+using Zaltanix.Core.Game.Base.Model.Seasons;
+
+namespace Zaltanix.Tests.Seasons
+{
+    /// <summary>
+    /// Subclass for season tests; adds nothing to SeasonStaticModel.
+    /// </summary>
+    public class CustomSeasonStaticModel : SeasonStaticModel
+    {
+    }
+}
