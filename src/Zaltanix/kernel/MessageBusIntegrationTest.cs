@@ -4,7 +4,6 @@ using Zaltanix.Messaging;
 using System;
 using Zenject;
 using zaltanix.coreserver.engine;
-using zaltanix.coreserver.errors;
 
 namespace Zaltanix.Kernel
 {

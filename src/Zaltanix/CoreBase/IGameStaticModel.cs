@@ -1,0 +1,7 @@
+namespace zaltanix.corebase
+{
+    /// <summary>The game's static data, as the server sends it.</summary>
+    public interface IGameStaticModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zaltanix.Messaging
+{
+    /// <summary>What travels on a message bus.</summary>
+    public interface IMessageBusEvent
+    {
+    }
+}

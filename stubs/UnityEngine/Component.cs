@@ -1,0 +1,142 @@
+// Stand-in for Unity's Component, Behaviour, MonoBehaviour and Transform. The messages (Awake,
+// OnEnable, Start, Update, ...) are found by reflection and called by UnityEngine.StandIn.Engine.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject owner;
+
+        public GameObject gameObject => owner;
+
+        public Transform transform => owner?.transform;
+
+        public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
+
+        public string tag { get => owner.tag; set => owner.tag = value; }
+
+        public T GetComponent<T>() => owner.GetComponent<T>();
+
+        public Component GetComponent(Type type) => owner.GetComponent(type);
+
+        public T[] GetComponents<T>() => owner.GetComponents<T>();
+
+        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+
+        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+
+        public bool CompareTag(string value) => owner.CompareTag(value);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool enabledValue = true;
+
+        public bool enabled { get => enabledValue; set => Engine.SetEnabled(this, value); }
+
+        public bool isActiveAndEnabled => enabledValue && owner != null && owner.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, onEnableCalled, started;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
+
+        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
+
+        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
+
+        public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentValue;
+        internal readonly List<Transform> children = new List<Transform>();
+
+        public Vector3 localPosition { get; set; }
+
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Vector3 position
+        {
+            get => parentValue == null ? localPosition : parentValue.position + localPosition;
+            set => localPosition = parentValue == null ? value : value - parentValue.position;
+        }
+
+        public Quaternion rotation
+        {
+            get => parentValue == null ? localRotation : parentValue.rotation * localRotation;
+            set => localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
+        }
+
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+
+        public Transform parent { get => parentValue; set => SetParent(value); }
+
+        public Transform root => parentValue == null ? this : parentValue.root;
+
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
+        public void SetParent(Transform newParent) => SetParent(newParent, true);
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            Vector3 world = position;
+            Engine.Reparent(this, newParent);
+            if (worldPositionStays) position = world;
+        }
+
+        public int GetSiblingIndex() => parentValue == null ? Engine.Roots().ToList().IndexOf(gameObject) : parentValue.children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentValue == null) return;
+            parentValue.children.Remove(this);
+            parentValue.children.Insert(Math.Max(0, Math.Min(index, parentValue.children.Count)), this);
+        }
+
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+        /// <summary>Finds a child, active or not, by name or by a path of names.</summary>
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (string part in path.Split('/'))
+            {
+                current = current.children.FirstOrDefault(c => c.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t.parentValue)
+                if (t == other) return true;
+            return false;
+        }
+
+        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+    }
+}

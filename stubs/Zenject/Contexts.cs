@@ -1,0 +1,96 @@
+// Stand-in for Zenject's contexts and installers: ProjectContext (one for the program, built by
+// the function the program sets, as Zenject loads its prefab), SceneContext (one a scene, a child
+// container), MonoInstaller and ZenjectBinding.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Zenject
+{
+    public class MonoInstaller : MonoBehaviour
+    {
+        [Inject] protected DiContainer Container { get; set; }
+
+        public virtual void InstallBindings() { }
+    }
+
+    /// <summary>Binds a component when its context is installed; added later, as the tests do, it does nothing.</summary>
+    public class ZenjectBinding : MonoBehaviour { }
+
+    public abstract class Context : MonoBehaviour
+    {
+        public List<MonoInstaller> Installers = new List<MonoInstaller>();
+
+        public abstract DiContainer Container { get; }
+
+        /// <summary>Runs the installers, then injects every behaviour under the given roots.</summary>
+        protected void Install(IEnumerable<GameObject> roots)
+        {
+            foreach (MonoInstaller installer in Installers)
+            {
+                Container.Inject(installer);
+                installer.InstallBindings();
+            }
+            foreach (GameObject root in roots)
+                foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
+                    Container.QueueForInject(b);
+            Container.ResolveRoots();
+        }
+    }
+
+    [DefaultExecutionOrder(-10000)]
+    public class ProjectContext : Context
+    {
+        static ProjectContext _instance;
+        DiContainer _container;
+
+        /// <summary>Builds the project context's object with its installers (not Zenject's: it stands for the ProjectContext prefab).</summary>
+        public static Func<GameObject> Prefab;
+
+        static ProjectContext()
+        {
+            Engine.Resetting += () => _instance = null;
+        }
+
+        public override DiContainer Container => _container;
+
+        public static bool HasInstance => _instance != null;
+
+        public static ProjectContext Instance
+        {
+            get
+            {
+                if (_instance != null) return _instance;
+                GameObject go = null;
+                Engine.Suspended(() => go = Prefab != null ? Prefab() : new GameObject("ProjectContext", typeof(ProjectContext)));
+                Engine.DontDestroyOnLoad(go);
+                _instance = go.GetComponent<ProjectContext>();
+                _instance._container = new DiContainer();
+                _instance.Install(new[] { go });
+                Engine.Awaken(go);
+                return _instance;
+            }
+        }
+    }
+
+    [DefaultExecutionOrder(-9999)]
+    public class SceneContext : Context
+    {
+        DiContainer _container;
+
+        public override DiContainer Container => _container;
+
+        void Awake()
+        {
+            _container = new DiContainer(ProjectContext.Instance.Container);
+            Install(gameObject.scene.GetRootGameObjects());
+        }
+
+        void Start()
+        {
+            foreach (IInitializable initializable in _container.ResolveLocal<IInitializable>()) initializable.Initialize();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Player;
+using UnityTest;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The first commit's [DynamicTest] components, each run through the player's scene builder.</summary>
+    public class IntegrationTests : PlayerTest
+    {
+        public static IEnumerable<object[]> DynamicTests() =>
+            Scenes.TestScenes.SelectMany(scene => IntegrationTestRunner.DynamicTests(scene, Scenes.Game)).Select(t => new object[] { t.Name });
+
+        [Theory]
+        [MemberData(nameof(DynamicTests))]
+        public void DynamicTestPasses(string name)
+        {
+            Type test = Scenes.Game.GetTypes().Single(t => t.Name == name);
+            TestResult result = Scenes.RunTest(test);
+            Assert.True(result.passed, result.ToString());
+        }
+    }
+}
