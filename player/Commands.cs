@@ -42,7 +42,10 @@ namespace Player
             switch (words[0])
             {
                 case "wait":
-                    Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                    float seconds = float.Parse(rest, CultureInfo.InvariantCulture);
+                    System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+                    Engine.Run(seconds);
+                    Scenes.AdvanceServerClock(seconds - real.Elapsed.TotalSeconds);
                     break;
                 case "call":
                     Call(rest);

@@ -5,6 +5,8 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityTest;
 using Zenject;
+using Zaltanix.Game.Installers;
+using zaltanix.coreserver;
 using zaltanix.idlecats;
 using zaltanix.kernel;
 using zaltanix.taskmanager;
@@ -24,6 +26,9 @@ namespace Player
         {
             ["Idle"] = Idle,
         };
+
+        /// <summary>The game server's address, when not the one that CoreServerSettings names (the tests' in-process server).</summary>
+        public static string ServerUrl;
 
         public static IEnumerable<string> Names => Programs.Keys.Concat(TestScenes).Distinct();
 
@@ -48,9 +53,27 @@ namespace Player
         {
             string scene = ((IntegrationTest.DynamicTestAttribute)test.GetCustomAttributes(typeof(IntegrationTest.DynamicTestAttribute), false)[0]).sceneName;
             Engine.Reset();
-            ProjectContext.Prefab = () => ProjectContextObject(new KernelSettings());
+            ProjectContext.Prefab = () => TemplateProjectContext(new KernelSettings());
             Engine.RegisterScene(scene, () => SceneContextObject());
             return IntegrationTestRunner.Run(test, scene);
+        }
+
+        /// <summary>Moves the server stand-in's clock on by the game time that passed beyond the real time (its own request).</summary>
+        public static void AdvanceServerClock(double seconds)
+        {
+            if (!ProjectContext.HasInstance) return;
+            string url = ProjectContext.Instance.Container.Resolve<CoreServerSettings>().serverUrl + "standin/advance";
+            try
+            {
+                using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+                {
+                    client.PostAsync(url, new System.Net.Http.StringContent("{\"seconds\":" + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}")).Wait();
+                }
+            }
+            catch (AggregateException)
+            {
+                // No server stand-in is running: nothing to move.
+            }
         }
 
         // ---- programs ----
@@ -60,7 +83,7 @@ namespace Player
             KernelSettings settings = new KernelSettings();
             settings.scenes.Add(new SceneModel { id = 0, sceneName = "Splash" });
             settings.initialSceneId = 0;
-            ProjectContext.Prefab = () => ProjectContextObject(settings);
+            ProjectContext.Prefab = () => TemplateProjectContext(settings);
             Engine.RegisterScene("Splash", () =>
             {
                 SceneContextObject();
@@ -71,18 +94,36 @@ namespace Player
 
         // ---- parts of scenes ----
 
-        /// <summary>The project context: the kernel with the game's scenes, and the framework's installer.</summary>
-        static GameObject ProjectContextObject(KernelSettings settings)
+        /// <summary>
+        /// The project context: the kernel with the game's scenes, the framework's and the server
+        /// client's installers, and the game's own.
+        /// </summary>
+        static GameObject ProjectContextObject(KernelSettings settings, params Type[] gameInstallers)
         {
             GameObject go = new GameObject("ProjectContext");
             ProjectContext context = go.AddComponent<ProjectContext>();
             Kernel kernel = go.AddComponent<Kernel>();
             kernel.settings = settings;
-            DIKernelInstaller installer = go.AddComponent<DIKernelInstaller>();
-            installer.kernel = kernel;
-            context.Installers.Add(installer);
+            DIKernelInstaller kernelInstaller = go.AddComponent<DIKernelInstaller>();
+            kernelInstaller.kernel = kernel;
+            DICoreServerInstaller serverInstaller = go.AddComponent<DICoreServerInstaller>();
+            if (ServerUrl != null)
+            {
+                serverInstaller.settings.geoIpUrl = ServerUrl + new Uri(serverInstaller.settings.geoIpUrl).AbsolutePath.TrimStart('/');
+                serverInstaller.settings.serverUrl = ServerUrl;
+            }
+            context.Installers.Add(kernelInstaller);
+            context.Installers.Add(serverInstaller);
+            foreach (Type installer in gameInstallers)
+            {
+                context.Installers.Add((MonoInstaller)go.AddComponent(installer));
+            }
             return go;
         }
+
+        /// <summary>The template game's project context, which the framework's test scenes use too.</summary>
+        static GameObject TemplateProjectContext(KernelSettings settings) =>
+            ProjectContextObject(settings, typeof(DIGameTemplateInstaller));
 
         static SceneContext SceneContextObject(params MonoInstaller[] installers)
         {

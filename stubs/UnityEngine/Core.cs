@@ -105,6 +105,11 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
+    public static class SystemInfo
+    {
+        public static string deviceModel => "Stand-in player (" + Environment.OSVersion.Platform + ")";
+    }
+
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;

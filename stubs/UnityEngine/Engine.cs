@@ -42,6 +42,7 @@ namespace UnityEngine.StandIn
         static readonly List<(string name, Action build)> _builders = new List<(string, Action)>();
         static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<Type, int> _orders = new Dictionary<Type, int>();
+        static readonly List<(System.Threading.Tasks.Task work, Action done)> _inFlight = new List<(System.Threading.Tasks.Task, Action)>();
 
         /// <summary>Runs once a frame after the coroutines: the tween and UI stand-ins hook in here.</summary>
         public static event Action FrameTick;
@@ -77,6 +78,7 @@ namespace UnityEngine.StandIn
             _invokes.Clear();
             _destroys.Clear();
             _loads.Clear();
+            _inFlight.Clear();
             activeScene = _dontDestroy = _loading = null;
             _suspended = 0;
             QuitRequested = false;
@@ -103,6 +105,13 @@ namespace UnityEngine.StandIn
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {
+            foreach (var request in _inFlight.ToList())
+            {
+                _inFlight.Remove(request);
+                try { request.work.Wait(); }
+                catch (AggregateException) { }
+                request.done();
+            }
             Time.Advance(FrameTime);
             foreach (var load in _loads.ToList())
             {
@@ -137,6 +146,9 @@ namespace UnityEngine.StandIn
                 DestroyNow(d.target);
             }
         }
+
+        /// <summary>Work outside the engine, such as a web request: the next frame waits for it, then runs done.</summary>
+        internal static void Await(System.Threading.Tasks.Task work, Action done) => _inFlight.Add((work, done));
 
         // ---- scenes ----
 

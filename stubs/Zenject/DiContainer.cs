@@ -61,7 +61,7 @@ namespace Zenject
 
         public BindingBuilder Bind<TContract>() => Bind(typeof(TContract));
 
-        BindingBuilder Bind(params Type[] contracts)
+        public BindingBuilder Bind(params Type[] contracts)
         {
             Binding b = new Binding { owner = this, contracts = contracts.ToList(), concrete = contracts[0] };
             _bindings.Add(b);

@@ -1,0 +1,43 @@
+using System;
+using Zaltanix.Kernel.Services.Time;
+
+namespace zaltanix.coreserver.controllers
+{
+    /// <summary>
+    /// The server's clock: the time of the last answer from the server, moved on by the game's own
+    /// time since then.
+    /// </summary>
+    public class ServerTimeController : ITimeProvider
+    {
+        private int _serverReferenceTime;
+        private float _syncedAt;
+
+        /// <summary>The server's unix time at the last sync; setting it syncs the clock.</summary>
+        public int ServerReferenceTime
+        {
+            get { return _serverReferenceTime; }
+            set
+            {
+                _serverReferenceTime = value;
+                _syncedAt = UnityEngine.Time.realtimeSinceStartup;
+            }
+        }
+
+        public int Time => GetServerTimestamp();
+
+        public double GetTime()
+        {
+            return _serverReferenceTime + (double)(UnityEngine.Time.realtimeSinceStartup - _syncedAt);
+        }
+
+        public int GetServerTimestamp()
+        {
+            return (int)Math.Floor(GetTime());
+        }
+
+        public DateTime GetServerTime()
+        {
+            return DateTimeOffset.FromUnixTimeSeconds(GetServerTimestamp()).UtcDateTime;
+        }
+    }
+}

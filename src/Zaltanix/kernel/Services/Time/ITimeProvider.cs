@@ -1,0 +1,8 @@
+namespace Zaltanix.Kernel.Services.Time
+{
+    /// <summary>A clock in seconds, with fractions of a second.</summary>
+    public interface ITimeProvider
+    {
+        double GetTime();
+    }
+}

@@ -1,0 +1,119 @@
+// Stand-in for the game's server (not the real one): an HttpListener on 127.0.0.1 that keeps users
+// in memory and answers each call of the client's protocol from the request and that state, serves
+// the static game data of a data file, answers the geo-IP look-up, and keeps a clock that the player
+// moves forward with game time.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public sealed class Server : IDisposable
+    {
+        readonly HttpListener _listener = new HttpListener();
+        readonly Thread _thread;
+        readonly object _lock = new object();
+        double _clockOffset;
+
+        internal readonly GameData data;
+        internal readonly Users users = new Users();
+
+        public int Port { get; }
+
+        public string Url => "http://127.0.0.1:" + Port + "/";
+
+        /// <summary>The server's unix time: real time plus what the player moved it forward.</summary>
+        internal int Now => (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + _clockOffset);
+
+        Server(int port, string dataFile)
+        {
+            Port = port;
+            data = new GameData(dataFile);
+            _listener.Prefixes.Add(Url);
+            _listener.Start();
+            _thread = new Thread(Listen) { IsBackground = true, Name = "GameServer" };
+            _thread.Start();
+        }
+
+        public static Server Start(int port, string dataFile) => new Server(port, dataFile);
+
+        /// <summary>A port that nothing listens on now.</summary>
+        public static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            _listener.Close();
+        }
+
+        void Listen()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = _listener.GetContext(); }
+                catch (Exception) { return; }
+                string answer;
+                lock (_lock)
+                {
+                    try { answer = Answer(context.Request); }
+                    catch (Exception e) { answer = JsonConvert.SerializeObject(new { result = -1, errorCode = Errors.ServerError, serverTime = Now, message = e.Message }); }
+                }
+                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        string Answer(HttpListenerRequest request)
+        {
+            string path = request.Url.AbsolutePath.Trim('/');
+            string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+            switch (path)
+            {
+                case "geoip/json.gp":
+                    // The address asking is this machine's: its country is the machine's region.
+                    RegionInfo region = RegionInfo.CurrentRegion;
+                    return new JObject
+                    {
+                        ["geoplugin_request"] = request.RemoteEndPoint.Address.ToString(),
+                        ["geoplugin_countryCode"] = region.TwoLetterISORegionName,
+                        ["geoplugin_countryName"] = region.EnglishName,
+                    }.ToString(Formatting.None);
+                case "standin/advance":
+                    _clockOffset += JObject.Parse(body).Value<double>("seconds");
+                    return new JObject { ["serverTime"] = Now }.ToString(Formatting.None);
+                default:
+                    return new Call(this, path, JObject.Parse(body)).Answer().ToString(Formatting.None);
+            }
+        }
+
+        public static int Main(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                Console.Error.WriteLine("usage: GameServer PORT DATA-FILE");
+                return 2;
+            }
+            using (Start(int.Parse(args[0]), args[1]))
+            {
+                Console.Error.WriteLine("game server stand-in on 127.0.0.1:" + args[0]);
+                Thread.Sleep(Timeout.Infinite);
+            }
+            return 0;
+        }
+    }
+}
