@@ -1,0 +1,8 @@
+namespace Zaltanix.Core.Game.Base.Model.Statistics
+{
+    /// <summary>A statistic of the player.</summary>
+    public class StatisticsDynamicModel
+    {
+        public string id;
+    }
+}

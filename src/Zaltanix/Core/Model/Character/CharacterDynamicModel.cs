@@ -1,0 +1,9 @@
+namespace zaltanix.core.model.character
+{
+    /// <summary>A character the player owns.</summary>
+    public class CharacterDynamicModel
+    {
+        public string id;
+        public string templateId;
+    }
+}

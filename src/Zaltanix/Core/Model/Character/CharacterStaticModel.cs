@@ -1,0 +1,8 @@
+namespace zaltanix.core.model.character
+{
+    /// <summary>A character template.</summary>
+    public class CharacterStaticModel
+    {
+        public string id;
+    }
+}

@@ -1,0 +1,8 @@
+namespace zaltanix.corebase
+{
+    /// <summary>The game's settings, the single entry of its section.</summary>
+    public class ConfigurationStaticModel
+    {
+        public string id;
+    }
+}

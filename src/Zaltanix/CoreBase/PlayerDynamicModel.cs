@@ -1,0 +1,8 @@
+namespace zaltanix.corebase
+{
+    /// <summary>A player of the user.</summary>
+    public class PlayerDynamicModel
+    {
+        public string id;
+    }
+}

@@ -1,0 +1,8 @@
+namespace zaltanix.coreserver.friends
+{
+    /// <summary>A friend of the player.</summary>
+    public class FriendModel
+    {
+        public string id;
+    }
+}
