@@ -52,10 +52,23 @@ namespace Player
         public static TestResult RunTest(Type test)
         {
             string scene = ((IntegrationTest.DynamicTestAttribute)test.GetCustomAttributes(typeof(IntegrationTest.DynamicTestAttribute), false)[0]).sceneName;
+            RegisterTestScene(scene);
+            return IntegrationTestRunner.Run(test, scene);
+        }
+
+        /// <summary>Loads a test scene as its tests find it, and gives its scene container.</summary>
+        public static DiContainer LoadTestScene(string scene)
+        {
+            RegisterTestScene(scene);
+            Engine.LoadSceneNow(scene);
+            return UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        static void RegisterTestScene(string scene)
+        {
             Engine.Reset();
             ProjectContext.Prefab = () => TemplateProjectContext(new KernelSettings());
             Engine.RegisterScene(scene, () => SceneContextObject());
-            return IntegrationTestRunner.Run(test, scene);
         }
 
         /// <summary>Moves the server stand-in's clock on by the game time that passed beyond the real time (its own request).</summary>

@@ -1,25 +1,44 @@
 using System;
 using System.IO;
+using UnityEngine.StandIn;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests
 {
-    /// <summary>Runs each test with PlayerPrefs in a temporary folder of its own.</summary>
+    /// <summary>
+    /// Runs each test with PlayerPrefs in a temporary folder of its own, against the game server
+    /// stand-in, started once in this process on a free port.
+    /// </summary>
     public abstract class PlayerTest : IDisposable
     {
+        private static readonly GameServer.Server Server = StartServer();
         private readonly string _persistent = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
         protected PlayerTest()
         {
             Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", _persistent);
-            UnityEngine.StandIn.Engine.Reset();
+            Player.Scenes.ServerUrl = Server.Url;
+            Engine.Reset();
+        }
+
+        private static GameServer.Server StartServer()
+        {
+            return GameServer.Server.Start(GameServer.Server.FreePort(),
+                Path.Combine(UnityEngine.Application.dataPath, "Resources", "Data", "TemplateGame.json"));
+        }
+
+        /// <summary>Runs frames until the condition holds, for at most the given seconds of game time.</summary>
+        protected static void RunUntil(Func<bool> condition, float seconds = 10f)
+        {
+            for (float waited = 0; waited < seconds && !condition(); waited += Engine.FrameTime) Engine.Step();
+            Assert.True(condition(), "timed out");
         }
 
         public void Dispose()
         {
-            UnityEngine.StandIn.Engine.Reset();
+            Engine.Reset();
             if (Directory.Exists(_persistent)) Directory.Delete(_persistent, true);
         }
     }

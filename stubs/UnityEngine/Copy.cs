@@ -29,6 +29,26 @@ namespace UnityEngine.StandIn
                             yield return f;
         }
 
+        /// <summary>What Unity's deserializing gives a new component: serialized strings, arrays, lists and [Serializable] classes are never null.</summary>
+        public static void InitSerialized(object target, int depth = 0)
+        {
+            foreach (FieldInfo f in Serialized(target.GetType()))
+            {
+                if (f.GetValue(target) != null) continue;
+                Type type = f.FieldType;
+                if (type == typeof(string)) f.SetValue(target, "");
+                else if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(type));
+                else if (depth < 7 && !type.IsAbstract && !type.IsInterface && !typeof(Object).IsAssignableFrom(type)
+                    && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(type);
+                    InitSerialized(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         public static void Fields(object from, object to, Dictionary<object, object> map)
         {
             if (from is Transform a && to is Transform b)

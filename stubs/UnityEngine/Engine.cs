@@ -292,6 +292,7 @@ namespace UnityEngine.StandIn
         internal static Component AddComponent(GameObject go, Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            Copy.InitSerialized(c);
             c.owner = go;
             go.components.Add(c);
             if (c is MonoBehaviour b)

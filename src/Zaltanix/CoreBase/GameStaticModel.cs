@@ -141,6 +141,8 @@ namespace zaltanix.corebase
             this.crc[section] = crc;
         }
 
+        public Dictionary<string, string> GetCrcs() => new Dictionary<string, string>(crc);
+
         public void Clear()
         {
             inApps.Clear();

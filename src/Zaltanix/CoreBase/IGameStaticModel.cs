@@ -56,6 +56,9 @@ namespace zaltanix.corebase
         /// <summary>Records the crc of a section, as the server compares it to send only the changed ones.</summary>
         void SetCrc(string section, string crc);
 
+        /// <summary>The crc of each section held, as the login sends them.</summary>
+        Dictionary<string, string> GetCrcs();
+
         /// <summary>Empties every section and crc.</summary>
         void Clear();
     }

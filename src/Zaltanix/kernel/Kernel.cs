@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Zenject;
+using zaltanix.corebase;
 
 namespace zaltanix.kernel
 {
@@ -16,6 +18,8 @@ namespace zaltanix.kernel
         public KernelSettings settings = new KernelSettings();
 
         public SceneModel currentScene { get; private set; }
+
+        [Inject] public IGameStaticModel gameData;
 
         private readonly Queue<SceneModel> _scenesToEnter = new Queue<SceneModel>();
         private Coroutine _entering;

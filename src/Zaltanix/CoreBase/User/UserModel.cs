@@ -30,7 +30,7 @@ namespace zaltanix.corebase.user
         public bool IsUserModelLinked => !string.IsNullOrEmpty(social_id);
 
         /// <summary>The amounts the server sends; each one updates its reactive value in place.</summary>
-        [JsonProperty("resources")]
+        [JsonProperty("resources", ObjectCreationHandling = ObjectCreationHandling.Replace)]
         private Dictionary<string, int> ResourceAmounts
         {
             get
