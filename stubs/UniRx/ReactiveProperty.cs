@@ -25,6 +25,13 @@ namespace UniRx
             }
         }
 
+        /// <summary>Sets the value and tells the subscribers even when it has not changed.</summary>
+        public void SetValueAndForceNotify(T value)
+        {
+            _value = value;
+            foreach (Action<T> observer in _observers.ToArray()) observer(value);
+        }
+
         public IDisposable Subscribe(Action<T> onNext)
         {
             _observers.Add(onNext);

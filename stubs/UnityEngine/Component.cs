@@ -50,6 +50,20 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
+        /// <summary>Starts the coroutine that a method of this behaviour, named and without parameters, returns.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            System.Reflection.MethodInfo method = null;
+            for (Type t = GetType(); t != null && method == null; t = t.BaseType)
+                method = t.GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            return StartCoroutine((IEnumerator)method.Invoke(this, null));
+        }
+
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
@@ -87,6 +101,15 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+
+        /// <summary>The direction the object faces: its rotation applied to world forward.</summary>
+        public Vector3 forward => rotation * Vector3.forward;
+
+        /// <summary>A world point in this object's space, as the stand-in places children: by offset only.</summary>
+        public Vector3 InverseTransformPoint(Vector3 position) => position - this.position;
+
+        /// <summary>Turns the object by Euler angles about its own axes.</summary>
+        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
         public Transform parent { get => parentValue; set => SetParent(value); }
 

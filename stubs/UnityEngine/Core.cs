@@ -98,11 +98,28 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
 
         public static void Quit() => Engine.QuitRequested = true;
+
+        /// <summary>The system the player runs on.</summary>
+        public static RuntimePlatform platform =>
+            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+
+        /// <summary>The project's version is in its settings, which the first commit lacks.</summary>
+        public static string version => "1.0";
+
+        /// <summary>Opens nothing: the URL is recorded and printed (UnityEngine.StandIn.Device).</summary>
+        public static void OpenURL(string url) => Device.Record("OpenURL " + url);
     }
+
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
 
     public static class Screen
     {
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+
+        /// <summary>A phone held upright: 1080 by 1920 pixels.</summary>
+        public static int width => 1080;
+
+        public static int height => 1920;
     }
 
     public static class SystemInfo

@@ -48,6 +48,7 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
         public bool isDone { get; private set; }
+        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
 
         public void SetRequestHeader(string name, string value) => _headers[name] = value;
 
@@ -83,6 +84,9 @@ namespace UnityEngine.Networking
             });
             return operation;
         }
+
+        /// <summary>Unity's older name for SendWebRequest.</summary>
+        public UnityWebRequestAsyncOperation Send() => SendWebRequest();
 
         public void Dispose() { }
     }

@@ -1,0 +1,5 @@
+// Stand-in for the UIWhiteBorder asset: the first commit only imports its namespace.
+namespace UIWhiteBorder
+{
+    internal static class NamespaceMarker { }
+}
