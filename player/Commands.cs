@@ -94,11 +94,21 @@ namespace Player
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>A touch on the active GameObject at that name or path.</summary>
+        /// <summary>
+        /// A touch: on an IMGUI button with that label, else on the active GameObject at that name or
+        /// path, which UI handlers take first, then EasyTouch and the mouse messages.
+        /// </summary>
         static void Tap(string path)
         {
+            if (IMGUI.HasButton(path))
+            {
+                IMGUI.Press(path);
+                return;
+            }
             GameObject go = GameObject.Find(path);
             if (go == null) throw new ArgumentException("nothing active at '" + path + "'");
+            if (UnityEngine.StandIn.Pointer.Click(go)) return;
+            HedgehogTeam.EasyTouch.EasyTouch.RaiseSimpleTap(go);
             foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
             {
                 Engine.Send(b, "OnMouseDown");
@@ -106,17 +116,23 @@ namespace Player
             }
         }
 
-        /// <summary>Prints what is on screen: the active objects of each loaded scene, and the engine's settings.</summary>
+        /// <summary>
+        /// Prints what is on screen: the engine's settings, the active objects of each loaded scene
+        /// with what their components show, and what OnGUI drew.
+        /// </summary>
         static void Show(TextWriter output)
         {
             output.WriteLine("time " + Time.time.ToString("0.##", CultureInfo.InvariantCulture) + "s, targetFrameRate " + Application.targetFrameRate + ", sleepTimeout " + Screen.sleepTimeout);
             foreach (GameObject root in Engine.Roots().Where(r => r.activeInHierarchy))
                 Print(root, 0, output);
+            foreach (string line in IMGUI.Drawn)
+                output.WriteLine("gui " + line);
         }
 
         static void Print(GameObject go, int depth, TextWriter output)
         {
-            output.WriteLine(new string(' ', depth * 2) + go.name);
+            string shows = string.Join(", ", go.GetComponents<Component>().Select(Inspector.Describe).Where(d => d != null));
+            output.WriteLine(new string(' ', depth * 2) + go.name + (shows.Length > 0 ? ": " + shows : ""));
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeInHierarchy) Print(child.gameObject, depth + 1, output);
         }
