@@ -32,7 +32,7 @@ namespace Player
         static int RunTests(string scene)
         {
             int passed = 0, failed = 0;
-            foreach (Type test in IntegrationTestRunner.DynamicTests(scene, Scenes.Game))
+            foreach (Type test in Scenes.Tests(scene))
             {
                 TestResult result = Scenes.RunTest(test);
                 Console.WriteLine(result);

@@ -17,7 +17,7 @@ namespace Player
     /// Builds the scenes in code, as the editor's scene files would hold them: each scene's contexts
     /// and installers, its objects and components, and its task lists. The game's own classes do the rest.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>The assembly that holds the game and its [DynamicTest] components.</summary>
         public static readonly System.Reflection.Assembly Game = typeof(Kernel).Assembly;
@@ -32,13 +32,6 @@ namespace Player
 
         public static IEnumerable<string> Names => Programs.Keys.Concat(TestScenes).Distinct();
 
-        /// <summary>The scenes that a [DynamicTest] names.</summary>
-        public static IEnumerable<string> TestScenes => Game.GetTypes()
-            .Select(t => t.GetCustomAttributes(typeof(IntegrationTest.DynamicTestAttribute), false).FirstOrDefault())
-            .OfType<IntegrationTest.DynamicTestAttribute>().Select(a => a.sceneName).Distinct().OrderBy(n => n);
-
-        public static bool IsTestScene(string name) => TestScenes.Contains(name);
-
         /// <summary>Resets the engine, then registers the scenes of the program that the scene belongs to and loads its first scene.</summary>
         public static void Start(string name)
         {
@@ -46,29 +39,6 @@ namespace Player
             if (!Programs.TryGetValue(name, out Action program))
                 throw new ArgumentException("Unknown scene '" + name + "'. Scenes: " + string.Join(", ", Names));
             program();
-        }
-
-        /// <summary>Runs one [DynamicTest] component in a fresh load of its scene.</summary>
-        public static TestResult RunTest(Type test)
-        {
-            string scene = ((IntegrationTest.DynamicTestAttribute)test.GetCustomAttributes(typeof(IntegrationTest.DynamicTestAttribute), false)[0]).sceneName;
-            RegisterTestScene(scene);
-            return IntegrationTestRunner.Run(test, scene);
-        }
-
-        /// <summary>Loads a test scene as its tests find it, and gives its scene container.</summary>
-        public static DiContainer LoadTestScene(string scene)
-        {
-            RegisterTestScene(scene);
-            Engine.LoadSceneNow(scene);
-            return UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
-        }
-
-        static void RegisterTestScene(string scene)
-        {
-            Engine.Reset();
-            ProjectContext.Prefab = () => TemplateProjectContext(new KernelSettings());
-            Engine.RegisterScene(scene, () => SceneContextObject());
         }
 
         /// <summary>Moves the server stand-in's clock on by the game time that passed beyond the real time (its own request).</summary>
@@ -136,7 +106,7 @@ namespace Player
 
         /// <summary>The template game's project context, which the framework's test scenes use too.</summary>
         static GameObject TemplateProjectContext(KernelSettings settings) =>
-            ProjectContextObject(settings, typeof(DIGameTemplateInstaller));
+            ProjectContextObject(settings, typeof(DIGameTemplateInstaller), typeof(Game.Scripts.Installers.DIWarehousesInstaller));
 
         static SceneContext SceneContextObject(params MonoInstaller[] installers)
         {

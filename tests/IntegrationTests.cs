@@ -7,11 +7,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The first commit's [DynamicTest] components, each run through the player's scene builder.</summary>
+    /// <summary>The first commit's test components, each run through the player's scene builder.</summary>
     public class IntegrationTests : PlayerTest
     {
         public static IEnumerable<object[]> DynamicTests() =>
-            Scenes.TestScenes.SelectMany(scene => IntegrationTestRunner.DynamicTests(scene, Scenes.Game)).Select(t => new object[] { t.Name });
+            Scenes.TestScenes.SelectMany(Scenes.Tests).Select(t => new object[] { t.Name });
 
         [Theory]
         [MemberData(nameof(DynamicTests))]

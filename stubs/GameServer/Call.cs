@@ -116,7 +116,10 @@ namespace GameServer
         int Premium(string resource, int amount) =>
             (int)Math.Ceiling(amount * (_server.data.Section("resources")?[resource]?.Value<double?>("premium_price") ?? 0));
 
-        Action Handler()
+        /// <summary>The handler of the call: each area's file gives its own calls.</summary>
+        Action Handler() => UserHandler();
+
+        Action UserHandler()
         {
             switch (_name)
             {

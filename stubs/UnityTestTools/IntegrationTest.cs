@@ -69,8 +69,11 @@ namespace UnityTest
             assembly.GetTypes().Where(t => t.GetCustomAttribute<IntegrationTest.DynamicTestAttribute>()?.sceneName == sceneName)
                 .OrderBy(t => t.Name, StringComparer.Ordinal).ToList();
 
-        /// <summary>Loads the scene afresh, adds the test component to it, and runs frames until the test ends.</summary>
-        public static TestResult Run(Type test, string sceneName)
+        /// <summary>
+        /// Loads the scene afresh, adds the test component to it, and runs frames until the test ends;
+        /// a placed test's timeout is the one set on it in its scene.
+        /// </summary>
+        public static TestResult Run(Type test, string sceneName, float? placedTimeout = null)
         {
             IntegrationTest.passed = null;
             IntegrationTest.reason = null;
@@ -83,7 +86,7 @@ namespace UnityTest
             {
                 Engine.LoadSceneNow(sceneName);
                 new GameObject(test.Name).AddComponent(test);
-                float timeout = test.GetCustomAttribute<IntegrationTest.TimeoutAttribute>()?.timeout ?? DefaultTimeout;
+                float timeout = placedTimeout ?? test.GetCustomAttribute<IntegrationTest.TimeoutAttribute>()?.timeout ?? DefaultTimeout;
                 float end = Time.unscaledTime + timeout;
                 while (IntegrationTest.passed == null && Time.unscaledTime < end && !Engine.QuitRequested) Engine.Step();
             }
