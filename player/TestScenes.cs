@@ -22,6 +22,9 @@ namespace Player
         /// <summary>Tests placed in their scene rather than added by a [DynamicTest], with the timeout set on each.</summary>
         static readonly Dictionary<string, (Type test, float timeout)[]> PlacedTests = new Dictionary<string, (Type, float)[]>
         {
+            ["TestCallCreate"] = new[] { (typeof(TestCallCreate), 30f) },
+            ["TestInventory"] = new[] { (typeof(TestInventory), 30f) },
+            ["CallCharacterTest"] = new[] { (typeof(CallCharacterTest), 30f) },
         };
 
         /// <summary>The scenes that a [DynamicTest] names, and those with placed tests.</summary>
@@ -42,7 +45,7 @@ namespace Player
             var dynamic = (IntegrationTest.DynamicTestAttribute)test.GetCustomAttributes(typeof(IntegrationTest.DynamicTestAttribute), false).FirstOrDefault();
             var placed = PlacedTests.SelectMany(p => p.Value.Select(t => (scene: p.Key, t.test, t.timeout))).FirstOrDefault(p => p.test == test);
             string scene = dynamic?.sceneName ?? placed.scene;
-            RegisterTestScene(scene);
+            RegisterTestScene(scene, dynamic == null ? test : null);
             return IntegrationTestRunner.Run(test, scene, dynamic == null ? placed.timeout : (float?)null);
         }
 
@@ -54,11 +57,17 @@ namespace Player
             return UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
         }
 
-        static void RegisterTestScene(string scene)
+        /// <summary>Registers a test scene; a placed test is built into it, so that its SceneContext injects it.</summary>
+        static void RegisterTestScene(string scene, Type placedTest = null)
         {
             Engine.Reset();
             ProjectContext.Prefab = () => TemplateProjectContext(new KernelSettings());
-            Engine.RegisterScene(scene, TestSceneBuilders.TryGetValue(scene, out Action build) ? build : () => SceneContextObject());
+            Action build = TestSceneBuilders.TryGetValue(scene, out Action builder) ? builder : () => SceneContextObject();
+            Engine.RegisterScene(scene, () =>
+            {
+                build();
+                if (placedTest != null) new UnityEngine.GameObject(placedTest.Name).AddComponent(placedTest);
+            });
         }
     }
 }

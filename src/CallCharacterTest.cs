@@ -5,13 +5,11 @@ using zaltanix.coreserver.engine;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;
 using zaltanix.corebase.user;
-using zaltanix.corebase.Hero;
 using Zenject;
 using zaltanix.corebase;
 
 /// <summary>
-/// Registers a guest and then goes to DoCallTest, which does nothing, so no Pass or Fail is ever
-/// reached after a successful register.
+/// Registers a guest and then evolves its main character in DoCallTest.
 /// </summary>
 public class CallCharacterTest : MonoBehaviour  {
     [Inject]
@@ -32,7 +30,6 @@ public class CallCharacterTest : MonoBehaviour  {
         SceneContext sceneContext = FindObjectOfType<SceneContext>();
         DiContainer container = sceneContext.Container;
         callRegister = container.Resolve<CallUserRegister>();
-        // Resolved here but never called in the shown code.
         callCharacterEvolve = container.Resolve<CallCharacterEvolve>(); 
         player = container.Resolve<UserController>();
         timeController = container.Resolve<ServerTimeController>();
@@ -51,10 +48,10 @@ public class CallCharacterTest : MonoBehaviour  {
         );
     }
 
-    /// <summary>
-    /// Empty body: after registration the test neither passes nor fails.
-    /// </summary>
     private void DoCallTest()
     {
+        callCharacterEvolve.CharacterId = dynamicData.GetMainCharacter().id;
+        callCharacterEvolve.Time = timeController.GetServerTimestamp();
+        callCharacterEvolve.Call((CallBase callObject) => { IntegrationTest.Pass(); }, (CallBase callObject) => { IntegrationTest.Fail(); });
     }
 }

@@ -8,15 +8,9 @@ using zaltanix.coreserver.engine;
 using zaltanix.coreserver.calls.user;
 using zaltanix.corebase.user;
 using zaltanix.corebase;
-using zaltanix.corebase.Item.Template;
 using zaltanix.coreserver.calls;
-using zaltanix.corebase.Item;
-using zaltanix.corebase.Item.Instance;
 using zaltanix.coreserver.calls.data.item;
-using zaltanix.corebase.Item.Instance.Asembled;
-using zaltanix.corebase.inventory;
 using Zenject;
-using zaltanix.corebase.Upgrade;
 
 [IntegrationTest.TimeoutAttribute(30f), IntegrationTest.DynamicTestAttribute("TestWebEngine")]
 public class TestUpgradeItem : MonoBehaviour  {

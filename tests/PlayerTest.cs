@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using UnityEngine.StandIn;
 using Xunit;
+using Zenject;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.user;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -27,6 +30,28 @@ namespace Game.Tests
         {
             return GameServer.Server.Start(GameServer.Server.FreePort(),
                 Path.Combine(UnityEngine.Application.dataPath, "Resources", "Data", "TemplateGame.json"));
+        }
+
+        /// <summary>Sends a call and runs frames until it is answered; succeeded says which callback ran.</summary>
+        protected static CallBase Send(CallBase call, out bool succeeded)
+        {
+            CallBase answered = null;
+            bool ok = false;
+            call.Call(reply => { ok = true; answered = reply; }, reply => answered = reply);
+            RunUntil(() => answered != null);
+            succeeded = ok;
+            return answered;
+        }
+
+        /// <summary>Loads a test scene and registers a new guest in it; gives the scene's container.</summary>
+        protected static DiContainer RegisteredGuest(string scene)
+        {
+            DiContainer container = Player.Scenes.LoadTestScene(scene);
+            CallUserRegister register = container.Resolve<CallUserRegister>();
+            register.device = "TEST DEVICE";
+            Send(register, out bool registered);
+            Assert.True(registered);
+            return container;
         }
 
         /// <summary>Runs frames until the condition holds, for at most the given seconds of game time.</summary>

@@ -70,8 +70,8 @@ namespace UnityTest
                 .OrderBy(t => t.Name, StringComparer.Ordinal).ToList();
 
         /// <summary>
-        /// Loads the scene afresh, adds the test component to it, and runs frames until the test ends;
-        /// a placed test's timeout is the one set on it in its scene.
+        /// Loads the scene afresh, adds the test component to it (a placed test is already in its
+        /// scene, with the timeout set on it there), and runs frames until the test ends.
         /// </summary>
         public static TestResult Run(Type test, string sceneName, float? placedTimeout = null)
         {
@@ -85,7 +85,7 @@ namespace UnityTest
             try
             {
                 Engine.LoadSceneNow(sceneName);
-                new GameObject(test.Name).AddComponent(test);
+                if (placedTimeout == null) new GameObject(test.Name).AddComponent(test);
                 float timeout = placedTimeout ?? test.GetCustomAttribute<IntegrationTest.TimeoutAttribute>()?.timeout ?? DefaultTimeout;
                 float end = Time.unscaledTime + timeout;
                 while (IntegrationTest.passed == null && Time.unscaledTime < end && !Engine.QuitRequested) Engine.Step();

@@ -4,5 +4,8 @@ namespace zaltanix.corebase
     public class ConfigurationStaticModel
     {
         public string id;
+
+        /// <summary>The seconds of waiting that one gem skips.</summary>
+        public int seconds_per_gem;
     }
 }

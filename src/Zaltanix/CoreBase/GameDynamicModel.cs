@@ -127,9 +127,29 @@ namespace zaltanix.corebase
 
         public ItemDynamicModel GetItem(string id) => _items.GetValueOrDefault(id);
 
+        public void SetItem(string id, ItemDynamicModel model)
+        {
+            _items[id] = (TItem)model;
+        }
+
+        public void RemoveItem(string id)
+        {
+            _items.Remove(id);
+        }
+
         public IEnumerable<string> Buildings => _buildings.Keys;
 
         public BuildingDynamicModel GetBuilding(string id) => _buildings.GetValueOrDefault(id);
+
+        public void SetBuilding(string id, BuildingDynamicModel model)
+        {
+            _buildings[id] = (TBuilding)model;
+        }
+
+        public void RemoveBuilding(string id)
+        {
+            _buildings.Remove(id);
+        }
 
         public IEnumerable<string> Inventories => _inventories.Keys;
 

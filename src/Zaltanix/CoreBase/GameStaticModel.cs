@@ -99,6 +99,8 @@ namespace zaltanix.corebase
 
         public IEnumerable<string> Resources => resources.Keys;
 
+        public ResourceStaticModel GetResource(string id) => resources.GetValueOrDefault(id);
+
         public CharacterStaticModel GetCharacter(string id) => characters.GetValueOrDefault(id);
 
         public ItemStaticModel GetItem(string id) => items.GetValueOrDefault(id);

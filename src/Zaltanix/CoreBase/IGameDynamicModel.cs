@@ -25,9 +25,17 @@ namespace zaltanix.corebase
 
         ItemDynamicModel GetItem(string id);
 
+        void SetItem(string id, ItemDynamicModel model);
+
+        void RemoveItem(string id);
+
         IEnumerable<string> Buildings { get; }
 
         BuildingDynamicModel GetBuilding(string id);
+
+        void SetBuilding(string id, BuildingDynamicModel model);
+
+        void RemoveBuilding(string id);
 
         IEnumerable<string> Inventories { get; }
 

@@ -22,6 +22,8 @@ namespace zaltanix.corebase
 
         IEnumerable<string> Resources { get; }
 
+        zaltanix.resources.ResourceStaticModel GetResource(string id);
+
         CharacterStaticModel GetCharacter(string id);
 
         ItemStaticModel GetItem(string id);

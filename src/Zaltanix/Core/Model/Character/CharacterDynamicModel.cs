@@ -5,5 +5,8 @@ namespace zaltanix.core.model.character
     {
         public string id;
         public string templateId;
+
+        /// <summary>How many times the character evolved.</summary>
+        public int evolution;
     }
 }
