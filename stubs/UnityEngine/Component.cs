@@ -33,7 +33,16 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 
         public bool CompareTag(string value) => owner.CompareTag(value);
+
+        /// <summary>Calls the method on every behaviour of the (active) GameObject that has it.</summary>
+        public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            if (!owner.activeInHierarchy) return;
+            foreach (MonoBehaviour b in owner.components.OfType<MonoBehaviour>().ToList()) Engine.Send(b, methodName);
+        }
     }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Behaviour : Component
     {

@@ -36,6 +36,18 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
     }
 
+    /// <summary>Turns the pointer's touches into UI events; the event system's module gets each touch.</summary>
+    public abstract class BaseInputModule : MonoBehaviour
+    {
+        public abstract void Process();
+    }
+
+    public class StandaloneInputModule : BaseInputModule
+    {
+        /// <summary>Sends the touch to the UI object under the pointer.</summary>
+        public override void Process() => StandIn.Pointer.Dispatch();
+    }
+
     public class EventSystem : MonoBehaviour
     {
         static readonly List<EventSystem> _enabled = new List<EventSystem>();
@@ -103,8 +115,23 @@ namespace UnityEngine.StandIn
         /// </summary>
         public static bool Click(GameObject target)
         {
-            bool clicked = false;
+            _clicked = false;
             Touch(target, () =>
+            {
+                BaseInputModule module = EventSystem.current?.GetComponent<BaseInputModule>();
+                if (module != null && module.isActiveAndEnabled) module.Process();
+                else Dispatch();
+            });
+            return _clicked;
+        }
+
+        static bool _clicked;
+
+        /// <summary>What the input module does with a touch: the UI events to the object under the pointer.</summary>
+        public static void Dispatch()
+        {
+            GameObject target = Over;
+            if (target == null) return;
             {
                 PointerEventData data = new PointerEventData(EventSystem.current) { position = Position };
                 List<GameObject> path = new List<GameObject>();
@@ -119,11 +146,10 @@ namespace UnityEngine.StandIn
                 if (click != null && click == press)
                 {
                     Send<IPointerClickHandler>(click, h => h.OnPointerClick(data));
-                    clicked = true;
+                    _clicked = true;
                 }
                 foreach (GameObject go in path) Send<IPointerExitHandler>(go, h => h.OnPointerExit(data));
-            });
-            return clicked;
+            }
         }
 
         static IEnumerable<T> Handlers<T>(GameObject go) =>

@@ -35,6 +35,17 @@ namespace UnityEngine
 
         public static void BeginHorizontal(params GUILayoutOption[] options) => StandIn.IMGUI.Open("BeginHorizontal");
 
+        public static void BeginVertical(params GUILayoutOption[] options) => StandIn.IMGUI.Open("BeginVertical");
+
+        public static void EndVertical() => StandIn.IMGUI.Close("EndVertical");
+
+        /// <summary>A text field; nothing types into it, so it keeps its text.</summary>
+        public static string TextField(string text, params GUILayoutOption[] options)
+        {
+            StandIn.IMGUI.Draw("TextField: " + text);
+            return text;
+        }
+
         public static void EndHorizontal() => StandIn.IMGUI.Close("EndHorizontal");
 
         /// <summary>Nothing scrolls: the position given is the position returned.</summary>

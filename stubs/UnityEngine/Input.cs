@@ -6,5 +6,8 @@ namespace UnityEngine
         internal static string keyDown;
 
         public static bool GetKeyDown(string name) => keyDown == name;
+
+        /// <summary>Where the program's finger is (UnityEngine.StandIn.Pointer).</summary>
+        public static Vector3 mousePosition => StandIn.Pointer.Position;
     }
 }

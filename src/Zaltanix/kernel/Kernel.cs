@@ -88,6 +88,15 @@ namespace zaltanix.kernel
                 }
             }
             _entering = null;
+
+            // The scenes are in: the loading screens of the others go.
+            foreach (Zaltanix.Kernel.LoadingScreen screen in FindObjectsOfType<Zaltanix.Kernel.LoadingScreen>())
+            {
+                if (screen.isVisible && screen.gameObject.scene.name != currentScene.sceneName)
+                {
+                    screen.Hide();
+                }
+            }
         }
     }
 }

@@ -1,0 +1,36 @@
+using System;
+using GooglePlayGames;
+
+namespace Zaltanix.Core.Game.Authentication
+{
+    /// <summary>Sign-in with Google Play Games.</summary>
+    public class GooglePlayAuthenticationSystem : IAuthenticationSystem
+    {
+        public string SocialNetworkName => "GooglePlay";
+
+        public bool IsAuthenticated()
+        {
+            return PlayGamesPlatform.Instance.IsAuthenticated();
+        }
+
+        public void Authenticate(Action<string> success, Action<string> failure)
+        {
+            PlayGamesPlatform.Instance.Authenticate((signedIn, message) =>
+            {
+                if (signedIn)
+                {
+                    success?.Invoke(message);
+                }
+                else
+                {
+                    failure?.Invoke(message);
+                }
+            });
+        }
+
+        public string GetUserId()
+        {
+            return PlayGamesPlatform.Instance.GetUserId();
+        }
+    }
+}
