@@ -106,7 +106,8 @@ namespace Player
 
         /// <summary>The template game's project context, which the framework's test scenes use too.</summary>
         static GameObject TemplateProjectContext(KernelSettings settings) =>
-            ProjectContextObject(settings, typeof(DIGameTemplateInstaller), typeof(Game.Scripts.Installers.DIWarehousesInstaller));
+            ProjectContextObject(settings, typeof(DIGameTemplateInstaller), typeof(Game.Scripts.Installers.DIWarehousesInstaller),
+                typeof(DISalesInstaller), typeof(Zaltanix.Assets.Game.Scripts.Installers.DISeasonsInstaller));
 
         static SceneContext SceneContextObject(params MonoInstaller[] installers)
         {

@@ -17,6 +17,8 @@ namespace Player
         /// <summary>The test scenes that hold more than a bare SceneContext: what each builds.</summary>
         static readonly Dictionary<string, Action> TestSceneBuilders = new Dictionary<string, Action>
         {
+            ["TestSales"] = () => SceneContextObject(new UnityEngine.GameObject("DiTestSalesInstaller").AddComponent<Zaltanix.Test.TestSales.DiTestSalesInstaller>()),
+            ["TestSeasons"] = () => SceneContextObject(new UnityEngine.GameObject("DITestSeasonsInstaller").AddComponent<Zaltanix.Tests.Seasons.DITestSeasonsInstaller>()),
         };
 
         /// <summary>Tests placed in their scene rather than added by a [DynamicTest], with the timeout set on each.</summary>

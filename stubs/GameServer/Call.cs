@@ -14,6 +14,8 @@ namespace GameServer
         public const int NotEnoughResources = 102;
         public const int UnknownCall = 103;
         public const int InvalidParameters = 104;
+        public const int NotPaid = 105;
+        public const int NotAvailable = 106;
         public const int ServerError = 500;
     }
 
@@ -117,7 +119,7 @@ namespace GameServer
             (int)Math.Ceiling(amount * (_server.data.Section("resources")?[resource]?.Value<double?>("premium_price") ?? 0));
 
         /// <summary>The handler of the call: each area's file gives its own calls.</summary>
-        Action Handler() => UserHandler();
+        Action Handler() => UserHandler() ?? PurchaseHandler();
 
         Action UserHandler()
         {

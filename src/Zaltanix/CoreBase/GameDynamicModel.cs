@@ -168,6 +168,10 @@ namespace zaltanix.corebase
             _statistics[id] = (TStatistics)model;
         }
 
+        public IEnumerable<string> InBox => _inbox.Keys;
+
+        public InBoxModel GetInBoxMessage(string id) => _inbox.GetValueOrDefault(id);
+
         public IEnumerable<string> Sales => _sales.Keys;
 
         public SaleDynamicModel GetSale(string id) => _sales.GetValueOrDefault(id);

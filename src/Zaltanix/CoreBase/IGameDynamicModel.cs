@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using zaltanix.buildings;
 using zaltanix.core.model.character;
+using Zaltanix.Core.Game.Base.Model.Inbox;
 using Zaltanix.Core.Game.Base.Model.IncrementalSales;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Base.Model.Statistics;
 
 namespace zaltanix.corebase
@@ -50,6 +52,14 @@ namespace zaltanix.corebase
         void SetQuestsGroup(string id, QuestGroupDynamicModel model);
 
         void SetStatistic(string id, StatisticsDynamicModel model);
+
+        IEnumerable<string> InBox { get; }
+
+        InBoxModel GetInBoxMessage(string id);
+
+        IEnumerable<string> Sales { get; }
+
+        SaleDynamicModel GetSale(string id);
 
         IEnumerable<string> IncrementalSales { get; }
 

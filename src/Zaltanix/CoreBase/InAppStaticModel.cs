@@ -1,10 +1,11 @@
 namespace zaltanix.corebase
 {
-    /// <summary>A store purchase: buying it gives amount1 of resource1.</summary>
+    /// <summary>A store purchase: sku is the product's id in the store; buying it gives amount1 of resource1.</summary>
     public class InAppStaticModel
     {
         public string id;
         public string code;
+        public string sku;
         public string resource1;
         public int amount1;
     }

@@ -6,6 +6,7 @@ using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.engine;
+using Zaltanix.Core.Game.Server.Calls.InApp.Sales;
 
 namespace zaltanix.coreserver
 {
@@ -36,6 +37,7 @@ namespace zaltanix.coreserver
             }
             Container.BindFactory<CallUserRegister, CallUserRegister.Factory>();
             Container.BindFactory<CallUserConvertResource, CallUserConvertResource.Factory>();
+            Container.BindFactory<CallPurchaseSale, CallPurchaseSale.Factory>();
         }
     }
 }

@@ -1,4 +1,5 @@
 using Zaltanix.Game.Scripts.Warehouses;
+using zaltanix.coreserver.calls.user;
 using Zaltanix.Core.Game.Base.Model.Seasons;
 using Zaltanix.Core.Game.Base.System;
 using Zaltanix.Messaging;
@@ -16,6 +17,8 @@ namespace Zaltanix.Tests.Seasons
             Container.BindAllInterfacesAndSelf<GameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().AsSingle();
             // The custom static model is bound so season data deserializes into its season tables.
             Container.BindAllInterfacesAndSelf<CustomGameStaticModel>().To<CustomGameStaticModel>().AsSingle();
+            // Bound in the scene, so that the register call fills this scene's models.
+            Container.BindFactory<CallUserRegister, CallUserRegister.Factory>();
 
             // Both factories build the base types, not CustomSeason.
             Container.BindFactory<ISeason, SeasonFactory>().To<Season>();
