@@ -10,8 +10,9 @@ namespace Game.Tests
     /// <summary>The first commit's test components, each run through the player's scene builder.</summary>
     public class IntegrationTests : PlayerTest
     {
+        /// <summary>TestInAppCall needs a purchase that the store stand-in paid for: it has its own cases (PurchaseTests).</summary>
         public static IEnumerable<object[]> DynamicTests() =>
-            Scenes.TestScenes.SelectMany(Scenes.Tests).Select(t => new object[] { t.Name });
+            Scenes.TestScenes.SelectMany(Scenes.Tests).Where(t => t.Name != "TestInAppCall").Select(t => new object[] { t.Name });
 
         [Theory]
         [MemberData(nameof(DynamicTests))]

@@ -19,6 +19,7 @@ namespace Game.Tests
         protected PlayerTest()
         {
             Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA_PATH", _persistent);
+            Environment.SetEnvironmentVariable("STANDIN_STORE_PATH", Path.Combine(_persistent, "store"));
             Player.Scenes.ServerUrl = Server.Url;
             Engine.Reset();
         }
