@@ -42,10 +42,7 @@ namespace Player
             switch (words[0])
             {
                 case "wait":
-                    float seconds = float.Parse(rest, CultureInfo.InvariantCulture);
-                    System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
-                    Engine.Run(seconds);
-                    Scenes.AdvanceServerClock(seconds - real.Elapsed.TotalSeconds);
+                    Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
                     break;
                 case "call":
                     Call(rest);

@@ -41,24 +41,6 @@ namespace Player
             program();
         }
 
-        /// <summary>Moves the server stand-in's clock on by the game time that passed beyond the real time (its own request).</summary>
-        public static void AdvanceServerClock(double seconds)
-        {
-            if (!ProjectContext.HasInstance) return;
-            string url = ProjectContext.Instance.Container.Resolve<CoreServerSettings>().serverUrl + "standin/advance";
-            try
-            {
-                using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
-                {
-                    client.PostAsync(url, new System.Net.Http.StringContent("{\"seconds\":" + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}")).Wait();
-                }
-            }
-            catch (AggregateException)
-            {
-                // No server stand-in is running: nothing to move.
-            }
-        }
-
         // ---- programs ----
 
         static void Idle()
@@ -106,7 +88,8 @@ namespace Player
 
         /// <summary>The template game's project context, which the framework's test scenes use too.</summary>
         static GameObject TemplateProjectContext(KernelSettings settings) =>
-            ProjectContextObject(settings, typeof(DIGameTemplateInstaller), typeof(Game.Scripts.Installers.DIWarehousesInstaller));
+            ProjectContextObject(settings, typeof(DIGameTemplateInstaller), typeof(Game.Scripts.Installers.DIWarehousesInstaller),
+                typeof(DISalesInstaller), typeof(Zaltanix.Assets.Game.Scripts.Installers.DISeasonsInstaller));
 
         static SceneContext SceneContextObject(params MonoInstaller[] installers)
         {

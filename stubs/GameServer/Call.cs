@@ -14,6 +14,8 @@ namespace GameServer
         public const int NotEnoughResources = 102;
         public const int UnknownCall = 103;
         public const int InvalidParameters = 104;
+        public const int NotPaid = 105;
+        public const int NotAvailable = 106;
         public const int ServerError = 500;
     }
 
@@ -46,7 +48,7 @@ namespace GameServer
             {
                 ["result"] = _error == 0 ? (_result == 0 ? 1 : _result) : -1,
                 ["errorCode"] = _error,
-                ["serverTime"] = _server.Now,
+                ["serverTime"] = _server.Clock,
                 ["reply"] = _reply,
             };
             if (_error == 0)
@@ -117,7 +119,8 @@ namespace GameServer
             (int)Math.Ceiling(amount * (_server.data.Section("resources")?[resource]?.Value<double?>("premium_price") ?? 0));
 
         /// <summary>The handler of the call: each area's file gives its own calls.</summary>
-        Action Handler() => UserHandler() ?? BuildingHandler() ?? ItemHandler();
+
+        Action Handler() => UserHandler() ?? BuildingHandler() ?? ItemHandler() ?? PurchaseHandler();
 
         Action UserHandler()
         {

@@ -1,7 +1,7 @@
 // Stand-in for the game's server (not the real one): an HttpListener on 127.0.0.1 that keeps users
 // in memory and answers each call of the client's protocol from the request and that state, serves
-// the static game data of a data file, answers the geo-IP look-up, and keeps a clock that the player
-// moves forward with game time.
+// the static game data of a data file, answers the geo-IP look-up, and keeps a clock that runs at
+// least as fast as the game clock its client's requests carry (X-StandIn-Clock).
 using System;
 using System.Globalization;
 using System.IO;
@@ -28,8 +28,11 @@ namespace GameServer
 
         public string Url => "http://127.0.0.1:" + Port + "/";
 
-        /// <summary>The server's unix time: real time plus what the player moved it forward.</summary>
-        internal int Now => (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + _clockOffset);
+        /// <summary>The server's unix time: real time plus how far the game clocks of its requests ran ahead of it.</summary>
+        internal int Now => (int)Clock;
+
+        /// <summary>The server's unix time with its fraction of a second, as the answers give it.</summary>
+        internal double Clock => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0 + _clockOffset;
 
         Server(int port, string dataFile)
         {
@@ -82,6 +85,8 @@ namespace GameServer
         {
             string path = request.Url.AbsolutePath.Trim('/');
             string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+            if (double.TryParse(request.Headers["X-StandIn-Clock"], NumberStyles.Float, CultureInfo.InvariantCulture, out double gameClock))
+                _clockOffset = Math.Max(_clockOffset, gameClock - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0);
             switch (path)
             {
                 case "geoip/json.gp":
@@ -93,9 +98,6 @@ namespace GameServer
                         ["geoplugin_countryCode"] = region.TwoLetterISORegionName,
                         ["geoplugin_countryName"] = region.EnglishName,
                     }.ToString(Formatting.None);
-                case "standin/advance":
-                    _clockOffset += JObject.Parse(body).Value<double>("seconds");
-                    return new JObject { ["serverTime"] = Now }.ToString(Formatting.None);
                 default:
                     return new Call(this, path, JObject.Parse(body)).Answer().ToString(Formatting.None);
             }

@@ -50,6 +50,11 @@ namespace UnityEngine.StandIn
         /// <summary>Runs when the engine is reset, so that other stand-ins drop their static state.</summary>
         public static event Action Resetting;
 
+        static double _startUnixTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
+
+        /// <summary>The world's unix time on the game clock: the real time of the engine's start plus the game time since.</summary>
+        public static double GameUnixTime => _startUnixTime + Time.unscaledTime;
+
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -83,6 +88,7 @@ namespace UnityEngine.StandIn
             _suspended = 0;
             QuitRequested = false;
             Time.Reset();
+            _startUnixTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
             Application.targetFrameRate = -1;
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }

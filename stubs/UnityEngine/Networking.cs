@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: real HTTP with HttpClient. The frame
-// after a request is sent waits for its answer, then completes its operation.
+// after a request is sent waits for its answer, then completes its operation. Each request carries
+// the game clock's unix time (header X-StandIn-Clock), so that a server stand-in runs on it too.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -63,6 +64,7 @@ namespace UnityEngine.Networking
             }
             foreach (var header in _headers)
                 if (header.Key != "Content-Type") message.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            message.Headers.TryAddWithoutValidation("X-StandIn-Clock", Engine.GameUnixTime.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 
             System.Threading.Tasks.Task<HttpResponseMessage> sending = Client.SendAsync(message);
             System.Threading.Tasks.Task<byte[]> reading = sending.ContinueWith(t => t.Result.Content.ReadAsByteArrayAsync().Result);

@@ -65,7 +65,7 @@ namespace zaltanix.coreserver.calls
         private void OnReply(string text, Action<CallBase> success, Action<CallBase> failure)
         {
             CallResponse response = JsonConvert.DeserializeObject<CallResponse>(text);
-            _serverTimeController.ServerReferenceTime = response.serverTime;
+            _serverTimeController.Sync(response.serverTime);
             result = response.result;
             errorCode = response.errorCode;
             if (errorCode != ErrorCodes.None)

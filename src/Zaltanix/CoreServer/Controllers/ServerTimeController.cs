@@ -9,25 +9,28 @@ namespace zaltanix.coreserver.controllers
     /// </summary>
     public class ServerTimeController : ITimeProvider
     {
-        private int _serverReferenceTime;
+        private double _serverReferenceTime;
         private float _syncedAt;
 
         /// <summary>The server's unix time at the last sync; setting it syncs the clock.</summary>
         public int ServerReferenceTime
         {
-            get { return _serverReferenceTime; }
-            set
-            {
-                _serverReferenceTime = value;
-                _syncedAt = UnityEngine.Time.realtimeSinceStartup;
-            }
+            get { return (int)_serverReferenceTime; }
+            set { Sync(value); }
+        }
+
+        /// <summary>Syncs the clock to the server's unix time, with its fraction of a second.</summary>
+        public void Sync(double serverTime)
+        {
+            _serverReferenceTime = serverTime;
+            _syncedAt = UnityEngine.Time.realtimeSinceStartup;
         }
 
         public int Time => GetServerTimestamp();
 
         public double GetTime()
         {
-            return _serverReferenceTime + (double)(UnityEngine.Time.realtimeSinceStartup - _syncedAt);
+            return _serverReferenceTime + (UnityEngine.Time.realtimeSinceStartup - _syncedAt);
         }
 
         public int GetServerTimestamp()

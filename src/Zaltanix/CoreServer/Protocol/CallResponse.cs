@@ -10,7 +10,7 @@ namespace zaltanix.coreserver.protocol
     {
         public int result;
         public int errorCode;
-        public int serverTime;
+        public double serverTime;
         public JObject reply;
         public JObject user;
         public JObject gameData;

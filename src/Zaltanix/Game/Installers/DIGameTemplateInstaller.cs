@@ -2,12 +2,16 @@ using Zenject;
 using zaltanix.buildings;
 using zaltanix.core.model.character;
 using zaltanix.corebase;
+using zaltanix.gacha;
+using zaltanix.inapp;
+using Zaltanix.Core.Game.Base.Systems;
 
 namespace Zaltanix.Game.Installers
 {
     /// <summary>
     /// The template game's models (its static data and the local player's data, one of each for
-    /// their interfaces and their own types), its systems, and the domain objects its tasks make.
+    /// their interfaces and their own types), its systems (buildings, items, purchases, gacha,
+    /// inbox), and the domain objects its tasks make.
     /// </summary>
     public class DIGameTemplateInstaller : MonoInstaller
     {
@@ -18,6 +22,11 @@ namespace Zaltanix.Game.Installers
 
             Container.Bind<BuildingSystem>().AsSingle();
             Container.Bind<ItemSystem>().AsSingle();
+            Container.BindAllInterfacesAndSelf<NativeInAppSystem>().To<NativeInAppSystem>().AsSingle().NonLazy();
+            Container.BindAllInterfacesAndSelf<InAppSystem>().To<InAppSystem>().AsSingle();
+            Container.BindAllInterfacesAndSelf<InGameSystem>().To<InGameSystem>().AsSingle();
+            Container.Bind<GachaSpinSystem>().AsSingle();
+            Container.Bind<CoreInBoxSystem>().AsSingle();
 
             Container.Bind<Building>();
             Container.Bind<Item>();
