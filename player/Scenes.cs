@@ -25,6 +25,11 @@ namespace Player
         static readonly Dictionary<string, Action> Programs = new Dictionary<string, Action>
         {
             ["Idle"] = Idle,
+            ["QuestsMenu"] = QuestsMenuProgram,
+            ["TestPooledController"] = TestPooledControllerProgram,
+            ["TestAssertions"] = TestAssertionsProgram,
+            ["TestAudioSystem"] = TestAudioSystemProgram,
+            ["TestNotificationGenerator"] = TestNotificationGeneratorProgram,
         };
 
         /// <summary>The game server's address, when not the one that CoreServerSettings names (the tests' in-process server).</summary>

@@ -17,6 +17,9 @@ namespace Player
         /// <summary>The test scenes that hold more than a bare SceneContext: what each builds.</summary>
         static readonly Dictionary<string, Action> TestSceneBuilders = new Dictionary<string, Action>
         {
+            ["TestStatistics"] = TestStatisticsScene,
+            ["TestExpirablePartialList"] = TestExpirablePartialListScene,
+            ["TestQuests"] = TestQuestsScene,
         };
 
         /// <summary>Tests placed in their scene rather than added by a [DynamicTest], with the timeout set on each.</summary>

@@ -17,5 +17,9 @@ namespace zaltanix
         public const int ClientVersionRequireUpdate = 2;
         public const int ErrorDownloadingGameData = 3;
         public const int SocialNetworkLinkDoesNotExist = 4;
+
+        /// <summary>A quest claim the client refuses before calling, as the server would.</summary>
+        public const int QuestNotCompleted = 301;
+        public const int QuestAlreadyClaimed = 302;
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Google Play Games: the player is never signed in; the achievements screen is recorded
-// (UnityEngine.StandIn.Device) and answered with NotAuthorized.
+// Stand-in for Google Play Games: the player is never signed in; the achievements screen and the
+// achievement reports are recorded (UnityEngine.StandIn.Device) and answered with NotAuthorized or false.
 using System;
 using UnityEngine.StandIn;
 
@@ -13,6 +13,18 @@ namespace GooglePlayGames
         {
             Device.Record("GooglePlayGames ShowAchievementsUI");
             callback?.Invoke(BasicApi.UIStatus.NotAuthorized);
+        }
+
+        public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
+        {
+            Device.Record("GooglePlayGames IncrementAchievement " + achievementID + " " + steps);
+            callback?.Invoke(false);
+        }
+
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Device.Record("GooglePlayGames ReportProgress " + achievementID + " " + progress.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            callback?.Invoke(false);
         }
     }
 }

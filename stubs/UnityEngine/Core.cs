@@ -110,7 +110,7 @@ namespace UnityEngine
         public static void OpenURL(string url) => Device.Record("OpenURL " + url);
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public static class Screen
     {

@@ -25,7 +25,7 @@ namespace UnityEngine.StandIn
                 case SpriteRenderer r: return "sprite " + (r.sprite != null ? r.sprite.name : "none");
                 case Animator a: return "animator " + a.Describe();
                 case ParticleSystem p: return p.isPlaying ? "particles playing" : "particles stopped";
-                case AudioSource a: return "audio volume " + Number(a.volume);
+                case AudioSource a: return "audio " + (a.isPlaying ? "playing " + a.clip.name + (a.loop ? " (loop)" : "") + ", " : "") + "volume " + Number(a.volume);
                 default: return null;
             }
         }

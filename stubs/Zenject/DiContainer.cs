@@ -73,6 +73,8 @@ namespace Zenject
 
         public BindingBuilder BindFactory<TValue, TFactory>() => BindFactory(typeof(TValue), typeof(TFactory));
 
+        public BindingBuilder BindFactory<TParam1, TValue, TFactory>() => BindFactory(typeof(TValue), typeof(TFactory));
+
         public BindingBuilder BindFactory<TParam1, TParam2, TValue, TFactory>() => BindFactory(typeof(TValue), typeof(TFactory));
 
         BindingBuilder BindFactory(Type value, Type factory)

@@ -163,6 +163,8 @@ namespace zaltanix.corebase
             _questsGroups[id] = (TQuestGroup)model;
         }
 
+        public StatisticsDynamicModel GetStatistic(string id) => _statistics.GetValueOrDefault(id);
+
         public void SetStatistic(string id, StatisticsDynamicModel model)
         {
             _statistics[id] = (TStatistics)model;

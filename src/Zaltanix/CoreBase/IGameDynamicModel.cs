@@ -49,6 +49,8 @@ namespace zaltanix.corebase
 
         void SetQuestsGroup(string id, QuestGroupDynamicModel model);
 
+        StatisticsDynamicModel GetStatistic(string id);
+
         void SetStatistic(string id, StatisticsDynamicModel model);
 
         IEnumerable<string> IncrementalSales { get; }

@@ -12,7 +12,7 @@ namespace Zaltanix.Core.Game.Base.Warehouses
         private readonly Dictionary<string, T> _entries = new Dictionary<string, T>();
         private readonly List<IResolvable> _pending = new List<IResolvable>();
 
-        public void Register(string id, T value)
+        public virtual void Register(string id, T value)
         {
             Unregister(id);
             _entries[id] = value;
