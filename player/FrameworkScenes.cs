@@ -11,6 +11,7 @@ using Zaltanix.Test.MVC;
 using Zaltanix.Test.Statistics;
 using Zaltanix.Tests.ExpirablePartialList;
 using Zaltanix.Tests.Quests;
+using zaltanix.coreserver;
 using zaltanix.game.Test;
 using zaltanix.idlecats;
 using zaltanix.kernel;
@@ -32,6 +33,13 @@ namespace Player
         static void TestExpirablePartialListScene() => SceneContextObject(Installer<DiExpirablePartialListTestInstaller>());
 
         static void TestQuestsScene() => QuestsScene();
+
+        /// <summary>A bare scene; the bundle server the tests name is the game server stand-in, reached through the host setting.</summary>
+        static void TestBundlesScene()
+        {
+            Hosts.Map("bundles.example", (ServerUrl ?? new CoreServerSettings().serverUrl) + "standin/bundles/");
+            SceneContextObject();
+        }
 
         // ---- manual scenes ----
 

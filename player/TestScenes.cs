@@ -20,6 +20,7 @@ namespace Player
             ["TestStatistics"] = TestStatisticsScene,
             ["TestExpirablePartialList"] = TestExpirablePartialListScene,
             ["TestQuests"] = TestQuestsScene,
+            ["TestBundles"] = TestBundlesScene,
         };
 
         /// <summary>Tests placed in their scene rather than added by a [DynamicTest], with the timeout set on each.</summary>

@@ -37,7 +37,7 @@ namespace GameServer
             JObject group = _user.data["questsGroups"]?[Text("questGroup") ?? ""] as JObject;
             JObject quest = _user.data["quests"]?[Text("quest") ?? ""] as JObject;
             JObject template = quest == null ? null : _server.data.Section("quests")?[quest.Value<string>("template_id") ?? ""] as JObject;
-            if (group == null || template == null || !((group["quests"] as JArray)?.Values<string>().Contains(quest.Value<string>("id")) ?? false))
+            if (group == null || template == null)
             {
                 Fail(Errors.InvalidParameters);
                 return;
@@ -45,6 +45,11 @@ namespace GameServer
             if (quest.Value<bool?>("is_claimed") == true)
             {
                 Fail(QuestErrors.AlreadyClaimed);
+                return;
+            }
+            if (!((group["quests"] as JArray)?.Values<string>().Contains(quest.Value<string>("id")) ?? false))
+            {
+                Fail(Errors.InvalidParameters);
                 return;
             }
             if (template.Value<bool?>("resolved_at_server") == true && quest.Value<bool?>("is_completed") != true)

@@ -1,7 +1,7 @@
 // Stand-in for the game's server (not the real one): an HttpListener on 127.0.0.1 that keeps users
 // in memory and answers each call of the client's protocol from the request and that state, serves
-// the static game data of a data file, answers the geo-IP look-up, and keeps a clock that the player
-// moves forward with game time.
+// the static game data of a data file, answers the geo-IP look-up and the bundle downloads, and keeps
+// a clock that the player moves forward with game time.
 using System;
 using System.Globalization;
 using System.IO;
@@ -69,6 +69,11 @@ namespace GameServer
                 lock (_lock)
                 {
                     try { answer = Answer(context.Request); }
+                    catch (FileNotFoundException e)
+                    {
+                        context.Response.StatusCode = 404;
+                        answer = e.Message;
+                    }
                     catch (Exception e) { answer = JsonConvert.SerializeObject(new { result = -1, errorCode = Errors.ServerError, serverTime = Now, message = e.Message }); }
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
@@ -96,6 +101,8 @@ namespace GameServer
                 case "standin/advance":
                     _clockOffset += JObject.Parse(body).Value<double>("seconds");
                     return new JObject { ["serverTime"] = Now }.ToString(Formatting.None);
+                case var bundle when bundle.StartsWith(BundleFiles.Path):
+                    return BundleFiles.Read(bundle.Substring(BundleFiles.Path.Length));
                 default:
                     return new Call(this, path, JObject.Parse(body)).Answer().ToString(Formatting.None);
             }

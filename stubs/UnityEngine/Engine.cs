@@ -190,6 +190,7 @@ namespace UnityEngine.StandIn
                 scene.isLoaded = false;
                 scenes.Remove(scene);
                 if (activeScene == scene) activeScene = scenes.FirstOrDefault();
+                SceneManager.Unloaded(scene);
             }
             op.Finish();
             return op;

@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: real HTTP with HttpClient. The frame
-// after a request is sent waits for its answer, then completes its operation.
+// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: real HTTP with HttpClient, and file://
+// URLs read from disk. The frame after a request is sent waits for its answer, then completes its
+// operation. A host that the program maps (UnityEngine.StandIn.Hosts) is asked at the mapped address.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -55,7 +56,12 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation { webRequest = this };
-            HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), url);
+            if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
+            {
+                ReadFile(operation);
+                return operation;
+            }
+            HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), Hosts.Resolve(url));
             if (uploadHandler != null)
             {
                 message.Content = new ByteArrayContent(uploadHandler.data);
@@ -71,7 +77,7 @@ namespace UnityEngine.Networking
                 if (reading.IsCompletedSuccessfully)
                 {
                     responseCode = (long)sending.Result.StatusCode;
-                    if (downloadHandler != null) downloadHandler.data = reading.Result;
+                    if (downloadHandler != null && !(isHttpError && downloadHandler is DownloadHandlerAssetBundle)) downloadHandler.data = reading.Result;
                     if (isHttpError) error = "HTTP/1.1 " + responseCode;
                 }
                 else
@@ -85,9 +91,53 @@ namespace UnityEngine.Networking
             return operation;
         }
 
+        /// <summary>A file:// URL: the file's bytes, or a network error when there is no such file.</summary>
+        void ReadFile(UnityWebRequestAsyncOperation operation)
+        {
+            string path = Uri.UnescapeDataString(url.Substring("file:".Length));
+            while (path.StartsWith("//")) path = path.Substring(1);
+            System.Threading.Tasks.Task<byte[]> reading = System.Threading.Tasks.Task.Run(() => System.IO.File.ReadAllBytes(path));
+            Engine.Await(reading, () =>
+            {
+                if (reading.IsCompletedSuccessfully)
+                {
+                    responseCode = 200;
+                    if (downloadHandler != null) downloadHandler.data = reading.Result;
+                }
+                else
+                {
+                    isNetworkError = true;
+                    error = "Cannot connect to destination host";
+                }
+                isDone = true;
+                operation.Finish();
+            });
+        }
+
         /// <summary>Unity's older name for SendWebRequest.</summary>
         public UnityWebRequestAsyncOperation Send() => SendWebRequest();
 
         public void Dispose() { }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>
+    /// The program's host settings (not Unity's), as a hosts file: a request to a mapped host goes to
+    /// the address given for it, with the URL's path after it. Nothing else is redirected.
+    /// </summary>
+    public static class Hosts
+    {
+        static readonly Dictionary<string, string> _addresses = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Sends the host's requests to the address (e.g. "http://127.0.0.1:8642/standin/bundles/").</summary>
+        public static void Map(string host, string address) => _addresses[host] = address.EndsWith("/") ? address : address + "/";
+
+        internal static string Resolve(string url)
+        {
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || !_addresses.TryGetValue(uri.Host, out string address)) return url;
+            return address + uri.PathAndQuery.TrimStart('/');
+        }
     }
 }

@@ -31,6 +31,13 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
+        /// <summary>Told each scene that has just been unloaded.</summary>
+        public static event System.Action<Scene> sceneUnloaded;
+
+        static SceneManager() => Engine.Resetting += () => sceneUnloaded = null;
+
+        internal static void Unloaded(SceneData scene) => sceneUnloaded?.Invoke(new Scene(scene));
+
         public static Scene GetActiveScene() => new Scene(Engine.activeScene);
 
         public static bool SetActiveScene(Scene scene)

@@ -1,4 +1,5 @@
 using Zaltanix.Core.Analytics;
+using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Model.Statistics;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Assertion.Systems;
@@ -11,7 +12,7 @@ namespace Zaltanix.Game.Installers
     /// <summary>
     /// The template game's models: its static data and the local player's data, one of each for
     /// their interfaces and their own types; and the framework's systems its scenes use: the
-    /// player's statistics, analytics and assertions.
+    /// player's statistics, analytics, assertions and the resources of the bundles.
     /// </summary>
     public class DIGameTemplateInstaller : MonoInstaller
     {
@@ -27,6 +28,7 @@ namespace Zaltanix.Game.Installers
 
             Container.BindAllInterfacesAndSelf<GameAnalyticsProvider>().To<GameAnalyticsProvider>().AsSingle();
             Container.Bind<IAssertionSystem>().To<AssertionSystem>().AsSingle();
+            Container.Bind<IAssetProvider>().To<BundlesAssetProvider>().AsSingle();
         }
     }
 }

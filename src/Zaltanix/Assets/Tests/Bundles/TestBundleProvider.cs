@@ -62,7 +62,7 @@ namespace Zaltanix.Assets.Tests.Bundles
 
             Dictionary<string, BundleModel> assetsDB = new Dictionary<string, BundleModel>();
 
-            TestBundleModel demoModel1 = new TestBundleModel("demobundle-android", "file:///" + Application.dataPath + "/Bundles/Build/Android", "4d80bd3d9dd35a86144d4dab0464f5c1", "1124090874");
+            TestBundleModel demoModel1 = new TestBundleModel("demobundle-android", "file:///" + Application.dataPath + "/Bundles/Build/Android/demobundle-android", "4d80bd3d9dd35a86144d4dab0464f5c1", "1124090874");
             UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(demoModel1.URL, demoModel1.HASH, demoModel1.CRC);
             // Yielding the send waits until the bundle has been downloaded.
             yield return request.Send();
@@ -74,7 +74,7 @@ namespace Zaltanix.Assets.Tests.Bundles
             // the model are kept.
             bundle.Unload(true);
 
-            TestBundleModel demoModel2 = new TestBundleModel("demobundle2-android", "file:///" + Application.dataPath + "/Bundles/Build/Android/", "59237829249dde59242c8d490272419f", "2707450591");
+            TestBundleModel demoModel2 = new TestBundleModel("demobundle2-android", "file:///" + Application.dataPath + "/Bundles/Build/Android/demobundle2-android", "59237829249dde59242c8d490272419f", "2707450591");
             request = UnityWebRequestAssetBundle.GetAssetBundle(demoModel2.URL, demoModel2.HASH, demoModel2.CRC);
             yield return request.Send();
             bundle = ((DownloadHandlerAssetBundle)request.downloadHandler).assetBundle;
