@@ -9,8 +9,6 @@ using Xunit;
 using Zaltanix.Core.Analytics;
 using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Game.Base.Model.Statistics;
-using Zaltanix.Frameworks.Achievements.Installer;
-using Zaltanix.Frameworks.Achievements.Model;
 using Zaltanix.Frameworks.Achievements.Systems;
 using Zaltanix.Frameworks.Statistics;
 using Zaltanix.Kernel.Collections;
@@ -29,18 +27,6 @@ namespace Game.Tests
             public double now;
 
             public double GetTime() => now;
-        }
-
-        private sealed class Containers : IAchievementsContainer
-        {
-            public string GetAchivementNativeId(string name) => name == "BIRDS_5" ? "NATIVE_3" : string.Empty;
-        }
-
-        private sealed class AchievementsInstaller : DiAchievementSystemInstaller
-        {
-            protected override void InstallAndroidContainer() => Container.Bind<IAchievementsContainer>().To<Containers>().AsSingle();
-
-            protected override void InstalliOSContainer() => Container.Bind<IAchievementsContainer>().To<Containers>().AsSingle();
         }
 
         private static List<string> Logged(System.Action action)
@@ -106,21 +92,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UnlockedAchievementIsKeptOnTheDeviceAndReportedUnderThePlatformsId()
+        public void AirportAchievementsAreKeptOnTheDeviceAndReportedUnderTheAndroidIds()
         {
             DiContainer container = Scenes.LoadTestScene("TestWebEngine");
-            AchievementsInstaller installer = new GameObject("Achievements").AddComponent<AchievementsInstaller>();
+            MonoInstaller installer = (MonoInstaller)new GameObject("Achievements")
+                .AddComponent(Scenes.Game.GetType("Zaltanix.Airport.Achievements.DiAirportAchievementsInstaller"));
             container.Inject(installer);
             installer.InstallBindings();
             IAchievementSystem achievements = container.Resolve<IAchievementSystem>();
 
-            achievements.Unlock("BIRDS_5");
+            achievements.AddProgress("IAT_AC_3", 1);
+            achievements.Unlock("IAT_AC_29");
             achievements.Unlock("UNKNOWN");
-            achievements.Unlock("BIRDS_5");
+            achievements.Unlock("IAT_AC_29");
 
-            Assert.True(achievements.IsUnlocked("BIRDS_5"));
+            Assert.True(achievements.IsUnlocked("IAT_AC_29"));
             Assert.False(achievements.IsUnlocked("UNKNOWN"));
-            Assert.Equal(new[] { "GooglePlayGames ReportProgress NATIVE_3 100" }, Device.Requests.Where(r => r.StartsWith("GooglePlayGames")));
+            Assert.Equal(new[] { "GooglePlayGames IncrementAchievement ANDROID_ACHIEVEMENT_ID_3 1", "GooglePlayGames ReportProgress ANDROID_ACHIEVEMENT_ID_29 100" },
+                Device.Requests.Where(r => r.StartsWith("GooglePlayGames")));
         }
 
         [Fact]

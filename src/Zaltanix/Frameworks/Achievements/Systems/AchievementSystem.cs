@@ -6,9 +6,10 @@ using Zenject;
 namespace Zaltanix.Frameworks.Achievements.Systems
 {
     /// <summary>
-    /// Keeps the player's achievements on the device (PlayerPrefs) and reports each step and unlock
-    /// to the platform's achievements service under the platform's id; an id the container does not
-    /// know is refused with a warning. The device's record holds whether the service took a report.
+    /// Keeps the player's achievements on the device (PlayerPrefs), which IsUnlocked reads, and
+    /// reports each step and unlock to the platform's achievements service (Google Play Games) under
+    /// the platform's id; a report the service does not take is only logged. An id the game's
+    /// container does not know is refused with a warning.
     /// </summary>
     public class AchievementSystem : IAchievementSystem
     {

@@ -2,7 +2,8 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
 {
     /// <summary>
     /// A quest group template: its quests in order, how many of them the player has at once, when
-    /// the group runs (unix times) and whether a new player starts with it.
+    /// the group runs (unix times) and whether a new player starts with it. A group of challenges
+    /// sorts its quests into groups_count sub-groups by the quests' group_id.
     /// </summary>
     public class QuestGroupStaticModel
     {
@@ -13,5 +14,6 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
         public int active_quests;
         public string manager;
         public string[] quests = new string[0];
+        public int groups_count;
     }
 }
