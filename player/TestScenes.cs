@@ -19,6 +19,10 @@ namespace Player
         {
             ["TestSales"] = () => SceneContextObject(new UnityEngine.GameObject("DiTestSalesInstaller").AddComponent<Zaltanix.Test.TestSales.DiTestSalesInstaller>()),
             ["TestSeasons"] = () => SceneContextObject(new UnityEngine.GameObject("DITestSeasonsInstaller").AddComponent<Zaltanix.Tests.Seasons.DITestSeasonsInstaller>()),
+            ["TestStatistics"] = TestStatisticsScene,
+            ["TestExpirablePartialList"] = TestExpirablePartialListScene,
+            ["TestQuests"] = TestQuestsScene,
+            ["TestBundles"] = TestBundlesScene,
         };
 
         /// <summary>Tests placed in their scene rather than added by a [DynamicTest], with the timeout set on each.</summary>

@@ -37,5 +37,9 @@ namespace zaltanix
         public const int ItemsInvalidTemplate = 2006;
         public const int ItemsInventoryFull = 2007;
         public const int ItemsNotEnoughQuantity = 2008;
+
+        /// <summary>A quest claim the client refuses before calling, as the server would.</summary>
+        public const int QuestNotCompleted = 301;
+        public const int QuestAlreadyClaimed = 302;
     }
 }

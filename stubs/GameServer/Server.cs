@@ -1,7 +1,7 @@
 // Stand-in for the game's server (not the real one): an HttpListener on 127.0.0.1 that keeps users
 // in memory and answers each call of the client's protocol from the request and that state, serves
-// the static game data of a data file, answers the geo-IP look-up, and keeps a clock that runs at
-// least as fast as the game clock its client's requests carry (X-StandIn-Clock).
+// the static game data of a data file, answers the geo-IP look-up and the bundle downloads, and keeps
+// a clock that runs at least as fast as the game clock its client's requests carry (X-StandIn-Clock).
 using System;
 using System.Globalization;
 using System.IO;
@@ -72,6 +72,11 @@ namespace GameServer
                 lock (_lock)
                 {
                     try { answer = Answer(context.Request); }
+                    catch (FileNotFoundException e)
+                    {
+                        context.Response.StatusCode = 404;
+                        answer = e.Message;
+                    }
                     catch (Exception e) { answer = JsonConvert.SerializeObject(new { result = -1, errorCode = Errors.ServerError, serverTime = Now, message = e.Message }); }
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
@@ -98,6 +103,8 @@ namespace GameServer
                         ["geoplugin_countryCode"] = region.TwoLetterISORegionName,
                         ["geoplugin_countryName"] = region.EnglishName,
                     }.ToString(Formatting.None);
+                case var bundle when bundle.StartsWith(BundleFiles.Path):
+                    return BundleFiles.Read(bundle.Substring(BundleFiles.Path.Length));
                 default:
                     return new Call(this, path, JObject.Parse(body)).Answer().ToString(Formatting.None);
             }
