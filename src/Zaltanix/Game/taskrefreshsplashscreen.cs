@@ -1,5 +1,4 @@
 using System;
-using zaltanix.core.utils;
 using zaltanix.corebase;
 using zaltanix.kernel;
 using zaltanix.taskmanager;

@@ -5,6 +5,7 @@ using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Frameworks.Quests.Warehouses;
 using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Utils;
+using ExtensionMethods = Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.Core.Game.Base.Model.Sales.Calls;
 using UnityEngine.UI;
 using TMPro;

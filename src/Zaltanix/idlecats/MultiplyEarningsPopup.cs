@@ -4,6 +4,7 @@ using zaltanix.ui;
 using zaltanix.video;
 using Zaltanix.Core.Game.Base.Model.Sales.Calls;
 using Zaltanix.Core.Game.Utils;
+using ExtensionMethods = Zaltanix.Core.Game.Utils.ExtensionMethods;
 using coreserver.controllers;
 using TMPro;
 using UnityEngine;

@@ -4,6 +4,7 @@ using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Model.Sales;
 using zaltanix.coreserver.controllers;
 using Zaltanix.Core.Game.Utils;
+using ExtensionMethods = Zaltanix.Core.Game.Utils.ExtensionMethods;
 using zaltanix.ui;
 using System.Collections;
 using Zenject;

@@ -8,7 +8,6 @@ using zaltanix.coreserver.calls;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.protocol;
 using zaltanix.ui;
-using zaltanix.utils;
 using zaltanix.video;
 using DG.Tweening;
 using TMPro;

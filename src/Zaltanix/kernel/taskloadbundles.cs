@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using zaltanix.core.utils;
 using zaltanix.corebase;
 using Zaltanix.Messaging;
 using zaltanix.taskmanager;
