@@ -5,6 +5,7 @@ using zaltanix.coreserver.engine;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;
 using zaltanix.corebase.user;
+using zaltanix.corebase.Hero;
 using Zenject;
 using zaltanix.corebase;
 

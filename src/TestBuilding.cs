@@ -1,6 +1,7 @@
 using System.Collections;
 using zaltanix;
 using zaltanix.buildings;
+using zaltanix.core.global.game;
 using zaltanix.core.model.character;
 using zaltanix.corebase;
 using zaltanix.coreserver.calls;

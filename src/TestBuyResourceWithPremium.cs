@@ -3,6 +3,7 @@ using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.buildingservice;
 using zaltanix.corebase;
+using zaltanix.coreserver.calls.buildingservice.booster;
 using zaltanix.buildings;
 using System;
 using zaltanix.coreserver.engine;

@@ -17,7 +17,9 @@ using Zaltanix.Messaging;
 using Zaltanix.Core.Game.Base.Model.Inbox;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Kernel.Warehouses;
 using zaltanix.core.model.character;
+using zaltanix.corebase.character;
 using ErrorCodes = zaltanix.ErrorCodes;
 
 /// <summary>

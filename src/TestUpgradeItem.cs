@@ -10,7 +10,9 @@ using zaltanix.corebase.user;
 using zaltanix.corebase;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.data.item;
+using zaltanix.corebase.inventory;
 using Zenject;
+using zaltanix.corebase.Upgrade;
 
 [IntegrationTest.TimeoutAttribute(30f), IntegrationTest.DynamicTestAttribute("TestWebEngine")]
 public class TestUpgradeItem : MonoBehaviour  {

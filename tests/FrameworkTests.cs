@@ -12,7 +12,7 @@ using Zaltanix.Core.Game.Base.Model.Statistics;
 using Zaltanix.Frameworks.Achievements.Systems;
 using Zaltanix.Frameworks.Statistics;
 using Zaltanix.Kernel.Collections;
-using Zaltanix.Kernel.Services.Time;
+using Zaltanix.Core.Game.Utils;
 using Zaltanix.Test.MVC;
 using Zenject;
 using zaltanix.corebase;

@@ -8,6 +8,7 @@ using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Base.Model.Statistics;
+using timeTravel;
 
 namespace Zaltanix.Game
 {

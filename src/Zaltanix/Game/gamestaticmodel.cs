@@ -4,6 +4,7 @@ using zaltanix.corebase;
 using zaltanix.resources;
 using Zaltanix.Core.Game.Arenas;
 using Zaltanix.Core.Game.Base.Model.Quests;
+using debugger;
 
 namespace Zaltanix.Game
 {

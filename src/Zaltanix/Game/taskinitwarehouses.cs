@@ -1,5 +1,6 @@
 using Zaltanix.Core.Game.Arenas;
 using Zaltanix.Core.Game.Base.Model.IncrementalSales;
+using Zaltanix.Core.Game.Quests.Warehouse;
 using zaltanix.buildings;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Model.Quests;

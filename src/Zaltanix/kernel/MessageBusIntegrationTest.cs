@@ -4,6 +4,7 @@ using Zaltanix.Messaging;
 using System;
 using Zenject;
 using zaltanix.coreserver.engine;
+using zaltanix.coreserver.errors;
 
 namespace Zaltanix.Kernel
 {

@@ -1,5 +1,5 @@
 using System;
-using Zaltanix.Kernel.Services.Time;
+using Zaltanix.Core.Game.Utils;
 
 namespace zaltanix.coreserver.controllers
 {

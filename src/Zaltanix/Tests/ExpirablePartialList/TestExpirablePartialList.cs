@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Zaltanix.Kernel.Services.Time;
+using Zaltanix.Core.Game.Utils;
 using Zaltanix.Kernel.Collections;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Zaltanix.Kernel.Services.Time;
+using Zaltanix.Core.Game.Utils;
 
 namespace Zaltanix.Kernel.Collections
 {

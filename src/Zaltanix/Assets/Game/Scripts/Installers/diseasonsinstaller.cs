@@ -1,6 +1,7 @@
 using Zaltanix.Core.Game.Base.System;
 using UnityEngine;
 using Zenject;
+using Zaltanix.Assets.Game.Scripts.Managers.Player;
 using Zaltanix.Assets.Game.Scripts.Warehouses;
 using Zaltanix.Game.Scripts.Warehouses;
 using Zaltanix.Core.Game.Base.Model.Seasons;

@@ -1,4 +1,4 @@
-namespace Zaltanix.Kernel.Services.Time
+namespace Zaltanix.Core.Game.Utils
 {
     /// <summary>A clock in seconds, with fractions of a second.</summary>
     public interface ITimeProvider
