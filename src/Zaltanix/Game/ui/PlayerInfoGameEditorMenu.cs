@@ -3,6 +3,7 @@ using Zenject;
 using Zaltanix.Frameworks.MVC;
 using Zaltanix.Frameworks.State;
 using Zaltanix.Kernel;
+using Zaltanix.Messaging;
 using zaltanix.gameeditor;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.engine;
