@@ -1,4 +1,5 @@
 using System;
+using zaltanix.core.utils;
 using zaltanix.corebase;
 using zaltanix.kernel;
 using zaltanix.taskmanager;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using zaltanix.core.utils;
 using zaltanix.corebase;
 using Zaltanix.Messaging;
 using zaltanix.taskmanager;
