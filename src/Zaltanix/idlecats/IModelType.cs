@@ -1,0 +1,7 @@
+namespace zaltanix.idlecats
+{
+    /// <summary>A run-time model that a ModelManager keeps (the farms of FarmSystem).</summary>
+    public interface IModelType
+    {
+    }
+}
