@@ -1,6 +1,7 @@
 using Zaltanix.Airport;
 using UnityEngine;
 using Zenject;
+using zaltanix.coreserver.calls.inapp;
 
 namespace zaltanix.idlecats
 {

@@ -2,6 +2,7 @@ using Zaltanix.Core.Game.Utils;
 using DG.Tweening;
 using UnityEngine;
 using Zenject;
+using zaltanix.ui;
 
 namespace zaltanix.idlecats
 {

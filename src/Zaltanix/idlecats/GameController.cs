@@ -15,6 +15,7 @@ using Zenject;
 using Zaltanix.Frameworks.Achievements.Systems;
 using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Services.Controllers;
+using zaltanix.ui;
 
 namespace zaltanix.idlecats {
     [SuppressMessage("ReSharper", "InvalidXmlDocComment")]

@@ -67,5 +67,8 @@ namespace zaltanix.idlecats
         public SaleTierStaticModel GetSaleTier(string id) => saleTiers.GetValueOrDefault(id);
 
         public string GetPremiumResourceId() => PREMIUM_RESOURCE_ID;
+
+        /// <summary>The in-app of a store product, or null.</summary>
+        public zaltanix.corebase.InAppStaticModel GetInAppBySku(string sku) => inApps.Values.FirstOrDefault(inApp => inApp.sku == sku);
     }
 }

@@ -6,6 +6,7 @@ using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.inapp;
 using zaltanix.coreserver.calls.user;
 using zaltanix.inapp;
 using zaltanix.kernel;

@@ -1,5 +1,6 @@
 using Zaltanix.Kernel;
 using Zaltanix.Messaging;
+using zaltanix.corebase;
 using zaltanix.coreserver.calls.gachas;
 using zaltanix.inapp;
 using zaltanix.kernel;

@@ -1,3 +1,6 @@
+using Zenject;
+using zaltanix.input;
+
 namespace zaltanix.ui
 {
     /// <summary>
@@ -7,6 +10,9 @@ namespace zaltanix.ui
     /// </summary>
     public class PopupMenu : BasicMenu
     {
+        /// <summary>The scene's input module, which a popup may unfilter while it is open.</summary>
+        [Inject(Optional = true)] protected FilteredInputModule _filteredInputModule;
+
         public override void Show()
         {
             bool wasVisible = isVisible;

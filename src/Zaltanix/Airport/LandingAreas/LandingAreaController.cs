@@ -1,6 +1,7 @@
 using Zaltanix.Airport.Planes;
 using Zaltanix.Airport.Transport;
 using Zaltanix._Scripts.Airport.Passengers;
+using Zaltanix.Airport.Passengers;
 using TMPro;
 using UnityEngine;
 

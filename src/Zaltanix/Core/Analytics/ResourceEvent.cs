@@ -7,6 +7,8 @@ namespace Zaltanix.Core.Analytics
         {
             Addition,
             Subtraction,
+            /// <summary>The idle game's name for a subtraction.</summary>
+            Substraction = Subtraction,
         }
 
         public ResourceEvent(EType type, string itemType, string itemId, int amount, string resourceId)

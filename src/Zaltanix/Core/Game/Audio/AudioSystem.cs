@@ -39,7 +39,7 @@ namespace Zaltanix.Core.Game.Audio
         private readonly Dictionary<ECategory, float> _volumes = new Dictionary<ECategory, float>();
         private readonly Dictionary<AudioSource, float> _playVolumes = new Dictionary<AudioSource, float>();
         private readonly Dictionary<AudioSource, EPriority> _priorities = new Dictionary<AudioSource, EPriority>();
-        private readonly Dictionary<AudioSource, Tween> _fades = new Dictionary<AudioSource, Tween>();
+        private readonly Dictionary<AudioSource, DG.Tweening.Tween> _fades = new Dictionary<AudioSource, DG.Tweening.Tween>();
 
         public void Play(string id)
         {
@@ -101,7 +101,7 @@ namespace Zaltanix.Core.Game.Audio
 
         private void StopFade(AudioSource player)
         {
-            if (_fades.TryGetValue(player, out Tween fade))
+            if (_fades.TryGetValue(player, out DG.Tweening.Tween fade))
             {
                 fade.Kill();
                 _fades.Remove(player);
