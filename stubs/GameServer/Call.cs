@@ -119,7 +119,7 @@ namespace GameServer
             (int)Math.Ceiling(amount * (_server.data.Section("resources")?[resource]?.Value<double?>("premium_price") ?? 0));
 
         /// <summary>The handler of the call: each area's file gives its own calls.</summary>
-        Action Handler() => UserHandler() ?? BuildingHandler() ?? ItemHandler() ?? PurchaseHandler() ?? QuestHandler();
+        Action Handler() => UserHandler() ?? BuildingHandler() ?? ItemHandler() ?? PurchaseHandler() ?? QuestHandler() ?? IdleHandler();
 
         Action UserHandler()
         {

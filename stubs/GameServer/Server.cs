@@ -1,7 +1,8 @@
 // Stand-in for the game's server (not the real one): an HttpListener on 127.0.0.1 that keeps users
 // in memory and answers each call of the client's protocol from the request and that state, serves
-// the static game data of a data file, answers the geo-IP look-up and the bundle downloads, and keeps
-// a clock that runs at least as fast as the game clock its client's requests carry (X-StandIn-Clock).
+// the static game data of a data file, answers the geo-IP look-up, the bundle downloads and the idle
+// game's save downloads (saves/USER), and keeps a clock that runs at least as fast as the game clock
+// its client's requests carry (X-StandIn-Clock).
 using System;
 using System.Globalization;
 using System.IO;
@@ -105,6 +106,8 @@ namespace GameServer
                     }.ToString(Formatting.None);
                 case var bundle when bundle.StartsWith(BundleFiles.Path):
                     return BundleFiles.Read(bundle.Substring(BundleFiles.Path.Length));
+                case var save when save.StartsWith("saves/"):
+                    return users.Find(save.Substring("saves/".Length))?.save ?? throw new FileNotFoundException("no save");
                 default:
                     return new Call(this, path, JObject.Parse(body)).Answer().ToString(Formatting.None);
             }

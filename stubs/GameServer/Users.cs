@@ -9,6 +9,10 @@ namespace GameServer
     sealed class User
     {
         public string id, nick, session, device, country, language, token;
+
+        /// <summary>The idle game's save as the client sent it, when it was kept, and the linked social account.</summary>
+        public string save, socialId;
+        public int savedTime, videoRewardTime, videoRewardSteps, pendingDroneGems;
         public readonly Dictionary<string, int> resources = new Dictionary<string, int>();
         public readonly HashSet<string> grantedTids = new HashSet<string>();
 
@@ -20,6 +24,10 @@ namespace GameServer
             ["id_user"] = id,
             ["nick"] = nick,
             ["session"] = session,
+            ["social_id"] = socialId ?? "",
+            ["data_saved_time"] = savedTime,
+            ["video_reward_time"] = videoRewardTime,
+            ["video_reward_steps"] = videoRewardSteps,
             ["resources"] = JObject.FromObject(resources),
         };
 
@@ -46,5 +54,13 @@ namespace GameServer
         }
 
         public User Find(string id) => id != null && _users.TryGetValue(id, out User user) ? user : null;
+
+        /// <summary>The user a social account is linked to, or null.</summary>
+        public User FindLinked(string socialId)
+        {
+            foreach (User user in _users.Values)
+                if (socialId != null && user.socialId == socialId) return user;
+            return null;
+        }
     }
 }

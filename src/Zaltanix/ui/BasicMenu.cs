@@ -20,6 +20,7 @@ namespace zaltanix.ui
         [Inject] protected MenuController _menuController;
 
         private Coroutine _animation;
+        private bool _animateInAtStart;
 
         public bool isVisible { get; private set; }
 
@@ -27,6 +28,22 @@ namespace zaltanix.ui
         protected virtual void Awake()
         {
             isVisible = true;
+        }
+
+        /// <summary>A menu made from an active prefab plays its in animation at its first frame, as shown.</summary>
+        private void Start()
+        {
+            if (_animateInAtStart && isVisible)
+            {
+                _menuController?.OnMenuShown(this);
+                Animate("OnInAnimationStart", "OnInAnimationFinish", false);
+            }
+            _animateInAtStart = false;
+        }
+
+        internal void AnimateInAtStart()
+        {
+            _animateInAtStart = true;
         }
 
         public virtual void Show()

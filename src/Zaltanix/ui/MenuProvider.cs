@@ -7,7 +7,9 @@ namespace zaltanix.ui
 {
     /// <summary>
     /// Gives the menus by name: a menu is made from its prefab the first time it is asked for,
-    /// under the menus' parent and injected, and the same one is given after that.
+    /// under the menus' parent and injected, and the same one is given after that. A menu whose
+    /// prefab is active is shown from the start (its in animation plays at its first frame); the
+    /// others wait for Show.
     /// </summary>
     public class MenuProvider : MonoBehaviour
     {
@@ -31,6 +33,10 @@ namespace zaltanix.ui
                 GameObject created = _container.InstantiatePrefab(prefab.gameObject, menusParent);
                 created.name = name;
                 menu = created.GetComponent<BasicMenu>();
+                if (menu.isVisible)
+                {
+                    menu.AnimateInAtStart();
+                }
                 _menus[name] = menu;
             }
             return menu as T;
