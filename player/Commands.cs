@@ -12,7 +12,7 @@ namespace Player
 {
     /// <summary>
     /// The typed input, one command a line, the way a player's touches reach the game: wait S,
-    /// call Type[i].Method [args], tap PATH, key K, show, quit.
+    /// call Type[i].Method [args], tap PATH, hold PATH S, key K, show, quit.
     /// </summary>
     public static class Commands
     {
@@ -52,6 +52,9 @@ namespace Player
                     Tap(rest);
                     Engine.Step();
                     break;
+                case "hold":
+                    Hold(rest);
+                    break;
                 case "key":
                     Engine.PressKey(rest);
                     break;
@@ -62,7 +65,7 @@ namespace Player
                     Application.Quit();
                     break;
                 default:
-                    throw new ArgumentException("unknown command '" + words[0] + "' (wait, call, tap, key, show, quit)");
+                    throw new ArgumentException("unknown command '" + words[0] + "' (wait, call, tap, hold, key, show, quit)");
             }
         }
 
@@ -111,6 +114,16 @@ namespace Player
                 Engine.Send(b, "OnMouseDown");
                 Engine.Send(b, "OnMouseUpAsButton");
             }
+        }
+
+        /// <summary>A finger held on a world object for some seconds (EasyTouch's touch-down each frame): `hold PATH SECONDS`.</summary>
+        static void Hold(string text)
+        {
+            Match m = Regex.Match(text, @"^(.+?)\s+([\d.]+)$");
+            if (!m.Success) throw new ArgumentException("hold PATH SECONDS");
+            GameObject go = GameObject.Find(m.Groups[1].Value);
+            if (go == null) throw new ArgumentException("nothing active at '" + m.Groups[1].Value + "'");
+            HedgehogTeam.EasyTouch.EasyTouch.RaiseHold(go, float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -11,8 +11,9 @@ namespace Player
         /// <summary>
         /// Fills each serialized field of a Unity-object type that the scene leaves empty with a blank
         /// placeholder, as the scene's own objects would fill it: a child object for a GameObject or
-        /// a component (with its own empty fields filled too), a blank asset for the rest. Arrays and
-        /// lists keep the length the scene gave them; their empty entries are filled the same way.
+        /// a component (with its own empty fields filled too; under a UI object, a UI object), a blank
+        /// asset for the rest. Arrays and lists keep the length the scene gave them; their empty
+        /// entries are filled the same way.
         /// </summary>
         public static void FillPlaceholders(GameObject root) => Fill(root, 0);
 
@@ -51,7 +52,8 @@ namespace Player
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 bool transform = typeof(Transform).IsAssignableFrom(type);
-                GameObject child = transform ? new GameObject(name, type) : new GameObject(name);
+                GameObject child = transform ? new GameObject(name, type)
+                    : owner.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
                 Component component = type == typeof(GameObject) || transform ? child.transform : child.AddComponent(type);
                 Fill(child, depth + 1);

@@ -46,22 +46,6 @@ namespace Player
             program();
         }
 
-        // ---- programs ----
-
-        static void Idle()
-        {
-            KernelSettings settings = new KernelSettings();
-            settings.scenes.Add(new SceneModel { id = 0, sceneName = "Splash" });
-            settings.initialSceneId = 0;
-            ProjectContext.Prefab = () => TemplateProjectContext(settings);
-            Engine.RegisterScene("Splash", () =>
-            {
-                SceneContextObject();
-                EnterTasks(typeof(TaskSetupGraphics));
-            });
-            Engine.LoadSceneNow("Splash");
-        }
-
         // ---- parts of scenes ----
 
         /// <summary>

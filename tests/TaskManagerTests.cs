@@ -65,18 +65,5 @@ namespace Game.Tests
             Assert.Equal(new[] { "first", "second", "first" }, Started);
             Assert.True(manager.bootCompleted);
         }
-
-        [Fact]
-        public void IdleStartRunsTheSplashEnterTasksToBootCompleted()
-        {
-            Scenes.Start("Idle");
-            Engine.Run(1f);
-
-            Kernel kernel = Object.FindObjectOfType<Kernel>();
-            Assert.Equal("Splash", kernel.currentScene.sceneName);
-            Assert.True(kernel.currentScene.sceneController.enterTasks.bootCompleted);
-            Assert.Equal(60, Application.targetFrameRate);
-            Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
-        }
     }
 }

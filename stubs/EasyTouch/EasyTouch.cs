@@ -1,5 +1,5 @@
 // Stand-in for HedgehogTeam's EasyTouch: its static touch events and their Gesture, raised by a
-// program's tap on a GameObject (EasyTouch.RaiseSimpleTap).
+// program's tap or hold on a GameObject (EasyTouch.RaiseSimpleTap, EasyTouch.RaiseHold).
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -37,6 +37,22 @@ namespace HedgehogTeam.EasyTouch
                 On_TouchDown?.Invoke(gesture);
                 On_TouchUp?.Invoke(gesture);
                 On_SimpleTap?.Invoke(gesture);
+            });
+        }
+
+        /// <summary>A finger held on a GameObject for some seconds of game time (not EasyTouch's own method):
+        /// On_TouchDown each frame while it is down, as EasyTouch raises it, then On_TouchUp; no tap.</summary>
+        public static void RaiseHold(GameObject target, float seconds)
+        {
+            Pointer.Touch(target, () =>
+            {
+                Gesture gesture = new Gesture { fingerIndex = 0, position = Pointer.Position, pickedObject = target };
+                for (float held = 0; held < seconds - Engine.FrameTime / 2; held += Engine.FrameTime)
+                {
+                    On_TouchDown?.Invoke(gesture);
+                    Engine.Step();
+                }
+                On_TouchUp?.Invoke(gesture);
             });
         }
     }

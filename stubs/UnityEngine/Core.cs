@@ -97,7 +97,8 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static void Quit() => Engine.QuitRequested = true;
+        /// <summary>Sends OnApplicationQuit to the active behaviours, then ends the program's run.</summary>
+        public static void Quit() => Engine.Quit();
 
         /// <summary>The system the player runs on.</summary>
         public static RuntimePlatform platform =>

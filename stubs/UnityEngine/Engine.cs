@@ -93,6 +93,15 @@ namespace UnityEngine.StandIn
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }
 
+        /// <summary>Application.Quit: the active behaviours hear OnApplicationQuit, once, and the run ends.</summary>
+        internal static void Quit()
+        {
+            if (QuitRequested) return;
+            QuitRequested = true;
+            foreach (MonoBehaviour b in Ordered())
+                if (!b.isDestroyed && b.isActiveAndEnabled) Send(b, "OnApplicationQuit");
+        }
+
         /// <summary>Runs frames for the given seconds of game time.</summary>
         public static void Run(float seconds)
         {

@@ -12,7 +12,8 @@ namespace zaltanix.coreserver
 {
     /// <summary>
     /// The server client's project bindings: the settings, the web engine, the server clock, the
-    /// local user, and every call, each injection of one a new call.
+    /// local user, and every call of the framework (zaltanix.coreserver.*, Zaltanix.Core.*), each
+    /// injection of one a new call; a game's own calls are bound by the game's installers.
     /// </summary>
     public class DICoreServerInstaller : MonoInstaller
     {
@@ -31,13 +32,19 @@ namespace zaltanix.coreserver
             Container.Bind<UserController>().AsSingle();
 
             Container.Bind<CallFactory>().AsSingle();
-            foreach (Type call in typeof(CallBase).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(CallBase)) && !t.IsAbstract))
+            foreach (Type call in typeof(CallBase).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(CallBase)) && !t.IsAbstract && IsFrameworkCall(t)))
             {
                 Container.Bind(call);
             }
             Container.BindFactory<CallUserRegister, CallUserRegister.Factory>();
             Container.BindFactory<CallUserConvertResource, CallUserConvertResource.Factory>();
             Container.BindFactory<CallPurchaseSale, CallPurchaseSale.Factory>();
+        }
+
+        private static bool IsFrameworkCall(Type call)
+        {
+            string space = call.Namespace ?? string.Empty;
+            return space.StartsWith("zaltanix.coreserver") || space.StartsWith("Zaltanix.Core");
         }
     }
 }

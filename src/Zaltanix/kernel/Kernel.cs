@@ -22,7 +22,7 @@ namespace zaltanix.kernel
         [Inject] public IGameStaticModel gameData;
 
         private readonly Queue<SceneModel> _scenesToEnter = new Queue<SceneModel>();
-        private Coroutine _entering;
+        private bool _entering;
 
         private void Start()
         {
@@ -40,25 +40,32 @@ namespace zaltanix.kernel
         public void EnterScene(SceneModel scene)
         {
             _scenesToEnter.Enqueue(scene);
-            if (_entering == null)
+            if (!_entering)
             {
-                _entering = StartCoroutine(EnterScenes());
+                // Set before the coroutine starts: a scene already loaded is entered at once, inside StartCoroutine.
+                _entering = true;
+                StartCoroutine(EnterScenes());
             }
         }
 
-        /// <summary>Unloads every scene and enters the initial one again.</summary>
+        /// <summary>Leaves every scene (running their exit tasks), unloads them and enters the initial one again.</summary>
         public void Restart()
         {
+            foreach (SceneController scene in FindObjectsOfType<SceneController>())
+            {
+                scene.Exit();
+            }
             StopAllCoroutines();
             _scenesToEnter.Clear();
-            _entering = StartCoroutine(ReloadInitialScene());
+            _entering = true;
+            StartCoroutine(ReloadInitialScene());
         }
 
         private IEnumerator ReloadInitialScene()
         {
             SceneModel initialScene = settings.GetSceneById(settings.initialSceneId);
             yield return SceneManager.LoadSceneAsync(initialScene.sceneName, LoadSceneMode.Single);
-            _entering = null;
+            _entering = false;
             EnterScene(initialScene);
         }
 
@@ -87,7 +94,7 @@ namespace zaltanix.kernel
                     scene.sceneController.enterTasks.Run();
                 }
             }
-            _entering = null;
+            _entering = false;
 
             // The scenes are in: the loading screens of the others go.
             foreach (Zaltanix.Kernel.LoadingScreen screen in FindObjectsOfType<Zaltanix.Kernel.LoadingScreen>())

@@ -5,8 +5,8 @@ using Zenject;
 namespace zaltanix.corebase.user
 {
     /// <summary>
-    /// The local user's nick and resources. Local subscriptions are told each new amount of a
-    /// resource, not the amount it had when they subscribed.
+    /// The local user's nick and resources. Local subscriptions are told the amount a resource
+    /// has when they subscribe, and each new amount after that (as UniRx's are).
     /// </summary>
     public class UserController
     {
@@ -39,15 +39,7 @@ namespace zaltanix.corebase.user
 
         public IDisposable SubscribeLocal(string id, Action<int> callback)
         {
-            bool subscribing = true;
-            IDisposable subscription = _model.GetResource(id).Subscribe(amount =>
-            {
-                if (!subscribing)
-                {
-                    callback(amount);
-                }
-            });
-            subscribing = false;
+            IDisposable subscription = _model.GetResource(id).Subscribe(callback);
             _subscriptions.Add(subscription);
             return subscription;
         }
