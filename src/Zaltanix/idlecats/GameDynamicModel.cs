@@ -12,17 +12,17 @@ namespace zaltanix.idlecats
 {
     /// <summary>
     /// The idle game's player data: the template's sections and the premium researches' levels,
-    /// with the warehouses built from them (the statistics, the quests and the quest groups, by the
-    /// player's ids). Init builds them; RefreshWarehouses brings them up to the data again, keeping
-    /// the objects whose data has not been replaced.
+    /// with the warehouses built from them (the statistics, and the quests and the quest groups by
+    /// the player's ids where the project has their warehouses). Init builds them; RefreshWarehouses
+    /// brings them up to the data again, keeping the objects whose data has not been replaced.
     /// </summary>
     public class GameDynamicModel : Zaltanix.Game.GameDynamicModel
     {
         private readonly Dictionary<string, ResearchDynamicModel> _premiumResearches = new Dictionary<string, ResearchDynamicModel>();
 
         [Inject] private IGameStaticModel _gameStaticModel;
-        [Inject] private IWarehouse<Quest> _questsWarehouse;
-        [Inject] private IWarehouse<QuestGroup> _questsGroupsWarehouse;
+        [Inject(Optional = true)] private IWarehouse<Quest> _questsWarehouse;
+        [Inject(Optional = true)] private IWarehouse<QuestGroup> _questsGroupsWarehouse;
 
         /// <summary>The premium researches' levels, by template id; an entry the server sends is merged into the one held.</summary>
         [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
@@ -50,8 +50,8 @@ namespace zaltanix.idlecats
         public void Init()
         {
             statisticsWarehouse.Clear();
-            _questsWarehouse.Clear();
-            _questsGroupsWarehouse.Clear();
+            _questsWarehouse?.Clear();
+            _questsGroupsWarehouse?.Clear();
             RefreshWarehouses();
         }
 
@@ -63,6 +63,10 @@ namespace zaltanix.idlecats
                 {
                     statisticsWarehouse.Register(id, new Statistic(statistics[id]));
                 }
+            }
+            if (_questsWarehouse == null || _questsGroupsWarehouse == null)
+            {
+                return;
             }
             foreach (string id in Quests)
             {
