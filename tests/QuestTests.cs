@@ -36,20 +36,10 @@ namespace Game.Tests
             _container.Bind<QuestsSystem>().AsSingle();
         }
 
-        private static CallBase Run(CallBase call, out bool succeeded)
-        {
-            CallBase answered = null;
-            bool ok = false;
-            call.Call(reply => { ok = true; answered = reply; }, reply => answered = reply);
-            RunUntil(() => answered != null);
-            succeeded = ok;
-            return answered;
-        }
-
         /// <summary>Registers, then fills the quest warehouses from the player's data, as the game's warehouse task does.</summary>
         private void RegisterWithQuests()
         {
-            Run(_container.Resolve<CallUserRegister>(), out bool registered);
+            Send(_container.Resolve<CallUserRegister>(), out bool registered);
             Assert.True(registered);
             IGameStaticModel statics = _container.Resolve<IGameStaticModel>();
             IGameDynamicModel player = _container.Resolve<IGameDynamicModel>("localplayer");
@@ -174,7 +164,7 @@ namespace Game.Tests
             CallQuestsClaim call = _container.Resolve<CallQuestsClaim>();
             call.questGroup = "TEST_DAILY-001";
             call.quest = second;
-            Run(call, out bool secondClaimed);
+            Send(call, out bool secondClaimed);
 
             Assert.False(secondClaimed);
             Assert.Equal(ErrorCodes.QuestNotCompleted, call.errorCode);

@@ -28,10 +28,8 @@ namespace Game.Tests
 
         protected bool Answer(CallBase call)
         {
-            bool? succeeded = null;
-            call.Call(reply => succeeded = true, reply => succeeded = false);
-            RunUntil(() => succeeded != null);
-            return succeeded.Value;
+            Send(call, out bool succeeded);
+            return succeeded;
         }
 
         protected int Amount(string resource) => container.Resolve<UserController>().GetResourceAmount(resource);
