@@ -41,6 +41,7 @@ namespace zaltanix.corebase.character { }
 namespace zaltanix.corebase.inventory { }
 namespace zaltanix.corebase.sounds { }
 namespace zaltanix.coreserver.calls.buildingservice.booster { }
+namespace zaltanix.coreserver.calls.request { }
 namespace zaltanix.coreserver.entities { }
 namespace zaltanix.coreserver.errors { }
 namespace zaltanix.infinitepower { }

@@ -17,7 +17,7 @@ namespace zaltanix.game
 	public class TaskAuthenticate : Task
 	{
 		[Inject] IAuthenticationSystem _authenticateSystem;
-		[Inject] UserModel _userModel;
+		[Inject(Id = "localplayer")] UserModel _userModel;
         [Inject] coreserver.calls.CallFactory _callFactory;
         [Inject] IMessageBusGlobalSubscriber _messageBus;
 		[Inject] protected CoreServerSettings serverSettings;

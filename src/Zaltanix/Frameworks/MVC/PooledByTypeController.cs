@@ -30,11 +30,17 @@ namespace Zaltanix.Frameworks.MVC
         /// <summary>A view of the key's pool showing the model; an unknown key throws.</summary>
         public IUpdatableView Show(string key, IModel model)
         {
+            return FindPool(key).Show(model);
+        }
+
+        /// <summary>The pool set for a key; an unknown key throws.</summary>
+        public GenericPooledController FindPool(string key)
+        {
             if (!_byKey.TryGetValue(key, out GenericPooledController controller))
             {
                 throw new KeyNotFoundException("PooledByTypeController " + name + " has no pool for " + key);
             }
-            return controller.Show(model);
+            return controller;
         }
 
         public void FreeView(string key, IUpdatableView view)
