@@ -58,6 +58,10 @@ namespace Player
                 case "key":
                     Engine.PressKey(rest);
                     break;
+                case "video":
+                    IronSource.EndVideo(rest == "watched");
+                    Engine.Step();
+                    break;
                 case "show":
                     Show(output);
                     break;

@@ -48,7 +48,9 @@ namespace Player
 
         static object Placeholder(Type type, string name, MonoBehaviour owner, int depth)
         {
-            if (type == null || !typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsAbstract || depth > 3) return null;
+            if (type != null && type.IsAbstract)
+                type = type.Assembly.GetTypes().Where(t => type.IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name).FirstOrDefault();
+            if (type == null || !typeof(UnityEngine.Object).IsAssignableFrom(type) || depth > 3) return null;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 bool transform = typeof(Transform).IsAssignableFrom(type);

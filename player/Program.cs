@@ -20,10 +20,11 @@ namespace Player
                 return 2;
             }
             string scene = args[0];
+            Scenes.ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
             if (Scenes.IsTestScene(scene)) return RunTests(scene);
 
             Scenes.Start(scene);
-            Engine.Run(1f);
+            Engine.Step();
             TextReader input = args.Length > 1 ? new StreamReader(args[1]) : Console.In;
             Commands.Run(input, Console.Out);
             return 0;

@@ -25,6 +25,7 @@ namespace Player
         static readonly Dictionary<string, Action> Programs = new Dictionary<string, Action>
         {
             ["Idle"] = Idle,
+            ["GameTemplate"] = GameTemplate,
             ["QuestsMenu"] = QuestsMenuProgram,
             ["TestPooledController"] = TestPooledControllerProgram,
             ["TestAssertions"] = TestAssertionsProgram,

@@ -17,7 +17,7 @@ namespace Game.Tests
     /// <summary>In-app purchases over the billing stand-in, and in-game purchases paid in resources.</summary>
     public class PurchaseTests : SceneTest, IDisposable
     {
-        private const string TestInAppSku = "com.zaltanix.gametemplate.test_inapp";
+        private const string TestInAppSku = "com.example.template.test_inapp";
         private const int NotPaid = 105;
 
         public PurchaseTests() : base("TestWebEngine")

@@ -55,7 +55,12 @@ namespace UnityEngine
 
         public static void LogError(object message, Object context) => LogError(message);
 
-        public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
+        /// <summary>Prints the exception with the place it was thrown.</summary>
+        public static void LogException(Exception exception)
+        {
+            string where = exception.StackTrace?.Split('\n')[0].Trim();
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (where != null ? " (" + where + ")" : ""), exception.StackTrace);
+        }
     }
 
     public static class Application

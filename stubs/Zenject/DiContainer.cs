@@ -232,7 +232,7 @@ namespace Zenject
         /// <summary>Injects an object later, when the container is set up, or sooner if it is resolved first.</summary>
         public void QueueForInject(object target)
         {
-            if (!_injected.Contains(target) && !_pending.Contains(target)) _pending.Add(target);
+            if (target != null && !_injected.Contains(target) && !_pending.Contains(target)) _pending.Add(target);
         }
 
         void InjectPending(object target)

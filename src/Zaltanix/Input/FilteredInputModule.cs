@@ -17,8 +17,8 @@ namespace zaltanix.input
 
         public delegate void OnTouchUnhandled();
 
-        public string clickableObject;
-        public string[] clickableWithoutCallbackObjects;
+        public string clickableObject { get; set; }
+        public string[] clickableWithoutCallbackObjects { get; set; }
         public OnTouchHandled onTouchHandled;
         public OnTouchUnhandled onTouchUnhandled;
 

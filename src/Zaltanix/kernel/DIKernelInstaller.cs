@@ -15,7 +15,7 @@ namespace zaltanix.kernel
         public override void InstallBindings()
         {
             Container.Bind<Kernel>().FromInstance(kernel).AsSingle();
-            Container.Bind<RestartManager>().AsSingle();
+            Container.Bind<RestartManager>().AsSingle().NonLazy();
             // One bus for IMessageBus, IMessageBusGlobalSubscriber and MessageBus alike.
             Container.BindAllInterfacesAndSelf<MessageBus>().To<MessageBus>().AsSingle();
             Container.BindAllInterfacesAndSelf<JsonSystem>().To<JsonSystem>().AsSingle();

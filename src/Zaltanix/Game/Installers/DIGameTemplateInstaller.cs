@@ -5,6 +5,7 @@ using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Assertion.Systems;
 using Zaltanix.Frameworks.Statistics;
 using Zaltanix.Game.Warehouses;
+using Zaltanix.Frameworks.MVC;
 using Zenject;
 using zaltanix.buildings;
 using zaltanix.core.model.character;
@@ -23,10 +24,17 @@ namespace Zaltanix.Game.Installers
     /// </summary>
     public class DIGameTemplateInstaller : MonoInstaller
     {
+        public PooledByTypeController pooledByTypeController;
+
         public override void InstallBindings()
         {
-            Container.BindAllInterfacesAndSelf<GameStaticModel>().To<GameStaticModel>().AsSingle();
-            Container.BindAllInterfacesAndSelf<GameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().AsSingle();
+            // The project's models are the idle game's classes, which extend the template's: the
+            // template's data fills them, and the screens they share with the idle game find them.
+            Container.BindAllInterfacesAndSelf<zaltanix.idlecats.GameStaticModel>().To<zaltanix.idlecats.GameStaticModel>().AsSingle();
+            Container.Bind<GameStaticModel>().To<zaltanix.idlecats.GameStaticModel>().FromResolve();
+            Container.BindAllInterfacesAndSelf<zaltanix.idlecats.GameDynamicModel>().WithId("localplayer").To<zaltanix.idlecats.GameDynamicModel>().AsSingle();
+            Container.Bind<zaltanix.idlecats.MusicSystem>().AsSingle();
+            Container.Bind<PooledByTypeController>().FromInstance(pooledByTypeController).AsSingle();
 
             Container.Bind<BuildingSystem>().AsSingle();
             Container.Bind<ItemSystem>().AsSingle();

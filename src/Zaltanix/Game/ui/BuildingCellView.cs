@@ -37,6 +37,11 @@ namespace Zaltanix.Game.UI
                 + (_building.IsBuilding ? " building" : "") + (_building.IsBoosted ? " boosted" : "");
         }
 
+        private void Update()
+        {
+            RefreshCellView();
+        }
+
         public void OnPointerClick(PointerEventData eventData)
         {
             _callback?.Invoke(_building);
