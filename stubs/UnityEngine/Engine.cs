@@ -79,6 +79,7 @@ namespace UnityEngine.StandIn
             _prefabs.roots.Clear();
             _builders.Clear();
             _behaviours.Clear();
+            _version++;
             _routines.Clear();
             _invokes.Clear();
             _destroys.Clear();
@@ -314,6 +315,7 @@ namespace UnityEngine.StandIn
             if (c is MonoBehaviour b)
             {
                 _behaviours.Add(b);
+                _version++;
                 if (_suspended == 0) Awaken(b);
             }
             return c;
@@ -414,6 +416,7 @@ namespace UnityEngine.StandIn
                 if (b.awoken) Send(b, "OnDestroy");
                 StopAllCoroutines(b);
                 _behaviours.Remove(b);
+                _version++;
             }
             c.isDestroyed = true;
         }
@@ -466,7 +469,23 @@ namespace UnityEngine.StandIn
             return order;
         }
 
-        static List<MonoBehaviour> Ordered() => _behaviours.OrderBy(Order).ToList();
+        static MonoBehaviour[] _ordered = new MonoBehaviour[0];
+        static int _orderedCount = -1, _orderedVersion = -1, _version;
+
+        /// <summary>The behaviours in execution order, as they were when asked (kept until one is added or removed).</summary>
+        internal static MonoBehaviour[] Ordered()
+        {
+            if (_orderedVersion != _version || _orderedCount != _behaviours.Count)
+            {
+                _ordered = _behaviours.OrderBy(Order).ToArray();
+                _orderedVersion = _version;
+                _orderedCount = _behaviours.Count;
+            }
+            return _ordered;
+        }
+
+        /// <summary>Whether a behaviour has a message method.</summary>
+        internal static bool Has(MonoBehaviour b, string name) => Message(b.GetType(), name) != null;
 
         static MethodInfo Message(Type type, string name)
         {

@@ -116,9 +116,8 @@ namespace UnityEngine.StandIn
             _depth = 0;
             try
             {
-                foreach (MonoBehaviour b in Engine.AllGameObjects().Where(go => go.activeInHierarchy)
-                    .SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList())
-                    if (b.started && !b.isDestroyed && b.isActiveAndEnabled) Engine.Send(b, "OnGUI");
+                foreach (MonoBehaviour b in Engine.Ordered())
+                    if (b.started && !b.isDestroyed && Engine.Has(b, "OnGUI") && b.isActiveAndEnabled) Engine.Send(b, "OnGUI");
             }
             finally
             {
