@@ -26,6 +26,17 @@ namespace HedgehogTeam.EasyTouch
 
         public static event SimpleTapHandler On_SimpleTap;
 
+        /// <summary>A new start of the program drops the handlers of the one before, as a new player's statics do.</summary>
+        static EasyTouch()
+        {
+            Engine.Resetting += () =>
+            {
+                On_TouchDown = null;
+                On_TouchUp = null;
+                On_SimpleTap = null;
+            };
+        }
+
         /// <summary>A short touch of one finger on a GameObject (not EasyTouch's own method): On_TouchDown,
         /// On_TouchUp and On_SimpleTap, with UnityEngine.StandIn.Pointer on the target, so that the game's
         /// ray from the touch position hits it.</summary>

@@ -117,10 +117,16 @@ namespace UnityEngine
     {
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
-        /// <summary>A phone held upright: 1080 by 1920 pixels.</summary>
-        public static int width => 1080;
+        /// <summary>A phone held upright, 1080 by 1920 pixels, unless the program sets another size (the engine's reset brings this one back).</summary>
+        public static int width { get; private set; } = 1080;
 
-        public static int height => 1920;
+        public static int height { get; private set; } = 1920;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
     }
 
     public static class SystemInfo

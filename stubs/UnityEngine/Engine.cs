@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop (not a Unity class): it keeps the loaded scenes and
 // their objects, and runs each frame as Unity does: Awake/OnEnable on activation, then Start,
-// Update, Invoke, coroutines, tweens, LateUpdate and the end-of-frame destroys, on a game clock that
+// FixedUpdate (one physics step a frame), Update, Invoke, coroutines, tweens, LateUpdate, the
+// cameras' rendering and the end-of-frame destroys, on a game clock that
 // advances a fixed step a frame without sleeping.
 using System;
 using System.Collections;
@@ -91,6 +92,7 @@ namespace UnityEngine.StandIn
             _startUnixTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
             Application.targetFrameRate = -1;
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
+            Screen.SetResolution(1080, 1920, true);
         }
 
         /// <summary>Application.Quit: the active behaviours hear OnApplicationQuit, once, and the run ends.</summary>
@@ -141,6 +143,8 @@ namespace UnityEngine.StandIn
                     Send(b, "Start");
                 }
             foreach (MonoBehaviour b in Ordered())
+                if (b.started && !b.isDestroyed && b.isActiveAndEnabled) Send(b, "FixedUpdate");
+            foreach (MonoBehaviour b in Ordered())
                 if (b.started && !b.isDestroyed && b.isActiveAndEnabled) Send(b, "Update");
 
             foreach (var call in _invokes.Where(i => i.due <= Time.time).ToList())
@@ -153,6 +157,7 @@ namespace UnityEngine.StandIn
             FrameTick?.Invoke();
             foreach (MonoBehaviour b in Ordered())
                 if (b.started && !b.isDestroyed && b.isActiveAndEnabled) Send(b, "LateUpdate");
+            Camera.RenderAll();
             ResumeRoutines(true);
 
             foreach (var d in _destroys.Where(d => d.due <= Time.time).ToList())

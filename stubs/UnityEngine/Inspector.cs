@@ -24,6 +24,9 @@ namespace UnityEngine.StandIn
                 case TextMesh m: return "text \"" + m.text + "\"";
                 case SpriteRenderer r: return "sprite " + (r.sprite != null ? r.sprite.name : "none");
                 case Animator a: return "animator " + a.Describe();
+                case Camera c: return c.drawn != null ? "camera image " + c.drawn : null;
+                case Rigidbody r: return "rotation " + string.Join(",", new[] { r.rotation.eulerAngles.x, r.rotation.eulerAngles.y, r.rotation.eulerAngles.z }.Select(Number));
+                case CanvasScaler s: return "match width or height " + Number(s.matchWidthOrHeight);
                 case ParticleSystem p: return p.isPlaying ? "particles playing" : "particles stopped";
                 case AudioSource a: return "audio " + (a.isPlaying ? "playing " + a.clip.name + (a.loop ? " (loop)" : "") + ", " : "") + "volume " + Number(a.volume);
                 default: return null;

@@ -2,6 +2,7 @@
 // and ParticleSystem: nothing is drawn; they keep what the game sets.
 using System;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -9,6 +10,25 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         const float FieldOfView = 60f;
+
+        /// <summary>The camera rendering now, while its image effects run.</summary>
+        public static Camera current { get; private set; }
+
+        /// <summary>What the camera's image effects last put on the screen (not Unity's).</summary>
+        internal string drawn;
+
+        /// <summary>A frame's rendering: each enabled camera's image goes through the OnRenderImage of its behaviours to the screen (a null target).</summary>
+        internal static void RenderAll()
+        {
+            foreach (Camera camera in FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled))
+            {
+                current = camera;
+                RenderTexture image = new RenderTexture { name = camera.name };
+                foreach (MonoBehaviour b in camera.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled))
+                    b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, new object[] { image, null });
+            }
+            current = null;
+        }
 
         /// <summary>The first enabled camera tagged MainCamera, as in Unity.</summary>
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
@@ -46,8 +66,11 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>Draws nothing: the stand-in has no pixels.</summary>
-        public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+        /// <summary>Draws nothing (the stand-in has no pixels); onto the screen, the rendering camera keeps what went through which material.</summary>
+        public static void Blit(Texture source, RenderTexture dest, Material mat)
+        {
+            if (dest == null && Camera.current != null) Camera.current.drawn = source?.name + " through " + (mat != null ? mat.name : "no material");
+        }
     }
 
     public class Renderer : Component { }

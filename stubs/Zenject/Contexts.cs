@@ -1,6 +1,6 @@
 // Stand-in for Zenject's contexts and installers: ProjectContext (one for the program, built by
 // the function the program sets, as Zenject loads its prefab), SceneContext (one a scene, a child
-// container), MonoInstaller and ZenjectBinding.
+// container of the project's, or of another scene's by contract names), MonoInstaller and ZenjectBinding.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,11 +80,20 @@ namespace Zenject
     {
         DiContainer _container;
 
+        /// <summary>The names by which the contexts of scenes loaded later find this one as their parent.</summary>
+        public List<string> ContractNames = new List<string>();
+
+        /// <summary>When set, the container is the child of the loaded scene context that has one of these contract names, not of the project's.</summary>
+        public List<string> ParentContractNames = new List<string>();
+
         public override DiContainer Container => _container;
 
         void Awake()
         {
-            _container = new DiContainer(ProjectContext.Instance.Container);
+            DiContainer parent = ParentContractNames.Count == 0 ? ProjectContext.Instance.Container
+                : FindObjectsOfType<SceneContext>().FirstOrDefault(c => c.ContractNames.Intersect(ParentContractNames).Any())?.Container
+                ?? throw new ZenjectException("No loaded SceneContext has the contract names " + string.Join(", ", ParentContractNames));
+            _container = new DiContainer(parent);
             Install(gameObject.scene.GetRootGameObjects());
         }
 

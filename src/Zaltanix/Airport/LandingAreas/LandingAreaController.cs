@@ -32,6 +32,8 @@ namespace Zaltanix.Airport.LandingAreas
 
         public PassengersView PassengersWaitingTransport { get; private set; }
 
+        public PlaneController Plane { get; private set; }
+
 		public void Refresh(LandingAreasSystem.LevelSetup setup)
         {
 			if(!ShouldRefresh(setup.Level))
@@ -47,6 +49,7 @@ namespace Zaltanix.Airport.LandingAreas
 
 			Debug.Log($"#Landing Areas# Showing a landing area of level {setup.Level} using view {name}");
 			LandingAreaView = CreateLandingArea(setup, _landingAreaParent);
+			Plane = CreatePlane(setup, _planeParent);
 
 			Level = setup.Level;
 
@@ -190,6 +193,7 @@ namespace Zaltanix.Airport.LandingAreas
 			if (LandingAreaView != null) Destroy(LandingAreaView.gameObject);
 			if (PassengersWaitingPlane != null) Destroy(PassengersWaitingPlane.gameObject);
 			if (PassengersWaitingTransport != null) Destroy(PassengersWaitingTransport.gameObject);
+			if (Plane != null) Destroy(Plane.gameObject);
 		}
 	}
 }

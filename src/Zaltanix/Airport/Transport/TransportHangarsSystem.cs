@@ -47,11 +47,10 @@ namespace Zaltanix.Airport.Transport {
         
 
         /// <summary>
-        /// The second dimension of vehicle_prices holds one price per level, so a length of 5 gives
-        /// a max level of 4.
+        /// vehicle_prices holds one price list per level, so a length of 5 gives a max level of 4.
         /// </summary>
         public static int CalculateTransportHangarMaxLevel(FarmModel model) {
-            return model.staticModel.vehicle_prices.GetLength(1) - 1;
+            return model.staticModel.vehicle_prices.Length - 1;
         }
 
         
