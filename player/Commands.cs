@@ -12,7 +12,8 @@ namespace Player
 {
     /// <summary>
     /// The typed input, one command a line, the way a player's touches reach the game: wait S,
-    /// call Type[i].Method [args], tap PATH, hold PATH S, key K, show, quit.
+    /// call Type[i].Method [args], tap PATH, hold PATH S, key K, video watched|skipped (how the ad's
+    /// video on screen ends), pause S (S seconds in the background), show, quit.
     /// </summary>
     public static class Commands
     {
@@ -58,6 +59,14 @@ namespace Player
                 case "key":
                     Engine.PressKey(rest);
                     break;
+                case "video":
+                    if (rest != "watched" && rest != "skipped") throw new ArgumentException("video watched|skipped");
+                    IronSource.EndVideo(rest == "watched");
+                    Engine.Step();
+                    break;
+                case "pause":
+                    Engine.Pause(float.Parse(rest, CultureInfo.InvariantCulture));
+                    break;
                 case "show":
                     Show(output);
                     break;
@@ -65,7 +74,7 @@ namespace Player
                     Application.Quit();
                     break;
                 default:
-                    throw new ArgumentException("unknown command '" + words[0] + "' (wait, call, tap, hold, key, show, quit)");
+                    throw new ArgumentException("unknown command '" + words[0] + "' (wait, call, tap, hold, key, video, pause, show, quit)");
             }
         }
 

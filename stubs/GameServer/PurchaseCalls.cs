@@ -44,7 +44,7 @@ namespace GameServer
             }
             for (int i = 1; inApp["resource" + i] != null; i++)
             {
-                Give(inApp.Value<string>("resource" + i), inApp.Value<int>("amount" + i));
+                GiveAny(inApp.Value<string>("resource" + i), inApp.Value<int>("amount" + i));
             }
             _user.grantedTids.Add(purchase.orderId);
             _reply["tid"] = purchase.orderId;
@@ -60,14 +60,14 @@ namespace GameServer
                 return;
             }
             if (!Pay(inGame.Value<string>("cost_resource"), inGame.Value<int>("cost_amount"))) return;
-            Give(inGame.Value<string>("resource"), inGame.Value<int>("amount"));
+            GiveAny(inGame.Value<string>("resource"), inGame.Value<int>("amount"));
             UserChanged("resources");
         }
 
         /// <summary>Buys one of the user's sales: its in-app or its in-game purchase. The sale stays offered until it ends.</summary>
         void PurchaseSale()
         {
-            JObject sale = _user.data["sales"]?[Text("sale") ?? ""] as JObject;
+            JObject sale = (_user.data["sales"]?[Text("sale") ?? ""] ?? _server.data.Section("saleInfos")?[Text("sale") ?? ""]) as JObject;
             if (sale == null)
             {
                 Fail(Errors.InvalidParameters);

@@ -89,18 +89,13 @@ namespace GameServer
             DataChanged("questsGroups", groupId);
         }
 
-        /// <summary>One prize of a gacha spin, picked at random, given to the player when it is a resource.</summary>
+        /// <summary>One prize of a gacha spin, picked at random, given to the player.</summary>
         JObject Spin(JObject spin)
         {
             string[] prizes = spin["prizes"].Values<string>().ToArray();
             int[] amounts = spin["amounts"].Values<int>().ToArray();
             int pick = Spins.Next(prizes.Length);
-            bool resource = _server.data.Section("resources")?[prizes[pick]] != null;
-            if (resource)
-            {
-                Give(prizes[pick], amounts[pick]);
-            }
-            return new JObject { ["Type"] = resource ? "RESOURCES" : "ITEMS", ["json"] = prizes[pick], ["value"] = amounts[pick] };
+            return new JObject { ["Type"] = GiveAny(prizes[pick], amounts[pick]), ["json"] = prizes[pick], ["value"] = amounts[pick] };
         }
 
         /// <summary>Adds to the group the quest that follows the template in the group's order, if any; its id, else null.</summary>

@@ -11,6 +11,7 @@ namespace GameServer
         {
             _user.session = Guid.NewGuid().ToString("N");
             _reply["session"] = _user.session;
+            CountDailyLogin();
             _userChanges = _user.Json();
             _dynamicData = (JObject)_user.data.DeepClone();
         }

@@ -109,6 +109,39 @@ namespace UnityEngine.StandIn
             while (Time.unscaledTime < end && !QuitRequested) Step();
         }
 
+        /// <summary>
+        /// The app in the background for some seconds (not Unity's): the active behaviours hear
+        /// OnApplicationPause(true) and a frame runs; then the clock moves on with no frame, as a
+        /// suspended app runs none; then they hear OnApplicationPause(false) and a frame runs.
+        /// </summary>
+        public static void Pause(float seconds)
+        {
+            SendPause(true);
+            Step();
+            Time.Advance(seconds);
+            SendPause(false);
+            Step();
+        }
+
+        static void SendPause(bool paused)
+        {
+            foreach (MonoBehaviour b in Ordered().ToList())
+            {
+                if (b.isDestroyed || !b.isActiveAndEnabled) continue;
+                MethodInfo method = null;
+                for (Type t = b.GetType(); t != null && method == null; t = t.BaseType)
+                    method = t.GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(bool) }, null);
+                try
+                {
+                    if (method?.Invoke(b, new object[] { paused }) is IEnumerator routine) StartCoroutine(b, routine);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
+            }
+        }
+
         /// <summary>Runs one frame in which the key reads as pressed down.</summary>
         public static void PressKey(string name)
         {

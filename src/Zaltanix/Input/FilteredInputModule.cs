@@ -17,7 +17,8 @@ namespace zaltanix.input
 
         public delegate void OnTouchUnhandled();
 
-        public string clickableObject;
+        /// <summary>Set only by the code (null: no filter), so not serialized: a scene's empty string would filter every touch.</summary>
+        [System.NonSerialized] public string clickableObject;
         public string[] clickableWithoutCallbackObjects;
         public OnTouchHandled onTouchHandled;
         public OnTouchUnhandled onTouchUnhandled;

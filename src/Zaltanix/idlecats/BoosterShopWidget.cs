@@ -105,7 +105,7 @@ namespace zaltanix.idlecats {
 
             // Both buttons carry the same price text so swapping between them does not change what
             // the player reads.
-            purchaseButton.label.text = _inGameStaticModel.amount.ToDotSeparated();
+            purchaseButton.label.text = _inGameStaticModel.cost_amount.ToDotSeparated();
             disabledPurchaseButton.label.text = purchaseButton.label.text;
 
             RefreshButton();
@@ -116,7 +116,7 @@ namespace zaltanix.idlecats {
         /// </summary>
         public void RefreshButton() {
             int agateAmount = _userController.GetResourceAmount("gems");
-            if (agateAmount >= _inGameStaticModel.amount) {
+            if (agateAmount >= _inGameStaticModel.cost_amount) {
                 purchaseButton.gameObject.SetActive(true);
                 disabledPurchaseButton.gameObject.SetActive(false);
             }
@@ -143,7 +143,7 @@ namespace zaltanix.idlecats {
         /// </summary>
         public void OnButtonClick() {
             int agateAmount = _userController.GetResourceAmount("gems");
-            if (agateAmount < _inGameStaticModel.amount) {
+            if (agateAmount < _inGameStaticModel.cost_amount) {
                 return;
             }
 

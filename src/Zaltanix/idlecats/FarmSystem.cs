@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Zaltanix.Airport.Achievements;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.controllers;
+using zaltanix.ui;
+using Zaltanix.Core.Game.Base.Model.Quests;
 using Zenject;
 
 namespace zaltanix.idlecats
@@ -45,6 +47,7 @@ namespace zaltanix.idlecats
         [Inject] private ServerTimeController _serverTimeController;
         [Inject] private UserController _userController;
         [Inject(Id = "localplayer")] private UserModel _userModel;
+        [Inject] private MenuProvider _menuProvider;
 
         public ModelManager<FarmModel> modelManager { get; } = new ModelManager<FarmModel>();
 
@@ -125,6 +128,34 @@ namespace zaltanix.idlecats
             model.moneyEarnings = earnings;
             model.AddMoney(earnings * deltaTime);
             _gameController.RefreshQuestProgress();
+            CheckChallenge();
+        }
+
+        /// <summary>
+        /// The challenge being played is completed once each farm it names (in pairs of fruit level
+        /// and plants, a pair a farm) is at that level with that many plants: it waits among the
+        /// completed ones of its group to be claimed, the next challenge is set, and the main menu
+        /// tells it.
+        /// </summary>
+        private void CheckChallenge()
+        {
+            Quest challenge = model.currentChallenge;
+            if (challenge == null || model.currentLocalChallenge == null)
+            {
+                return;
+            }
+            double[] goals = challenge.Template.local_goal_values;
+            for (int j = 0; j + 1 < goals.Length; j += 2)
+            {
+                FarmModel farm = GetModel(j / 2);
+                if (farm == null || farm.dynamicModel.level != (int)goals[j] || farm.plants < goals[j + 1])
+                {
+                    return;
+                }
+            }
+            model.currentLocalChallenges[challenge.Template.group_id] = model.currentLocalChallenge;
+            _gameController.SetNewChallenge();
+            _menuProvider.GetMenuNow<MainMenu>("MainMenu").RefreshQuestButton();
         }
 
         /// <summary>

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using zaltanix.idlecats;
+using zaltanix.ui;
+using MainMenu = zaltanix.idlecats.MainMenu;
+
+namespace Player
+{
+    /// <summary>
+    /// The idle game's shop, boosters, sales, videos, birds, welcome back, daily reward, quests and
+    /// challenges as their prefabs hold them: the onClick calls set in the inspector on their
+    /// buttons and on the main menu's buttons that open them, the buttons no field names (a
+    /// popup's close, accept or claim button), and the challenge list's cell prefabs.
+    /// </summary>
+    public static partial class Scenes
+    {
+        static void WireShopScreens(List<BasicMenu> menus)
+        {
+            MainMenu main = menus.OfType<MainMenu>().First();
+            OnClick(main.shopButton, main, "OnShopButtonClick");
+            OnClick(main.questButton, main, "OnQuestButtonClick");
+            OnClick(main.boosterInventoryButton, main, "OnBoosterInventoryButtonClick");
+            PersistentCall.Add(main.videoButtonAnimator.gameObject.AddComponent<Button>().onClick, main, "OnVideoButtonClick");
+            foreach (SaleButtonWidget sale in main.saleButtonWidgets)
+                OnClick(sale, sale, "OnButtonClick");
+
+            ShopPopup shop = menus.OfType<ShopPopup>().First();
+            foreach (ShopWidget pack in shop.shopWidgets)
+                OnClick(pack, pack, "OnButtonClick");
+            foreach (BoosterShopWidget booster in shop.boosterShopWidgets)
+                OnClick(booster.purchaseButton, booster, "OnButtonClick");
+            foreach (ShopTabButton tab in shop.tabButtons)
+                OwnButton(tab);
+            foreach (BoosterItemWidget item in menus.OfType<BoosterInventoryPopup>().First().boosterItemWidgets)
+                OnClick(item.useButton, item, "OnButtonClick");
+
+            SalePopup salePopup = menus.OfType<SalePopup>().First();
+            OnClick(salePopup.buyButton, salePopup, "OnBuyButtonClick");
+            MultiplyEarningsPopup video = menus.OfType<MultiplyEarningsPopup>().First();
+            OnClick(video.watchMoreButton, video, "OnWatchMoreButtonClick");
+            OnClick(video.claimButton, video, "OnClaimButtonClick");
+            BirdVideoPopup bird = menus.OfType<BirdVideoPopup>().First();
+            NewButton(bird, "acceptButton", "OnAcceptButtonClick");
+            NewButton(bird, "cancelButton", "OnCancelButtonClick");
+            WelcomeBackPopup welcome = menus.OfType<WelcomeBackPopup>().First();
+            OnClick(welcome.multiplyButton, welcome, "OnMultiplyButtonClick");
+            NewButton(welcome, "continueButton", "OnContinueButtonClick");
+            NewButton(menus.OfType<DailyRewardPopup>().First(), "claimButton", "OnClaimQuestClick");
+            QuestPopup quest = menus.OfType<QuestPopup>().First();
+            OnClick(quest.claimButton, quest, "OnClaimButtonClick");
+
+            ChallengesScroller scroller = menus.OfType<ChallengesPopup>().First().challengesScroller;
+            scroller.challengeWidgetPrefab = CellPrefab(scroller.challengeWidgetPrefab, ("challengeFruitWidgets", FarmNames.Length));
+            OnClick(scroller.challengeWidgetPrefab.claimButton, scroller.challengeWidgetPrefab, "OnClaimButtonClick");
+            scroller.completedChallengeWidgetPrefab = CellPrefab(scroller.completedChallengeWidgetPrefab);
+
+            foreach (BasicMenu popup in menus.Where(m => m is ShopPopup || m is BoosterInventoryPopup || m is SalePopup
+                || m is MultiplyEarningsPopup || m is QuestPopup || m is ChallengesPopup))
+                NewButton(popup, "closeButton", "OnCloseButtonClick");
+        }
+
+        /// <summary>A button's onClick, as set in the inspector, to a method of a component.</summary>
+        static void OnClick(BasicButton button, Object target, string method) => PersistentCall.Add(OwnButton(button).onClick, target, method);
+
+        /// <summary>A button's Button on its own object, as in its prefab, in place of the placeholder child (a touch goes to the nearest handler).</summary>
+        static Button OwnButton(BasicButton button)
+        {
+            if (button.button.gameObject != button.gameObject)
+            {
+                Engine.DestroyNow(button.button.gameObject);
+                button.button = button.gameObject.AddComponent<Button>();
+            }
+            return button.button;
+        }
+
+        /// <summary>A button under a menu that calls a method of the menu.</summary>
+        static void NewButton(BasicMenu menu, string name, string method)
+        {
+            GameObject go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(menu.transform, false);
+            PersistentCall.Add(go.AddComponent<Button>().onClick, menu, method);
+        }
+
+        /// <summary>A list's cell prefab of its own, in place of the placeholder that stood in the list's field.</summary>
+        static T CellPrefab<T>(T placeholder, params (string field, int size)[] arrays) where T : MonoBehaviour
+        {
+            Engine.DestroyNow(placeholder.gameObject);
+            GameObject root = new GameObject(typeof(T).Name, typeof(RectTransform));
+            T cell = root.AddComponent<T>();
+            foreach ((string field, int size) in arrays)
+            {
+                System.Reflection.FieldInfo info = FindField(typeof(T), field);
+                info.SetValue(cell, System.Array.CreateInstance(info.FieldType.GetElementType(), size));
+            }
+            Blank(root);
+            Engine.MakePrefab(root);
+            return cell;
+        }
+    }
+}
