@@ -29,9 +29,15 @@ namespace Player
 
             ShopPopup shop = menus.OfType<ShopPopup>().First();
             foreach (ShopWidget pack in shop.shopWidgets)
+            {
+                pack.transform.SetParent(shop.shopWidgetsLayoutObject.transform, false);
                 OnClick(pack, pack, "OnButtonClick");
+            }
             foreach (BoosterShopWidget booster in shop.boosterShopWidgets)
+            {
+                booster.transform.SetParent(shop.boosterShopWidgetsLayoutObject.transform, false);
                 OnClick(booster.purchaseButton, booster, "OnButtonClick");
+            }
             foreach (ShopTabButton tab in shop.tabButtons)
                 OwnButton(tab);
             foreach (BoosterItemWidget item in menus.OfType<BoosterInventoryPopup>().First().boosterItemWidgets)
