@@ -68,7 +68,7 @@ namespace UnityEngine.StandIn
             Load(name, mode, op);
         }
 
-        /// <summary>Drops every scene, object and registered scene, and restarts the clock.</summary>
+        /// <summary>Drops every scene, object and registered scene, and restarts the game's clock (not the world's).</summary>
         public static void Reset()
         {
             foreach (GameObject root in Roots().ToList()) DestroyNow(root);
@@ -87,8 +87,11 @@ namespace UnityEngine.StandIn
             activeScene = _dontDestroy = _loading = null;
             _suspended = 0;
             QuitRequested = false;
+            // The world's clock never goes back: a game started again in the same process starts at
+            // the later of the real time and where the last game's clock was.
+            double last = GameUnixTime;
             Time.Reset();
-            _startUnixTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
+            _startUnixTime = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0, last);
             Application.targetFrameRate = -1;
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }
