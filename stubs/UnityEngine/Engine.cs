@@ -69,7 +69,7 @@ namespace UnityEngine.StandIn
             Load(name, mode, op);
         }
 
-        /// <summary>Drops every scene, object and registered scene, and restarts the clock.</summary>
+        /// <summary>Drops every scene, object and registered scene, and restarts the game's clock (not the world's).</summary>
         public static void Reset()
         {
             foreach (GameObject root in Roots().ToList()) DestroyNow(root);
@@ -89,8 +89,11 @@ namespace UnityEngine.StandIn
             activeScene = _dontDestroy = _loading = null;
             _suspended = 0;
             QuitRequested = false;
+            // The world's clock never goes back: a game started again in the same process starts at
+            // the later of the real time and where the last game's clock was.
+            double last = GameUnixTime;
             Time.Reset();
-            _startUnixTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
+            _startUnixTime = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0, last);
             Application.targetFrameRate = -1;
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Screen.SetResolution(1080, 1920, true);
@@ -110,6 +113,39 @@ namespace UnityEngine.StandIn
         {
             float end = Time.unscaledTime + seconds - FrameTime / 2;
             while (Time.unscaledTime < end && !QuitRequested) Step();
+        }
+
+        /// <summary>
+        /// The app in the background for some seconds (not Unity's): the active behaviours hear
+        /// OnApplicationPause(true) and a frame runs; then the clock moves on with no frame, as a
+        /// suspended app runs none; then they hear OnApplicationPause(false) and a frame runs.
+        /// </summary>
+        public static void Pause(float seconds)
+        {
+            SendPause(true);
+            Step();
+            Time.Advance(seconds);
+            SendPause(false);
+            Step();
+        }
+
+        static void SendPause(bool paused)
+        {
+            foreach (MonoBehaviour b in Ordered().ToList())
+            {
+                if (b.isDestroyed || !b.isActiveAndEnabled) continue;
+                MethodInfo method = null;
+                for (Type t = b.GetType(); t != null && method == null; t = t.BaseType)
+                    method = t.GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(bool) }, null);
+                try
+                {
+                    if (method?.Invoke(b, new object[] { paused }) is IEnumerator routine) StartCoroutine(b, routine);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
+            }
         }
 
         /// <summary>Runs one frame in which the key reads as pressed down.</summary>
