@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Zenject;
 using zaltanix.idlecats;
+using zaltanix.tutorial;
 
 namespace Game.Tests
 {
@@ -32,8 +33,12 @@ namespace Game.Tests
         /// <summary>The game scene's container.</summary>
         protected static DiContainer Container => Object.FindObjectsOfType<SceneContext>().First(c => c.gameObject.scene.name == Scenes.IdleGameScene).Container;
 
-        /// <summary>Starts the game and runs it until the main menu shows, then closes the day's sale that opens over it.</summary>
-        protected static void StartIdle()
+        /// <summary>
+        /// Starts the game and runs it until the main menu shows, then closes the day's sale that
+        /// opens over it. Unless asked for, the tutorials are out of the way: one that runs (a new
+        /// player's main tutorial) is taken to its end, the others count as completed.
+        /// </summary>
+        protected static void StartIdle(bool tutorials = false)
         {
             Scenes.Start("Idle");
             RunUntil(() => Game != null && Game.isEnabled && Menu != null && Menu.isVisible, 30f);
@@ -44,6 +49,13 @@ namespace Game.Tests
                 sale.OnCloseButtonClick();
                 RunUntil(() => !sale.isVisible);
             }
+            if (tutorials) return;
+            foreach (IdleCatsTutorialController tutorial in Game.GetComponentsInChildren<IdleCatsTutorialController>())
+            {
+                if (tutorial.isRunning) tutorial.GetComponent<PlayMakerFSM>().SetState("End");
+                else tutorial.SetProgress(TutorialController.COMPLETED_PROGRESS_LEVEL);
+            }
+            Engine.Step();
         }
 
         /// <summary>A tap on a world object at that path, and the frame after it.</summary>

@@ -26,6 +26,14 @@ namespace HedgehogTeam.EasyTouch
 
         public static event SimpleTapHandler On_SimpleTap;
 
+        /// <summary>A new game (Engine.Reset) starts with no one listening.</summary>
+        static EasyTouch() => Engine.Resetting += () =>
+        {
+            On_TouchDown = null;
+            On_TouchUp = null;
+            On_SimpleTap = null;
+        };
+
         /// <summary>A short touch of one finger on a GameObject (not EasyTouch's own method): On_TouchDown,
         /// On_TouchUp and On_SimpleTap, with UnityEngine.StandIn.Pointer on the target, so that the game's
         /// ray from the touch position hits it.</summary>

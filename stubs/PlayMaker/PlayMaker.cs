@@ -1,10 +1,10 @@
 // Stand-in for PlayMaker (HutongGames.PlayMaker): the base of custom actions, their variables and
-// attributes, and ActionState, with which a program runs actions as one state does.
+// attributes, and the state machine that runs them (Fsm, its states, transitions, events and
+// variables) on a GameObject's PlayMakerFSM component.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.StandIn;
 
 namespace HutongGames.PlayMaker
 {
@@ -20,36 +20,196 @@ namespace HutongGames.PlayMaker
         public TooltipAttribute(string text) { }
     }
 
+    /// <summary>A variable of a state machine: an action's field holds one, its own or one of the machine's (FsmVariables).</summary>
     [Serializable]
-    public class FsmString
+    public abstract class NamedVariable
     {
-        public string Value { get; set; } = "";
+        public string Name { get; set; } = "";
     }
 
     [Serializable]
-    public class FsmInt
+    public abstract class FsmVar<T> : NamedVariable
     {
-        public int Value { get; set; }
+        public T Value { get; set; }
     }
 
     [Serializable]
-    public class FsmFloat
+    public class FsmString : FsmVar<string>
     {
-        public float Value { get; set; }
+        public FsmString() => Value = "";
+
+        public static implicit operator FsmString(string value) => new FsmString { Value = value };
     }
 
     [Serializable]
-    public class FsmVector3
+    public class FsmInt : FsmVar<int>
     {
-        public Vector3 Value { get; set; }
+        public static implicit operator FsmInt(int value) => new FsmInt { Value = value };
+    }
+
+    [Serializable]
+    public class FsmFloat : FsmVar<float>
+    {
+        public static implicit operator FsmFloat(float value) => new FsmFloat { Value = value };
+    }
+
+    [Serializable]
+    public class FsmVector3 : FsmVar<Vector3>
+    {
+        public static implicit operator FsmVector3(Vector3 value) => new FsmVector3 { Value = value };
+    }
+
+    /// <summary>A state machine's variables by name: the same variable for every action that names it.</summary>
+    public class FsmVariables
+    {
+        private readonly Dictionary<string, NamedVariable> _variables = new Dictionary<string, NamedVariable>();
+
+        public FsmInt GetFsmInt(string name) => Get<FsmInt>(name);
+
+        public FsmFloat GetFsmFloat(string name) => Get<FsmFloat>(name);
+
+        public FsmString GetFsmString(string name) => Get<FsmString>(name);
+
+        public FsmVector3 GetFsmVector3(string name) => Get<FsmVector3>(name);
+
+        private T Get<T>(string name) where T : NamedVariable, new()
+        {
+            if (!_variables.TryGetValue(name, out NamedVariable variable))
+            {
+                _variables[name] = variable = new T { Name = name };
+            }
+            return (T)variable;
+        }
+    }
+
+    public class FsmEvent
+    {
+        public FsmEvent(string name) => Name = name;
+
+        public string Name { get; }
+
+        /// <summary>Sent when every action of the active state has finished.</summary>
+        public static FsmEvent Finished { get; } = new FsmEvent("FINISHED");
+    }
+
+    public class FsmTransition
+    {
+        public FsmEvent FsmEvent;
+        public string ToState;
+    }
+
+    public class FsmState
+    {
+        public string Name;
+        public FsmStateAction[] Actions = new FsmStateAction[0];
+        public FsmTransition[] Transitions = new FsmTransition[0];
+    }
+
+    /// <summary>
+    /// A state machine: from its start state, each state runs its actions (OnEnter in order, then
+    /// OnUpdate once a frame on those not finished); an event moves it along the active state's
+    /// transition of that name, and FINISHED is sent once all of a state's actions have finished. A
+    /// state without a transition for FINISHED ends the machine there.
+    /// </summary>
+    public class Fsm
+    {
+        public string Name = "FSM";
+        public FsmState[] States = new FsmState[0];
+        public string StartState;
+        public FsmVariables Variables = new FsmVariables();
+
+        /// <summary>The GameObject whose PlayMakerFSM runs the machine.</summary>
+        public GameObject GameObject { get; internal set; }
+
+        public FsmState ActiveState { get; private set; }
+
+        public string ActiveStateName => ActiveState?.Name ?? "";
+
+        public bool Finished { get; private set; }
+
+        public void Start()
+        {
+            Finished = false;
+            SetState(StartState ?? States[0].Name);
+        }
+
+        public void Stop()
+        {
+            ExitState();
+            Finished = true;
+        }
+
+        public void SetState(string name)
+        {
+            FsmState state = States.FirstOrDefault(s => s.Name == name) ?? throw new ArgumentException(Name + " has no state " + name);
+            ExitState();
+            Finished = false;
+            ActiveState = state;
+            foreach (FsmStateAction action in state.Actions)
+            {
+                action.Fsm = this;
+                action.Finished = false;
+            }
+            foreach (FsmStateAction action in state.Actions)
+            {
+                action.OnEnter();
+                if (ActiveState != state) return;
+            }
+            CheckFinished();
+        }
+
+        public void Event(string eventName)
+        {
+            FsmTransition transition = ActiveState?.Transitions.FirstOrDefault(t => t.FsmEvent.Name == eventName);
+            if (transition != null)
+            {
+                SetState(transition.ToState);
+            }
+            else if (eventName == FsmEvent.Finished.Name)
+            {
+                ExitState();
+                Finished = true;
+            }
+        }
+
+        public void Event(FsmEvent fsmEvent) => Event(fsmEvent.Name);
+
+        /// <summary>A frame of the active state.</summary>
+        public void Update()
+        {
+            FsmState state = ActiveState;
+            if (state == null) return;
+            foreach (FsmStateAction action in state.Actions.Where(a => !a.Finished).ToList())
+            {
+                action.OnUpdate();
+                if (ActiveState != state) return;
+            }
+            CheckFinished();
+        }
+
+        private void CheckFinished()
+        {
+            if (ActiveState != null && ActiveState.Actions.All(a => a.Finished)) Event(FsmEvent.Finished);
+        }
+
+        private void ExitState()
+        {
+            FsmState state = ActiveState;
+            ActiveState = null;
+            if (state == null) return;
+            foreach (FsmStateAction action in state.Actions) action.OnExit();
+        }
     }
 
     public abstract class FsmStateAction
     {
-        /// <summary>The GameObject whose state machine runs the action.</summary>
-        public GameObject Owner { get; internal set; }
+        /// <summary>The state machine that runs the action.</summary>
+        public Fsm Fsm { get; internal set; }
 
-        internal bool Finished { get; set; }
+        /// <summary>The GameObject whose state machine runs the action.</summary>
+        public GameObject Owner => Fsm?.GameObject;
+
+        public bool Finished { get; internal set; }
 
         /// <summary>Sets the action's fields to their defaults (PlayMaker calls it in the editor).</summary>
         public virtual void Reset() { }
@@ -60,7 +220,7 @@ namespace HutongGames.PlayMaker
 
         public virtual void OnExit() { }
 
-        /// <summary>Ends the action: it gets no more OnUpdate, and when all of its state's actions have finished, the state ends.</summary>
+        /// <summary>Ends the action: it gets no more OnUpdate, and when all of its state's actions have finished, the state sends FINISHED.</summary>
         public void Finish() => Finished = true;
     }
 }
@@ -71,68 +231,33 @@ namespace HutongGames.PlayMaker.Actions
     internal static class NamespaceMarker { }
 }
 
-namespace HutongGames.PlayMaker.StandIn
+/// <summary>Runs a state machine on its GameObject: it starts at the component's Start, unless started already, and runs a frame of its active state each Update.</summary>
+public class PlayMakerFSM : MonoBehaviour
 {
-    /// <summary>
-    /// Actions run as one state of a state machine on a GameObject (not PlayMaker's class): Run calls
-    /// OnEnter on each action in order, then, once a frame, OnUpdate on each action not finished; when
-    /// all have finished it calls OnExit on each and then the finished callback (the state's FINISHED
-    /// event). Exit ends it early.
-    /// </summary>
-    public sealed class ActionState
+    private HutongGames.PlayMaker.Fsm _fsm = new HutongGames.PlayMaker.Fsm();
+
+    public HutongGames.PlayMaker.Fsm Fsm
     {
-        readonly List<FsmStateAction> _actions;
-        Action _finished;
-        bool _running;
-
-        public ActionState(GameObject owner, params FsmStateAction[] actions)
+        get
         {
-            _actions = actions.ToList();
-            foreach (FsmStateAction action in _actions) action.Owner = owner;
+            _fsm.GameObject = gameObject;
+            return _fsm;
         }
-
-        public bool IsRunning => _running;
-
-        public void Run(Action finished = null)
-        {
-            _finished = finished;
-            _running = true;
-            foreach (FsmStateAction action in _actions)
-            {
-                action.Finished = false;
-                action.OnEnter();
-                if (!_running) return;
-            }
-            if (_actions.All(a => a.Finished)) End(true);
-            else Engine.FrameTick += Update;
-        }
-
-        public void Exit() => End(false);
-
-        void Update()
-        {
-            if (_actions.Any(a => a.Owner == null))
-            {
-                // The owner was destroyed, and its state machine with it.
-                _running = false;
-                Engine.FrameTick -= Update;
-                return;
-            }
-            foreach (FsmStateAction action in _actions.Where(a => !a.Finished).ToList())
-            {
-                action.OnUpdate();
-                if (!_running) return;
-            }
-            if (_actions.All(a => a.Finished)) End(true);
-        }
-
-        void End(bool finished)
-        {
-            if (!_running) return;
-            _running = false;
-            Engine.FrameTick -= Update;
-            foreach (FsmStateAction action in _actions) action.OnExit();
-            if (finished) _finished?.Invoke();
-        }
+        set => _fsm = value;
     }
+
+    public string FsmName => _fsm.Name;
+
+    public string ActiveStateName => _fsm.ActiveStateName;
+
+    private void Start()
+    {
+        if (Fsm.ActiveState == null && !_fsm.Finished) _fsm.Start();
+    }
+
+    private void Update() => Fsm.Update();
+
+    public void SendEvent(string eventName) => Fsm.Event(eventName);
+
+    public void SetState(string stateName) => Fsm.SetState(stateName);
 }

@@ -25,6 +25,7 @@ namespace UnityEngine.StandIn
                 case SpriteRenderer r: return "sprite " + (r.sprite != null ? r.sprite.name : "none");
                 case Animator a: return "animator " + a.Describe();
                 case ParticleSystem p: return p.isPlaying ? "particles playing" : "particles stopped";
+                case PlayMakerFSM f: return f.Fsm.ActiveState != null ? "fsm " + f.FsmName + " in " + f.ActiveStateName : null;
                 case AudioSource a: return "audio " + (a.isPlaying ? "playing " + a.clip.name + (a.loop ? " (loop)" : "") + ", " : "") + "volume " + Number(a.volume);
                 default: return null;
             }

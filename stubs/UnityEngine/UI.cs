@@ -58,11 +58,16 @@ namespace UnityEngine.UI
         public void SetNativeSize() { }
     }
 
-    public class Selectable : MonoBehaviour
+    /// <summary>A control that takes the pointer's press itself, as Unity's does, so that a click on it is its own.</summary>
+    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] bool m_Interactable = true;
 
         internal bool Interactable => m_Interactable;
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler

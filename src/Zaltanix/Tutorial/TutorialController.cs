@@ -7,7 +7,9 @@ namespace zaltanix.tutorial
     /// <summary>
     /// A tutorial: its progress (under progressId, COMPLETED_PROGRESS_LEVEL once done; a game keeps
     /// it where it likes by overriding GetProgress and SetProgress, else in PlayerPrefs), whether it
-    /// runs, and the input module its steps filter. A completed tutorial cannot be enabled again.
+    /// runs, and the input module its steps filter. Its steps are the state machine (PlayMakerFSM)
+    /// on its GameObject, which Enable starts from its first state; the resumable steps there send
+    /// it on to the step the saved progress resumes at. A completed tutorial cannot be enabled again.
     /// </summary>
     public class TutorialController : MonoBehaviour
     {
@@ -35,6 +37,28 @@ namespace zaltanix.tutorial
         public bool CanBeEnabled()
         {
             return GetProgress() != COMPLETED_PROGRESS_LEVEL;
+        }
+
+        /// <summary>Starts the tutorial's steps, unless it runs already or cannot be enabled.</summary>
+        public void Enable()
+        {
+            if (isRunning || !CanBeEnabled())
+            {
+                return;
+            }
+            isRunning = true;
+            PlayMakerFSM fsm = GetComponent<PlayMakerFSM>();
+            fsm.enabled = true;
+            fsm.Fsm.Start();
+        }
+
+        /// <summary>Stops the tutorial's steps where they are.</summary>
+        public void Disable()
+        {
+            isRunning = false;
+            PlayMakerFSM fsm = GetComponent<PlayMakerFSM>();
+            fsm.Fsm.Stop();
+            fsm.enabled = false;
         }
     }
 }

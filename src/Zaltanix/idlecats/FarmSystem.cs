@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Zaltanix.Airport.Achievements;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.controllers;
+using zaltanix.ui;
+using UnityEngine;
 using Zenject;
 
 namespace zaltanix.idlecats
@@ -45,6 +47,11 @@ namespace zaltanix.idlecats
         [Inject] private ServerTimeController _serverTimeController;
         [Inject] private UserController _userController;
         [Inject(Id = "localplayer")] private UserModel _userModel;
+        [Inject] private MenuController _menuController;
+        [Inject] private MenuProvider _menuProvider;
+
+        /// <summary>Set once the player was asked to rate the game (PlayerPrefsX).</summary>
+        public const string KEY_REVIEW_ASKED = "ReviewAsked";
 
         public ModelManager<FarmModel> modelManager { get; } = new ModelManager<FarmModel>();
 
@@ -125,6 +132,8 @@ namespace zaltanix.idlecats
             model.moneyEarnings = earnings;
             model.AddMoney(earnings * deltaTime);
             _gameController.RefreshQuestProgress();
+            UpdateTutorialStatus();
+            AskForReview();
         }
 
         /// <summary>
@@ -233,10 +242,61 @@ namespace zaltanix.idlecats
             return Math.Floor(Math.Pow(model.totalMoneyEarned / config.prestige_earned_divider, config.prestige_earned_exponent));
         }
 
-        /// <summary>Whether a tutorial runs, for the rest of the game to know (the user's isTutorialRunning).</summary>
+        /// <summary>
+        /// Starts the tutorial whose time has come, while none runs and no popup is open, and tells
+        /// the rest of the game whether one runs (the user's isTutorialRunning).
+        /// </summary>
         public void UpdateTutorialStatus()
         {
+            if (!_gameController.IsSomeTutorialEnabled() && _menuController.PeekTopPopup() == null)
+            {
+                IdleCatsTutorialController tutorial = NextTutorial();
+                tutorial?.Enable();
+                if (tutorial != null && tutorial == _gameController.mainTutorial)
+                {
+                    _userModel.wasMainTutorialShownThisSession = true;
+                }
+            }
             _userModel.isTutorialRunning = _gameController.IsSomeTutorialEnabled();
+        }
+
+        /// <summary>
+        /// The main tutorial until it is completed; then, on the first farm, discovering its second
+        /// fruit once the money pays for it, evolving to it once the money pays for that, the prestige
+        /// once it gives the tutorial's infinity seeds, and after the first prestige its end.
+        /// </summary>
+        private IdleCatsTutorialController NextTutorial()
+        {
+            FarmModel farm = GetModel(0);
+            if (_gameController.mainTutorial.CanBeEnabled() || farm == null)
+            {
+                return _gameController.mainTutorial;
+            }
+            if (farm.fruitLevelDiscovered < 1)
+            {
+                return model.currentMoney >= farm.staticModel.discover_prices[1] ? _gameController.discoverTutorial : null;
+            }
+            if (farm.dynamicModel.level < 1)
+            {
+                return model.currentMoney >= farm.staticModel.evolve_prices[1] ? _gameController.evolveTutorial : null;
+            }
+            if (model.infinitySeeds <= 0)
+            {
+                return GetPrestigeEarned() >= _gameStaticModel.GetGameConfig().tutorial_infinity_seeds ? _gameController.prestigeTutorial : null;
+            }
+            return _gameController.prestigeTutorial.CanBeEnabled() ? null : _gameController.endPrestigeTutorial;
+        }
+
+        /// <summary>Asks the player once to rate the game, when the money earned reaches the game's app_review_total_money, outside the tutorials and the popups.</summary>
+        private void AskForReview()
+        {
+            if (model.totalMoneyEarned < _gameStaticModel.GetGameConfig().app_review_total_money || _userModel.isTutorialRunning
+                || _menuController.PeekTopPopup() != null || PlayerPrefsX.GetBool(KEY_REVIEW_ASKED))
+            {
+                return;
+            }
+            PlayerPrefsX.SetBool(KEY_REVIEW_ASKED, true);
+            _menuProvider.GetMenuNow<ReviewPopup>("ReviewPopup").Show();
         }
 
         /// <summary>The plants the built crops hold, raised by the researches.</summary>

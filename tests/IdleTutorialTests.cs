@@ -1,0 +1,96 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using zaltanix.idlecats;
+using zaltanix.input;
+using zaltanix.tutorial;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>The idle game's tutorials as a player goes through them.</summary>
+    public class IdleTutorialTests : IdleGameTest
+    {
+        private static string Step(TutorialController tutorial) => tutorial.GetComponent<PlayMakerFSM>().ActiveStateName;
+
+        private static T Shown<T>() where T : zaltanix.ui.BasicMenu
+        {
+            T menu = Object.FindObjectOfType<T>();
+            return menu != null && menu.isVisible ? menu : null;
+        }
+
+        [Fact]
+        public void ANewPlayersMainTutorialLeadsFromStepToStepAndUndoesItsLocksAtTheEnd()
+        {
+            StartIdle(tutorials: true);
+            IdleCatsTutorialController main = Game.mainTutorial;
+            Assert.True(main.isRunning);
+            Assert.Equal("Welcome to your farm! Tap the field to plant.", Shown<TutorialDialogMenu>().dialogLabel.text);
+            Assert.False(Menu.bottomUIWidget.activeSelf);
+            Assert.NotNull(GameObject.Find("GameObjectPool/ob_flecha"));
+
+            while (Farm(0).plants < 30) Tap("MapController/Farm0/Crop0");
+            RunUntil(() => Step(main) == "BuildCrop");
+            Assert.Equal(1, main.GetProgress());
+            Tap("MapController/Farm0/ShippingDepot");
+            Assert.Null(Shown<ShippingDepotPopup>());
+
+            Tap("MapController/Farm0/CropHut");
+            CropPopup crops = Shown<CropPopup>();
+            Game.model.currentMoney = crops.cropWidgets[1].price;
+            crops.OnCropWidgetClick(crops.cropWidgets[1]);
+            crops.OnCloseButtonClick();
+            RunUntil(() => Step(main) == "Depot");
+            Tap("MapController/Farm0/ShippingDepot");
+            Shown<ShippingDepotPopup>().OnCloseButtonClick();
+            RunUntil(() => Step(main) == "Laboratory");
+            Tap("MapController/Farm0/Laboratory");
+            Shown<ResearchPopup>().OnCloseButtonClick();
+            RunUntil(() => !main.isRunning);
+
+            Assert.Equal(TutorialController.COMPLETED_PROGRESS_LEVEL, main.GetProgress());
+            Assert.True(Menu.bottomUIWidget.activeSelf && Menu.topButtonsWidget.activeSelf);
+            Assert.Null(Shown<TutorialDialogMenu>());
+            Assert.False(Container.Resolve<FilteredInputModule>().isFilterEnabled);
+            Tap("MapController/Farm0/ShippingDepot");
+            Assert.NotNull(Shown<ShippingDepotPopup>());
+        }
+
+        [Fact]
+        public void AStartedAgainTutorialResumesAtTheStepOfItsSavedProgress()
+        {
+            StartIdle(tutorials: true);
+            Game.mainTutorial.SetProgress(2);
+
+            Application.Quit();
+            StartIdle(tutorials: true);
+
+            Assert.Equal("Depot", Step(Game.mainTutorial));
+            Assert.Equal("Tap the shipping depot to see your vehicles.", Shown<TutorialDialogMenu>().dialogLabel.text);
+            Assert.False(Menu.bottomUIWidget.activeSelf);
+        }
+
+        [Fact]
+        public void TheDiscoverTutorialStartsWhenTheFruitIsAffordableAndLetsOnlyThePlantButtonBeTouched()
+        {
+            StartIdle(tutorials: true);
+            Game.mainTutorial.GetComponent<PlayMakerFSM>().SetState("End");
+            Game.model.currentMoney = Farm(0).staticModel.discover_prices[1];
+            Engine.Step();
+            Assert.Equal("Start", Step(Game.discoverTutorial));
+            FilteredInputModule input = Container.Resolve<FilteredInputModule>();
+            Assert.Equal("plantBarWidgets0", input.clickableObject);
+
+            Assert.False(Pointer.Click(GameObject.Find("IdleUI/MainMenu/googlePlayButton/button")));
+            Assert.True(Pointer.Click(GameObject.Find("IdleUI/MainMenu/plantBarWidgets0/button/button")));
+            EvolutionPopup evolution = Shown<EvolutionPopup>();
+            Assert.NotNull(evolution);
+            RunUntil(() => Step(Game.discoverTutorial) == "Open");
+            Assert.False(input.isFilterEnabled);
+            evolution.OnCloseButtonClick();
+            RunUntil(() => !Game.discoverTutorial.isRunning);
+
+            Assert.False(Game.discoverTutorial.CanBeEnabled());
+        }
+    }
+}
