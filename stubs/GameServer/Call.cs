@@ -9,6 +9,8 @@ namespace GameServer
     /// <summary>The server's own error codes.</summary>
     static class Errors
     {
+        /// <summary>The client's protocol code: the client is older than the server takes.</summary>
+        public const int ClientVersionRequireUpdate = 2;
         public const int UnknownUser = 100;
         public const int InvalidSession = 101;
         public const int NotEnoughResources = 102;
@@ -24,7 +26,7 @@ namespace GameServer
         readonly Server _server;
         readonly string _name;
         readonly JObject _data;
-        readonly string _userId, _session;
+        readonly string _userId, _session, _version;
         User _user;
         int _result, _error;
         readonly JObject _reply = new JObject();
@@ -37,12 +39,14 @@ namespace GameServer
             _data = (JObject)request["data"] ?? new JObject();
             _userId = request.Value<string>("id_user");
             _session = request.Value<string>("session");
+            _version = request.Value<string>("version");
         }
 
         public JObject Answer()
         {
             Action handler = Handler();
             if (handler == null) Fail(Errors.UnknownCall);
+            else if (_server.IsOutdated(_version)) Fail(Errors.ClientVersionRequireUpdate);
             else if (SignedIn()) handler();
             JObject answer = new JObject
             {

@@ -2,7 +2,8 @@
 // in memory and answers each call of the client's protocol from the request and that state, serves
 // the static game data of a data file, answers the geo-IP look-up, the bundle downloads and the idle
 // game's save downloads (saves/USER), and keeps a clock that runs at least as fast as the game clock
-// its client's requests carry (X-StandIn-Clock).
+// its client's requests carry (X-StandIn-Clock); it refuses calls from a client older than its
+// minimum version.
 using System;
 using System.Globalization;
 using System.IO;
@@ -27,6 +28,9 @@ namespace GameServer
 
         public int Port { get; }
 
+        /// <summary>The oldest version of the client that the server takes (STANDIN_MIN_CLIENT_VERSION; none when unset).</summary>
+        public string MinClientVersion { get; set; } = Environment.GetEnvironmentVariable("STANDIN_MIN_CLIENT_VERSION");
+
         public string Url => "http://127.0.0.1:" + Port + "/";
 
         /// <summary>The server's unix time: real time plus how far the game clocks of its requests ran ahead of it.</summary>
@@ -46,6 +50,9 @@ namespace GameServer
         }
 
         public static Server Start(int port, string dataFile) => new Server(port, dataFile);
+
+        internal bool IsOutdated(string version) =>
+            Version.TryParse(MinClientVersion, out Version min) && (!Version.TryParse(version, out Version client) || client < min);
 
         /// <summary>A port that nothing listens on now.</summary>
         public static int FreePort()

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 namespace zaltanix.input
 {
     /// <summary>
-    /// The input module that a tutorial filters: while clickableObject names an object, only a
+    /// The input module that a tutorial filters: while clickableObject names an object (not empty), only a
     /// touch on that object (or inside it) goes through, and onTouchHandled hears of it; any other
     /// touch is dropped and onTouchUnhandled hears of it. The objects in
     /// clickableWithoutCallbackObjects also take touches, silently.
@@ -22,7 +22,7 @@ namespace zaltanix.input
         public OnTouchHandled onTouchHandled;
         public OnTouchUnhandled onTouchUnhandled;
 
-        public bool isFilterEnabled => clickableObject != null;
+        public bool isFilterEnabled => !string.IsNullOrEmpty(clickableObject);
 
         public override void Process()
         {

@@ -1179,35 +1179,31 @@ namespace zaltanix.idlecats {
             }
         }
 
-        /// <summary>
-        /// Because of the else-if chain, only the first matching branch runs, so any level of 1 or
-        /// more unlocks only IAT_AC_29.
-        /// </summary>
         private void UnlockTomatoAchievement(FarmModel farmModel, int level) {
             if (level >= 1) {
                 AchievementsSystem.Unlock("IAT_AC_29");
             } 
             else if (level >= 2) { }
-            else if (level >= 3) {
+            if (level >= 3) {
                 AchievementsSystem.Unlock("IAT_AC_30");
             } 
             else if (level >= 4) { }
-            else if (level >= 5) {
+            if (level >= 5) {
                 AchievementsSystem.Unlock("IAT_AC_31");
             } 
-            else if (level >= 7) {
+            if (level >= 7) {
                 AchievementsSystem.Unlock("IAT_AC_32");
             } 
-            else if (level >= 9) {
+            if (level >= 9) {
                 AchievementsSystem.Unlock("IAT_AC_33");
             } 
-            else if (level >= 11) {
+            if (level >= 11) {
                 AchievementsSystem.Unlock("IAT_AC_34");
             } 
-            else if (level >= 13) {
+            if (level >= 13) {
                 AchievementsSystem.Unlock("IAT_AC_35");
             } 
-            else if (level >= 14) {
+            if (level >= 14) {
                 AchievementsSystem.Unlock("IAT_AC_36");
             }
         }

@@ -37,6 +37,7 @@ namespace zaltanix.coreserver.calls
         {
             CallRequest request = new CallRequest
             {
+                version = UnityEngine.Application.version,
                 id_user = _userModel.id_user,
                 session = _userModel.session,
                 data = JObject.FromObject(Request()),

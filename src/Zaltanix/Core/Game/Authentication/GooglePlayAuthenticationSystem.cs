@@ -28,9 +28,10 @@ namespace Zaltanix.Core.Game.Authentication
             });
         }
 
+        /// <summary>The signed-in player's id; null while no one is signed in.</summary>
         public string GetUserId()
         {
-            return PlayGamesPlatform.Instance.GetUserId();
+            return IsAuthenticated() ? PlayGamesPlatform.Instance.GetUserId() : null;
         }
     }
 }
