@@ -92,5 +92,28 @@ namespace Game.Tests
 
             Assert.False(Game.discoverTutorial.CanBeEnabled());
         }
+
+        [Fact]
+        public void ThePrestigeTutorialLeadsToTheFirstPrestigeWithItsExtraSeedsAndTheLastOneExplainsThem()
+        {
+            StartIdle(tutorials: true);
+            Game.mainTutorial.GetComponent<PlayMakerFSM>().SetState("End");
+            Farm(0).fruitLevelDiscovered = Farm(0).dynamicModel.level = 1;
+            Game.model.totalMoneyEarned = 2e8;
+            Engine.Step();
+            Assert.Equal("Start", Step(Game.prestigeTutorial));
+            double earned = Game.farmSystem.GetPrestigeEarned();
+
+            Assert.True(Pointer.Click(GameObject.Find("IdleUI/MainMenu/prestigeButton/button")));
+            RunUntil(() => Step(Game.prestigeTutorial) == "Open");
+            Shown<PrestigePopup>().OnPrestigeButtonClick();
+            Engine.Step();
+            Shown<ConfirmationPopup>().OnAcceptButtonClick();
+            RunUntil(() => Shown<LabelPopup>() != null, 15f);
+
+            Assert.Equal(earned + Game.gameStaticModel.GetGameConfig().tutorial_extra_infinity_seeds, Game.model.infinitySeeds);
+            Assert.False(Game.prestigeTutorial.CanBeEnabled() || Game.endPrestigeTutorial.CanBeEnabled());
+            Assert.Equal("Infinity seeds", Shown<LabelPopup>().title.text);
+        }
     }
 }

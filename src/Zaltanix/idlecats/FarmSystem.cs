@@ -261,30 +261,33 @@ namespace zaltanix.idlecats
         }
 
         /// <summary>
-        /// The main tutorial until it is completed; then, on the first farm, discovering its second
-        /// fruit once the money pays for it, evolving to it once the money pays for that, the prestige
-        /// once it gives the tutorial's infinity seeds, and after the first prestige its end.
+        /// The main tutorial until it is completed; then, of those not completed, on the first farm:
+        /// discovering its second fruit once the money pays for it, evolving to it once the money pays
+        /// for that, the prestige once it gives the tutorial's infinity seeds, and after the first
+        /// prestige its end.
         /// </summary>
         private IdleCatsTutorialController NextTutorial()
         {
+            GameController game = _gameController;
             FarmModel farm = GetModel(0);
-            if (_gameController.mainTutorial.CanBeEnabled() || farm == null)
+            if (game.mainTutorial.CanBeEnabled() || farm == null)
             {
-                return _gameController.mainTutorial;
+                return game.mainTutorial;
             }
-            if (farm.fruitLevelDiscovered < 1)
+            if (game.discoverTutorial.CanBeEnabled() && farm.fruitLevelDiscovered < 1)
             {
-                return model.currentMoney >= farm.staticModel.discover_prices[1] ? _gameController.discoverTutorial : null;
+                return model.currentMoney >= farm.staticModel.discover_prices[1] ? game.discoverTutorial : null;
             }
-            if (farm.dynamicModel.level < 1)
+            if (game.evolveTutorial.CanBeEnabled() && farm.dynamicModel.level < 1)
             {
-                return model.currentMoney >= farm.staticModel.evolve_prices[1] ? _gameController.evolveTutorial : null;
+                return model.currentMoney >= farm.staticModel.evolve_prices[1] ? game.evolveTutorial : null;
             }
-            if (model.infinitySeeds <= 0)
+            if (game.prestigeTutorial.CanBeEnabled())
             {
-                return GetPrestigeEarned() >= _gameStaticModel.GetGameConfig().tutorial_infinity_seeds ? _gameController.prestigeTutorial : null;
+                bool earnsSeeds = model.infinitySeeds <= 0 && GetPrestigeEarned() >= _gameStaticModel.GetGameConfig().tutorial_infinity_seeds;
+                return earnsSeeds ? game.prestigeTutorial : null;
             }
-            return _gameController.prestigeTutorial.CanBeEnabled() ? null : _gameController.endPrestigeTutorial;
+            return model.infinitySeeds > 0 ? game.endPrestigeTutorial : null;
         }
 
         /// <summary>Asks the player once to rate the game, when the money earned reaches the game's app_review_total_money, outside the tutorials and the popups.</summary>
