@@ -66,11 +66,7 @@ namespace HutongGames.PlayMaker
 
         public FsmInt GetFsmInt(string name) => Get<FsmInt>(name);
 
-        public FsmFloat GetFsmFloat(string name) => Get<FsmFloat>(name);
-
         public FsmString GetFsmString(string name) => Get<FsmString>(name);
-
-        public FsmVector3 GetFsmVector3(string name) => Get<FsmVector3>(name);
 
         private T Get<T>(string name) where T : NamedVariable, new()
         {
@@ -256,8 +252,6 @@ public class PlayMakerFSM : MonoBehaviour
     }
 
     private void Update() => Fsm.Update();
-
-    public void SendEvent(string eventName) => Fsm.Event(eventName);
 
     public void SetState(string stateName) => Fsm.SetState(stateName);
 }

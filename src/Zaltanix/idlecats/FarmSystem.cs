@@ -250,9 +250,8 @@ namespace zaltanix.idlecats
         {
             if (!_gameController.IsSomeTutorialEnabled() && _menuController.PeekTopPopup() == null)
             {
-                IdleCatsTutorialController tutorial = NextTutorial();
-                tutorial?.Enable();
-                if (tutorial != null && tutorial == _gameController.mainTutorial)
+                NextTutorial()?.Enable();
+                if (_gameController.mainTutorial.isRunning)
                 {
                     _userModel.wasMainTutorialShownThisSession = true;
                 }
@@ -272,7 +271,7 @@ namespace zaltanix.idlecats
             FarmModel farm = GetModel(0);
             if (game.mainTutorial.CanBeEnabled() || farm == null)
             {
-                return game.mainTutorial;
+                return farm == null ? null : game.mainTutorial;
             }
             if (game.discoverTutorial.CanBeEnabled() && farm.fruitLevelDiscovered < 1)
             {
