@@ -143,6 +143,9 @@ namespace Game.Tests
         [Fact]
         public void TheSaleOpensFromTheHudAndUnpaidGrantsNothing()
         {
+            // The first session is the main tutorial's, which shows no sale: the second one does.
+            StartIdle();
+            Application.Quit();
             StartIdle();
             Click("MainMenu/saleButtonWidgets0");
             Engine.Run(0.3f);
@@ -245,6 +248,9 @@ namespace Game.Tests
         [Fact]
         public void ALoginADayLaterShowsTheDailyRewardWhoseClaimGivesItsGems()
         {
+            // The first session is the main tutorial's, which shows no daily reward: the second one does.
+            StartIdle();
+            Application.Quit();
             StartIdle();
             Engine.Pause(24 * 3600);
             Object.FindObjectOfType<Kernel>().Restart();

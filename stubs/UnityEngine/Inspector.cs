@@ -28,6 +28,7 @@ namespace UnityEngine.StandIn
                 case Rigidbody r: return "rotation " + string.Join(",", new[] { r.rotation.eulerAngles.x, r.rotation.eulerAngles.y, r.rotation.eulerAngles.z }.Select(Number));
                 case CanvasScaler s: return "match width or height " + Number(s.matchWidthOrHeight);
                 case ParticleSystem p: return p.isPlaying ? "particles playing" : "particles stopped";
+                case PlayMakerFSM f: return f.Fsm.ActiveState != null ? "fsm " + f.FsmName + " in " + f.ActiveStateName : null;
                 case AudioSource a: return "audio " + (a.isPlaying ? "playing " + a.clip.name + (a.loop ? " (loop)" : "") + ", " : "") + "volume " + Number(a.volume);
                 default: return null;
             }

@@ -5,6 +5,7 @@ using zaltanix.corebase.user;
 using zaltanix.coreserver.controllers;
 using zaltanix.ui;
 using Zaltanix.Core.Game.Base.Model.Quests;
+using UnityEngine;
 using Zenject;
 
 namespace zaltanix.idlecats
@@ -47,7 +48,11 @@ namespace zaltanix.idlecats
         [Inject] private ServerTimeController _serverTimeController;
         [Inject] private UserController _userController;
         [Inject(Id = "localplayer")] private UserModel _userModel;
+        [Inject] private MenuController _menuController;
         [Inject] private MenuProvider _menuProvider;
+
+        /// <summary>Set once the player was asked to rate the game (PlayerPrefsX).</summary>
+        public const string KEY_REVIEW_ASKED = "ReviewAsked";
 
         public ModelManager<FarmModel> modelManager { get; } = new ModelManager<FarmModel>();
 
@@ -129,6 +134,8 @@ namespace zaltanix.idlecats
             model.AddMoney(earnings * deltaTime);
             _gameController.RefreshQuestProgress();
             CheckChallenge();
+            UpdateTutorialStatus();
+            AskForReview();
         }
 
         /// <summary>
@@ -264,10 +271,63 @@ namespace zaltanix.idlecats
             return Math.Floor(Math.Pow(model.totalMoneyEarned / config.prestige_earned_divider, config.prestige_earned_exponent));
         }
 
-        /// <summary>Whether a tutorial runs, for the rest of the game to know (the user's isTutorialRunning).</summary>
+        /// <summary>
+        /// Starts the tutorial whose time has come, while none runs and no popup is open, and tells
+        /// the rest of the game whether one runs (the user's isTutorialRunning).
+        /// </summary>
         public void UpdateTutorialStatus()
         {
+            if (!_gameController.IsSomeTutorialEnabled() && _menuController.PeekTopPopup() == null)
+            {
+                NextTutorial()?.Enable();
+                if (_gameController.mainTutorial.isRunning)
+                {
+                    _userModel.wasMainTutorialShownThisSession = true;
+                }
+            }
             _userModel.isTutorialRunning = _gameController.IsSomeTutorialEnabled();
+        }
+
+        /// <summary>
+        /// The main tutorial until it is completed; then, of those not completed, on the first farm:
+        /// discovering its second fruit once the money pays for it, evolving to it once the money pays
+        /// for that, the prestige once it gives the tutorial's infinity seeds, and after the first
+        /// prestige its end.
+        /// </summary>
+        private IdleCatsTutorialController NextTutorial()
+        {
+            GameController game = _gameController;
+            FarmModel farm = GetModel(0);
+            if (game.mainTutorial.CanBeEnabled() || farm == null)
+            {
+                return farm == null ? null : game.mainTutorial;
+            }
+            if (game.discoverTutorial.CanBeEnabled() && farm.fruitLevelDiscovered < 1)
+            {
+                return model.currentMoney >= farm.staticModel.discover_prices[1] ? game.discoverTutorial : null;
+            }
+            if (game.evolveTutorial.CanBeEnabled() && farm.dynamicModel.level < 1)
+            {
+                return model.currentMoney >= farm.staticModel.evolve_prices[1] ? game.evolveTutorial : null;
+            }
+            if (game.prestigeTutorial.CanBeEnabled())
+            {
+                bool earnsSeeds = model.infinitySeeds <= 0 && GetPrestigeEarned() >= _gameStaticModel.GetGameConfig().tutorial_infinity_seeds;
+                return earnsSeeds ? game.prestigeTutorial : null;
+            }
+            return model.infinitySeeds > 0 ? game.endPrestigeTutorial : null;
+        }
+
+        /// <summary>Asks the player once to rate the game, when the money earned reaches the game's app_review_total_money, outside the tutorials and the popups.</summary>
+        private void AskForReview()
+        {
+            if (model.totalMoneyEarned < _gameStaticModel.GetGameConfig().app_review_total_money || _userModel.isTutorialRunning
+                || _menuController.PeekTopPopup() != null || PlayerPrefsX.GetBool(KEY_REVIEW_ASKED))
+            {
+                return;
+            }
+            PlayerPrefsX.SetBool(KEY_REVIEW_ASKED, true);
+            _menuProvider.GetMenuNow<ReviewPopup>("ReviewPopup").Show();
         }
 
         /// <summary>The plants the built crops hold, raised by the researches.</summary>
