@@ -116,14 +116,16 @@ namespace Player
             }
         }
 
-        /// <summary>A finger held on a world object for some seconds (EasyTouch's touch-down each frame): `hold PATH SECONDS`.</summary>
+        /// <summary>A finger held for some seconds on a UI object (pressed, then lifted), or on a world object (EasyTouch's touch-down each frame): `hold PATH SECONDS`.</summary>
         static void Hold(string text)
         {
             Match m = Regex.Match(text, @"^(.+?)\s+([\d.]+)$");
             if (!m.Success) throw new ArgumentException("hold PATH SECONDS");
             GameObject go = GameObject.Find(m.Groups[1].Value);
             if (go == null) throw new ArgumentException("nothing active at '" + m.Groups[1].Value + "'");
-            HedgehogTeam.EasyTouch.EasyTouch.RaiseHold(go, float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            float seconds = float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture);
+            if (go.transform is RectTransform) UnityEngine.StandIn.Pointer.Hold(go, seconds);
+            else HedgehogTeam.EasyTouch.EasyTouch.RaiseHold(go, seconds);
         }
 
         /// <summary>

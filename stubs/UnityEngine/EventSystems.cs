@@ -126,6 +126,15 @@ namespace UnityEngine.StandIn
         }
 
         static bool _clicked;
+        static float _holdSeconds;
+
+        /// <summary>A finger held on a UI object for some seconds of game time, then lifted: a click that the object's handlers see pressed meanwhile.</summary>
+        public static bool Hold(GameObject target, float seconds)
+        {
+            _holdSeconds = seconds;
+            try { return Click(target); }
+            finally { _holdSeconds = 0f; }
+        }
 
         /// <summary>What the input module does with a touch: the UI events to the object under the pointer.</summary>
         public static void Dispatch()
@@ -142,6 +151,7 @@ namespace UnityEngine.StandIn
 
                 foreach (GameObject go in path) Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
                 if (down != null) Send<IPointerDownHandler>(down, h => h.OnPointerDown(data));
+                if (_holdSeconds > 0f) Engine.Run(_holdSeconds);
                 if (press != null) Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
                 if (click != null && click == press)
                 {

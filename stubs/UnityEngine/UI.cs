@@ -58,11 +58,16 @@ namespace UnityEngine.UI
         public void SetNativeSize() { }
     }
 
-    public class Selectable : MonoBehaviour
+    /// <summary>Takes the presses on its object, as Unity's does for its colour states (which draw nothing here).</summary>
+    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] bool m_Interactable = true;
 
         internal bool Interactable => m_Interactable;
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler

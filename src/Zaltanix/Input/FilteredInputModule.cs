@@ -17,7 +17,7 @@ namespace zaltanix.input
 
         public delegate void OnTouchUnhandled();
 
-        public string clickableObject;
+        [System.NonSerialized] public string clickableObject;
         public string[] clickableWithoutCallbackObjects;
         public OnTouchHandled onTouchHandled;
         public OnTouchUnhandled onTouchUnhandled;

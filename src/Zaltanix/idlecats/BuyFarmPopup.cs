@@ -150,6 +150,7 @@ namespace zaltanix.idlecats {
             // system adds it.
             _farmSystem.ResetFarm(farmModel);
             _farmSystem.AddModel(farmModel);
+            _gameController.model.currentMoney -= _price;
 
             var researchPopup = this._menuProvider.GetMenuNow<ResearchPopup>("ResearchPopup");
             researchPopup.ResetAllScrollHistory();

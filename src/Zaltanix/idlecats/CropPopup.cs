@@ -135,7 +135,7 @@ namespace zaltanix.idlecats
 			if (level == -1)
 				_characterSystem.CreateCropCharacters(farmModel, cropWidget.index);
 			
-			_gameController.model.currentMoney += cropWidget.price;
+			_gameController.model.currentMoney -= cropWidget.price;
 			
 			_mapSystem.RefreshMapCrop(farmModel, cropWidget.index);
 			_farmSystem.RefreshMaxPlants(farmModel);

@@ -472,7 +472,7 @@ namespace zaltanix.idlecats
                     return;
                 }
 
-                model.currentMoney += _discoverPrice;
+                model.currentMoney -= _discoverPrice;
                 // Records the selected tier as the highest discovered one.
                 _farmModel.fruitLevelDiscovered = _currentFruitIndex;
                 discoverFx.Play();
@@ -492,6 +492,7 @@ namespace zaltanix.idlecats
                 {
                     return;
                 }
+                model.currentMoney -= _evolvePrice;
                 // Evolving sets the farm level to the selected tier and resets the farm; clients
                 // and landing areas are then cleared and refreshed.
                 _farmModel.dynamicModel.level = _currentFruitIndex;

@@ -116,7 +116,18 @@ namespace zaltanix.idlecats
 
         public float GetCellViewSize(EnhancedScroller scroller, int dataIndex) => cellTypes[dataIndex] == eCellType.TIER ? 80f : 200f;
 
+        /// <summary>The row's cell, named "Cell " and its data index as the other scrollers name theirs.</summary>
         public IEnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
+        {
+            IEnhancedScrollerCellView cell = NewCellView(scroller, dataIndex);
+            if (cell != null)
+            {
+                ((Component)cell).name = "Cell " + dataIndex;
+            }
+            return cell;
+        }
+
+        private IEnhancedScrollerCellView NewCellView(EnhancedScroller scroller, int dataIndex)
         {
             switch (cellTypes[dataIndex])
             {
