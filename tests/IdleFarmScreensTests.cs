@@ -3,6 +3,7 @@ using Player;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using Zaltanix.Frameworks.Achievements.Systems;
 using zaltanix.idlecats;
 using zaltanix.ui;
 using Object = UnityEngine.Object;
@@ -146,6 +147,7 @@ namespace Game.Tests
             Assert.Equal(1, Farm(0).dynamicModel.level);
             Assert.InRange(Money, 0, 1);
             Assert.Equal(20f, Farm(0).fruitValue);
+            Assert.True(Container.Resolve<IAchievementSystem>().IsUnlocked("IAT_AC_29"));
             RunUntil(() => Shown<EvolutionLoadingScreen>() != null, 8f);
             Assert.Equal("Cherry Tomato", Shown<EvolutionLoadingScreen>().fruitNameLabel.text);
             RunUntil(() => Shown<EvolutionLoadingScreen>() == null && Game.isEnabled, 8f);
