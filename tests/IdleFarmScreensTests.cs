@@ -102,6 +102,10 @@ namespace Game.Tests
             Assert.Equal(1, fertilizer.level);
             Assert.InRange(Money, 900, 901);
             Assert.Equal(0.1f, Farm(0).fruitsMultiplier);
+            Type("tap " + Researches + "0/upgradeButton/button");
+            Assert.Equal(30, Farm(0).plantsIncreasePerMin);
+            Assert.InRange(Money, 400, 401);
+            Assert.True(GameObject.Find(Researches + "0/disabledUpgradeButton").activeSelf);
 
             Type("tap IdleUI/ResearchPopup/researchModeTabButtons1/button");
             Assert.Equal(1, PlayerPrefs.GetInt("ResearchMode"));
