@@ -23,7 +23,6 @@ namespace Player
             MainMenu main = menus.OfType<MainMenu>().Single();
             OnClick(NewButton(main.topButtonsWidget, "settingsButton"), main, "OnSettingsButtonClick");
             OnClick(main.googlePlayButton.button.gameObject, main, "OnGooglePlayButtonClick");
-            OnClick(main.prestigeButton.button.gameObject, main, "OnPrestigeButtonClick");
 
             SettingsPopup settings = menus.OfType<SettingsPopup>().Single();
             OnClick(settings.musicCheckbox.button.gameObject, settings, "OnMusicCheckboxClick");

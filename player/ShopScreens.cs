@@ -59,9 +59,13 @@ namespace Player
             OnClick(quest.claimButton, quest, "OnClaimButtonClick");
 
             ChallengesScroller scroller = menus.OfType<ChallengesPopup>().First().challengesScroller;
-            scroller.challengeWidgetPrefab = CellPrefab(scroller.challengeWidgetPrefab, ("challengeFruitWidgets", FarmNames.Length));
+            scroller.challengeWidgetPrefab = CellPrefab(scroller.challengeWidgetPrefab, cell =>
+            {
+                cell.challengeFruitWidgets = new ChallengeFruitWidget[FarmNames.Length];
+                Blank(cell.gameObject);
+            });
             OnClick(scroller.challengeWidgetPrefab.claimButton, scroller.challengeWidgetPrefab, "OnClaimButtonClick");
-            scroller.completedChallengeWidgetPrefab = CellPrefab(scroller.completedChallengeWidgetPrefab);
+            scroller.completedChallengeWidgetPrefab = CellPrefab(scroller.completedChallengeWidgetPrefab, null);
 
             foreach (BasicMenu popup in menus.Where(m => m is ShopPopup || m is BoosterInventoryPopup || m is SalePopup
                 || m is MultiplyEarningsPopup || m is QuestPopup || m is ChallengesPopup))
@@ -90,20 +94,5 @@ namespace Player
             PersistentCall.Add(go.AddComponent<Button>().onClick, menu, method);
         }
 
-        /// <summary>A list's cell prefab of its own, in place of the placeholder that stood in the list's field.</summary>
-        static T CellPrefab<T>(T placeholder, params (string field, int size)[] arrays) where T : MonoBehaviour
-        {
-            Engine.DestroyNow(placeholder.gameObject);
-            GameObject root = new GameObject(typeof(T).Name, typeof(RectTransform));
-            T cell = root.AddComponent<T>();
-            foreach ((string field, int size) in arrays)
-            {
-                System.Reflection.FieldInfo info = FindField(typeof(T), field);
-                info.SetValue(cell, System.Array.CreateInstance(info.FieldType.GetElementType(), size));
-            }
-            Blank(root);
-            Engine.MakePrefab(root);
-            return cell;
-        }
     }
 }

@@ -26,10 +26,13 @@ namespace UnityEngine
             {
                 All.RemoveAll(a => a.isDestroyed);
                 foreach (Animator a in All.ToList())
-                    if (a.m_Controller != null && a.isActiveAndEnabled) a.Tick(Time.deltaTime);
+                    if (a.m_Controller != null && a.isActiveAndEnabled && a._born < Time.frameCount) a.Tick(Time.deltaTime);
             };
             Engine.Resetting += All.Clear;
         }
+
+        // An animator runs from the frame after it is made, once the Start of the objects made with it has run.
+        readonly int _born = Time.frameCount;
 
         public Animator() => All.Add(this);
 
