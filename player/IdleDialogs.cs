@@ -22,19 +22,19 @@ namespace Player
             menus.Add(MenuPrefab<ReviewPopup>(false));
             MainMenu main = menus.OfType<MainMenu>().Single();
             OnClick(NewButton(main.topButtonsWidget, "settingsButton"), main, "OnSettingsButtonClick");
-            OnClick(main.googlePlayButton.button.gameObject, main, "OnGooglePlayButtonClick");
+            OnTap(main.googlePlayButton, main, "OnGooglePlayButtonClick");
 
             SettingsPopup settings = menus.OfType<SettingsPopup>().Single();
-            OnClick(settings.musicCheckbox.button.gameObject, settings, "OnMusicCheckboxClick");
-            OnClick(settings.sfxCheckbox.button.gameObject, settings, "OnSfxCheckboxClick");
-            OnClick(settings.socialConnectButton.button.gameObject, settings, "OnSocialConnectButtonClick");
+            OnTap(settings.musicCheckbox, settings, "OnMusicCheckboxClick");
+            OnTap(settings.sfxCheckbox, settings, "OnSfxCheckboxClick");
+            OnTap(settings.socialConnectButton, settings, "OnSocialConnectButtonClick");
             foreach (string name in new[] { "Contact", "RestorePurchases", "Close" })
             {
                 OnClick(NewButton(settings.gameObject, name.Substring(0, 1).ToLowerInvariant() + name.Substring(1) + "Button"), settings, "On" + name + "ButtonClick");
             }
             ConfirmationPopup confirmation = menus.OfType<ConfirmationPopup>().Single();
-            OnClick(confirmation.acceptButton.button.gameObject, confirmation, "OnAcceptButtonClick");
-            OnClick(confirmation.cancelButton.button.gameObject, confirmation, "OnCancelButtonClick");
+            OnTap(confirmation.acceptButton, confirmation, "OnAcceptButtonClick");
+            OnTap(confirmation.cancelButton, confirmation, "OnCancelButtonClick");
             foreach (BasicMenu menu in menus.Where(m => m is QuitPopup || m is ReviewPopup || m is LabelPopup))
             {
                 OnClick(NewButton(menu.gameObject, "acceptButton"), menu, "OnAcceptButtonClick");

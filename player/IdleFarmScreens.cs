@@ -21,7 +21,7 @@ namespace Player
     {
         static void FarmScreens(List<BasicMenu> menus)
         {
-            MainMenu main = Menu<MainMenu>(menus);
+            MainMenu main = menus.OfType<MainMenu>().First();
             OnTap(main.prestigeButton, main, "OnPrestigeButtonClick");
             Button(main.bottomUIWidget, "researchButton", main, "OnResearchButtonClick");
             Button(main.bottomUIWidget, "premiumResearchButton", main, "OnPremiumResearchButtonClick");
@@ -92,12 +92,10 @@ namespace Player
             OnTap(prestige.prestigeButton, prestige, "OnPrestigeButtonClick");
         }
 
-        static T Menu<T>(List<BasicMenu> menus) where T : BasicMenu => (T)menus.First(menu => menu is T);
-
         /// <summary>A popup of the list with its close button.</summary>
         static T Popup<T>(List<BasicMenu> menus) where T : BasicMenu
         {
-            T popup = Menu<T>(menus);
+            T popup = menus.OfType<T>().First();
             Button(popup, "closeButton", popup, "OnCloseButtonClick");
             return popup;
         }
@@ -109,8 +107,7 @@ namespace Player
 
         static BasicButton Button(GameObject parent, string name, Object target, string method)
         {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
+            GameObject go = NewButton(parent, name);
             BasicButton button = go.AddComponent<BasicButton>();
             Blank(go);
             OnTap(button, target, method);

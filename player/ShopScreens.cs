@@ -49,12 +49,13 @@ namespace Player
             OnClick(video.watchMoreButton, video, "OnWatchMoreButtonClick");
             OnClick(video.claimButton, video, "OnClaimButtonClick");
             BirdVideoPopup bird = menus.OfType<BirdVideoPopup>().First();
-            NewButton(bird, "acceptButton", "OnAcceptButtonClick");
-            NewButton(bird, "cancelButton", "OnCancelButtonClick");
+            OnClick(NewButton(bird.gameObject, "acceptButton"), bird, "OnAcceptButtonClick");
+            OnClick(NewButton(bird.gameObject, "cancelButton"), bird, "OnCancelButtonClick");
             WelcomeBackPopup welcome = menus.OfType<WelcomeBackPopup>().First();
             OnClick(welcome.multiplyButton, welcome, "OnMultiplyButtonClick");
-            NewButton(welcome, "continueButton", "OnContinueButtonClick");
-            NewButton(menus.OfType<DailyRewardPopup>().First(), "claimButton", "OnClaimQuestClick");
+            OnClick(NewButton(welcome.gameObject, "continueButton"), welcome, "OnContinueButtonClick");
+            DailyRewardPopup daily = menus.OfType<DailyRewardPopup>().First();
+            OnClick(NewButton(daily.gameObject, "claimButton"), daily, "OnClaimQuestClick");
             QuestPopup quest = menus.OfType<QuestPopup>().First();
             OnClick(quest.claimButton, quest, "OnClaimButtonClick");
 
@@ -69,7 +70,7 @@ namespace Player
 
             foreach (BasicMenu popup in menus.Where(m => m is ShopPopup || m is BoosterInventoryPopup || m is SalePopup
                 || m is MultiplyEarningsPopup || m is QuestPopup || m is ChallengesPopup))
-                NewButton(popup, "closeButton", "OnCloseButtonClick");
+                OnClick(NewButton(popup.gameObject, "closeButton"), popup, "OnCloseButtonClick");
         }
 
         /// <summary>A button's onClick, as set in the inspector, to a method of a component.</summary>
@@ -84,14 +85,6 @@ namespace Player
                 button.button = button.gameObject.AddComponent<Button>();
             }
             return button.button;
-        }
-
-        /// <summary>A button under a menu that calls a method of the menu.</summary>
-        static void NewButton(BasicMenu menu, string name, string method)
-        {
-            GameObject go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(menu.transform, false);
-            PersistentCall.Add(go.AddComponent<Button>().onClick, menu, method);
         }
 
     }
