@@ -61,6 +61,7 @@ namespace Player
             splash.loginFailPopup = InactiveChild<LoginFailPopup>(canvas, "LoginFailPopup");
             splash.forceUpdatePopup = InactiveChild<ForceUpdatePopup>(canvas, "ForceUpdatePopup");
             FillPlaceholders(canvas);
+            WireSplashPopups(splash);
 
             SceneContextObject(MenuInstaller(canvas.transform, new List<BasicMenu>()));
             SceneController scene = EnterTasks(typeof(TaskInitControllers), typeof(TaskAuthenticate), typeof(TaskIdleCatsLoginOrRegister),

@@ -8,7 +8,6 @@ using Xunit;
 using zaltanix.game.ui;
 using zaltanix.idlecats;
 using zaltanix.input;
-using zaltanix.ui;
 
 namespace Game.Tests
 {
@@ -44,11 +43,18 @@ namespace Game.Tests
             Zenject.ProjectContext.Instance.Container.Resolve<zaltanix.corebase.user.UserModel>("localplayer").nick;
 
         [Fact]
-        public void WithoutTheServerTheSplashShowsTheLoginFailPopup()
+        public void WithoutTheServerTheSplashShowsTheLoginFailPopupWhoseAcceptTriesAgain()
         {
-            Scenes.ServerUrl = "http://127.0.0.1:" + GameServer.Server.FreePort() + "/";
+            int port = GameServer.Server.FreePort();
+            Scenes.ServerUrl = "http://127.0.0.1:" + port + "/";
             Scenes.Start("GameTemplate");
             RunUntil(() => Object.FindObjectOfType<LoginFailPopup>() != null && Object.FindObjectOfType<LoginFailPopup>().isVisible);
+
+            using (GameServer.Server.Start(port, Path.Combine(Application.dataPath, "Resources", "Data", "TemplateGame.json")))
+            {
+                Type("tap Splash/LoginFailPopup/acceptButton");
+                RunUntil(() => SceneManager.GetSceneByName("TemplateGame").isLoaded, 30f);
+            }
         }
 
         [Fact]
@@ -99,7 +105,6 @@ namespace Game.Tests
         {
             StartGame();
             SettingsMenu popup = Object.FindObjectOfType<SettingsMenu>();
-            Object.FindObjectOfType<MenuController>().OnMenuShown(popup);
             Type("key escape", "wait 0.5");
             Assert.False(popup.isVisible);
 

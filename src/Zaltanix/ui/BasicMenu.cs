@@ -21,21 +21,29 @@ namespace zaltanix.ui
 
         private Coroutine _animation;
         private bool _animateInAtStart;
+        private bool _shownFromStart;
 
         public bool isVisible { get; private set; }
 
         /// <summary>A menu that wakes up active is shown from the start.</summary>
         protected virtual void Awake()
         {
+            _shownFromStart = !isVisible;
             isVisible = true;
         }
 
-        /// <summary>A menu made from an active prefab plays its in animation at its first frame, as shown.</summary>
+        /// <summary>
+        /// A menu shown from the start tells the menu controller at its first frame, once it is
+        /// injected; one made from an active prefab plays its in animation then too, as shown.
+        /// </summary>
         private void Start()
         {
-            if (_animateInAtStart && isVisible)
+            if (_shownFromStart && isVisible)
             {
                 _menuController?.OnMenuShown(this);
+            }
+            if (_animateInAtStart && isVisible)
+            {
                 Animate("OnInAnimationStart", "OnInAnimationFinish", false);
             }
             _animateInAtStart = false;
