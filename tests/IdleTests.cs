@@ -100,6 +100,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EachOfTwoRestartsInOneRunReachesTheGameWithTheDaysOneSale()
+        {
+            StartIdle();
+            for (int restart = 0; restart < 2; restart++)
+            {
+                Object.FindObjectOfType<zaltanix.kernel.Kernel>().Restart();
+                Engine.Step();
+                RunUntil(() => Game != null && Game.isEnabled, 30f);
+                Assert.Single(Container.Resolve<GameDynamicModel>("localplayer").Sales);
+            }
+        }
+
+        [Fact]
         public void EarningsAreThePlantsFruitUpToWhatTheVehiclesCarryTimesTheFruitValue()
         {
             StartIdle();

@@ -72,13 +72,15 @@ namespace zaltanix.idlecats {
         }
       }
 
-      // Also moves past sales the player already has, and past an index that is out of range after
-      // the tier shrank. If every sale in the tier is already owned, this loop never ends.
-      while (startNew || saleIndex >= saleTierStaticModel.sales.Length || _gameDynamicModel.GetSale(saleTierStaticModel.sales[saleIndex]) != null) {
+      // Also moves past an index that is out of range after the tier shrank. A new sale moves past
+      // sales the player already has, once round the tier at most; the day's sale that an earlier
+      // session added stays.
+      int tries = 0;
+      while (startNew || saleIndex >= saleTierStaticModel.sales.Length) {
         SetNewSale(saleTierStaticModel, currentDate);
         saleIndex = lastSaleIndex;
         startSale = lastSaleStartDate;
-        startNew = false;
+        startNew = ++tries < saleTierStaticModel.sales.Length && _gameDynamicModel.GetSale(saleTierStaticModel.sales[saleIndex]) != null;
       }
 
       string saleId = saleTierStaticModel.sales[saleIndex];
