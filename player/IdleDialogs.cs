@@ -46,10 +46,13 @@ namespace Player
             }
         }
 
-        static void WireSplashPopups(SplashScreen splash)
+        /// <summary>The splash's popups and the quit dialog that their back key asks for.</summary>
+        static void WireSplashPopups(SplashScreen splash, QuitPopup quit)
         {
             OnClick(NewButton(splash.loginFailPopup.gameObject, "acceptButton"), splash.loginFailPopup, "OnAcceptButtonClick");
             OnClick(NewButton(splash.forceUpdatePopup.gameObject, "acceptButton"), splash.forceUpdatePopup, "OnAcceptButtonClick");
+            OnClick(NewButton(quit.gameObject, "acceptButton"), quit, "OnAcceptButtonClick");
+            OnClick(NewButton(quit.gameObject, "laterButton"), quit, "OnLaterButtonClick");
         }
 
         static GameObject NewButton(GameObject parent, string name)

@@ -185,6 +185,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBackKeyOnTheFailedLoginAsksToQuitAndAcceptQuits()
+        {
+            Scenes.ServerUrl = "http://127.0.0.1:" + Server.FreePort() + "/";
+            Scenes.Start("Idle");
+            RunUntil(() => Shown<LoginFailPopup>() != null);
+
+            Key("escape");
+            Click("Splash/QuitPopup/acceptButton");
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
         public void AServerThatNeedsANewerGameShowsTheUpdatePopupWhoseAcceptOpensTheStore()
         {
             using (Server server = Server.Start(Server.FreePort(), IdleData))

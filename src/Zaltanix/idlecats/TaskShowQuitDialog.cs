@@ -8,8 +8,8 @@ using Zenject;
 namespace zaltanix.idlecats
 {
 /// <summary>
-/// Completes straight away but leaves the subscription in place, so the quit popup is shown for
-/// every later EventShowQuitDialog.
+/// Completes straight away but leaves the subscription in place until its scene ends, so the
+/// quit popup is shown for every later EventShowQuitDialog.
 /// </summary>
 public class TaskShowQuitDialog : Task
 {
@@ -19,13 +19,20 @@ public class TaskShowQuitDialog : Task
 
     protected override void DoStart()
     {
-        _messageBus.Subscribe<EventShowQuitDialog>((IMessageBusEvent ev) =>
-        {    
-            QuitPopup _quitPopup = _menuProvider.GetMenuNow<QuitPopup>("QuitPopup");
-            _quitPopup.Show();
-        });
+        _messageBus.Subscribe<EventShowQuitDialog>(ShowQuitPopup);
 
         Complete();
+    }
+
+    private void ShowQuitPopup(IMessageBusEvent ev)
+    {
+        QuitPopup _quitPopup = _menuProvider.GetMenuNow<QuitPopup>("QuitPopup");
+        _quitPopup.Show();
+    }
+
+    private void OnDestroy()
+    {
+        _messageBus.UnSubscribe<EventShowQuitDialog>(ShowQuitPopup);
     }
 }
 }
