@@ -66,6 +66,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheGemPacksFeaturedLabelsShowText()
+        {
+            StartIdle();
+            Click("MainMenu/shopButton");
+            Assert.Equal(new[] { "", "Best value", "Most popular" }, Object.FindObjectOfType<ShopPopup>().shopWidgets.Select(w => w.featuredLabel.text));
+        }
+
+        [Fact]
         public void ABoosterIsBoughtWithGemsAndRefusedWithTooFew()
         {
             StartIdle();
