@@ -37,8 +37,7 @@ namespace Player
             OnTap(confirmation.cancelButton, confirmation, "OnCancelButtonClick");
             foreach (BasicMenu menu in menus.Where(m => m is QuitPopup || m is ReviewPopup || m is LabelPopup))
             {
-                OnClick(NewButton(menu.gameObject, "acceptButton"), menu, "OnAcceptButtonClick");
-                if (!(menu is LabelPopup)) OnClick(NewButton(menu.gameObject, "laterButton"), menu, "OnLaterButtonClick");
+                WireAnswers(menu);
             }
             foreach (InfoWidget info in menus.SelectMany(m => m.GetComponentsInChildren<InfoWidget>(true)))
             {
@@ -46,13 +45,17 @@ namespace Player
             }
         }
 
-        /// <summary>The splash's popups and the quit dialog that their back key asks for.</summary>
-        static void WireSplashPopups(SplashScreen splash, QuitPopup quit)
+        /// <summary>A dialog's accept button, and its later button unless it is a message.</summary>
+        static void WireAnswers(BasicMenu menu)
+        {
+            OnClick(NewButton(menu.gameObject, "acceptButton"), menu, "OnAcceptButtonClick");
+            if (!(menu is LabelPopup)) OnClick(NewButton(menu.gameObject, "laterButton"), menu, "OnLaterButtonClick");
+        }
+
+        static void WireSplashPopups(SplashScreen splash)
         {
             OnClick(NewButton(splash.loginFailPopup.gameObject, "acceptButton"), splash.loginFailPopup, "OnAcceptButtonClick");
             OnClick(NewButton(splash.forceUpdatePopup.gameObject, "acceptButton"), splash.forceUpdatePopup, "OnAcceptButtonClick");
-            OnClick(NewButton(quit.gameObject, "acceptButton"), quit, "OnAcceptButtonClick");
-            OnClick(NewButton(quit.gameObject, "laterButton"), quit, "OnLaterButtonClick");
         }
 
         static GameObject NewButton(GameObject parent, string name)

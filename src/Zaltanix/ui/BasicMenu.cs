@@ -33,12 +33,13 @@ namespace zaltanix.ui
         }
 
         /// <summary>
-        /// A menu shown from the start tells the menu controller at its first frame, once it is
-        /// injected; one made from an active prefab plays its in animation then too, as shown.
+        /// A popup shown from the start, or a menu made from an active prefab, tells the menu
+        /// controller at its first frame, once it is injected; the latter plays its in animation then
+        /// too, as shown. A screen that is simply there (a loading screen) is no menu of the controller's.
         /// </summary>
         private void Start()
         {
-            if (_shownFromStart && isVisible)
+            if (_shownFromStart && isVisible && (_animateInAtStart || this is PopupMenu))
             {
                 _menuController?.OnMenuShown(this);
             }
