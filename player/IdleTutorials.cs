@@ -14,7 +14,9 @@ namespace Player
     /// and progress levels give: the main tutorial taps a crop, builds a second crop, opens the
     /// shipping depot and the laboratory (progress 1 to 4, resumed by ProgressResumeStep), then
     /// undoes its locks; the others show the plant button (discover, evolve) or the prestige button,
-    /// and the last one explains the prestige's seeds.
+    /// with the map taking only taps on the crops, and go back to that step when the evolve or
+    /// prestige popup is closed without an evolution or a prestige; the last one explains the
+    /// prestige's seeds.
     /// </summary>
     public static partial class Scenes
     {
@@ -67,16 +69,26 @@ namespace Player
                 case "Discover":
                 case "Evolve":
                     states.Add(State("Start", "Open", Dialog("TUTORIAL_" + tutorial.tutorialId.ToUpperInvariant()), new ShowPlantsSelectorFx(),
-                        new ShowUITutorialArrow { targetTransformName = plantButton, arrowAngle = 90f }, new FilterInput { clickableObject = plantButton }));
-                    states.Add(State("Open", "End", new HidePlantsSelectorFx(), new HideUITutorialArrows(), new HideDialog(), new UnfilterInput(),
-                        tutorial.tutorialId == "Discover" ? new WaitUntilEvolutionPopupClosed() : (FsmStateAction)new WaitUntilEvolved()));
+                        new ShowUITutorialArrow { targetTransformName = plantButton, arrowAngle = 90f }, MapFilter(farm), new FilterInput { clickableObject = plantButton }));
+                    bool evolve = tutorial.tutorialId == "Evolve";
+                    states.Add(State("Open", evolve ? "Closed" : "End", new HidePlantsSelectorFx(), new HideUITutorialArrows(), new HideDialog(), new UnfilterInput(),
+                        new UnfilterSelect(), new WaitUntilEvolutionPopupClosed()));
+                    if (evolve)
+                    {
+                        // An evolution completes the tutorial (its progress follows the farm's level): the popup closed without one goes back to the first step.
+                        states.Add(BackToStart(State("Closed", "Evolved", new ProgressResumeStep
+                        {
+                            maxProgressLevel = TutorialController.COMPLETED_PROGRESS_LEVEL, resumeEvent = StartEvent,
+                        })));
+                        states.Add(State("Evolved", "End", new WaitUntilEvolved()));
+                    }
                     states.Add(State("End", null, new FinishTutorial()));
                     break;
                 case "Prestige":
                     states.Add(State("Start", "Open", new PauseDrones(), Dialog("TUTORIAL_PRESTIGE"),
-                        new ShowUITutorialArrow { targetTransformName = "prestigeButton", arrowAngle = 90f }, new FilterInput { clickableObject = "prestigeButton" }));
-                    states.Add(State("Open", "End", new HideUITutorialArrows(), new HideDialog(), new UnfilterInput(), new ResumeDrones(),
-                        Progress(TutorialController.COMPLETED_PROGRESS_LEVEL), new WaitUntilPrestige()));
+                        new ShowUITutorialArrow { targetTransformName = "prestigeButton", arrowAngle = 90f }, MapFilter(farm), new FilterInput { clickableObject = "prestigeButton" }));
+                    states.Add(BackToStart(State("Open", "End", new HideUITutorialArrows(), new HideDialog(), new UnfilterInput(), new UnfilterSelect(), new ResumeDrones(),
+                        Progress(TutorialController.COMPLETED_PROGRESS_LEVEL), new WaitUntilPrestigePopupClosed { closedEvent = StartEvent }, new WaitUntilPrestige())));
                     states.Add(State("End", null, new FinishTutorial()));
                     break;
                 case "EndPrestige":
@@ -94,6 +106,18 @@ namespace Player
             Actions = actions,
             Transitions = next == null ? new FsmTransition[0] : new[] { new FsmTransition { FsmEvent = FsmEvent.Finished, ToState = next } },
         };
+
+        static readonly FsmEvent StartEvent = new FsmEvent("Start");
+
+        /// <summary>The state, which also goes back to the first step on StartEvent.</summary>
+        static FsmState BackToStart(FsmState state)
+        {
+            state.Transitions = state.Transitions.Append(new FsmTransition { FsmEvent = StartEvent, ToState = "Start" }).ToArray();
+            return state;
+        }
+
+        /// <summary>While a tutorial points at a button, the map takes only taps on the farm's crops, as in the main tutorial's first step.</summary>
+        static FilterSelect MapFilter(FsmInt farm) => new FilterSelect { type = SelectController.eType.CROP, farmTypeIndex = farm };
 
         static ShowDialog Dialog(string key) => new ShowDialog { dialogKey = key, dialogSound = "" };
 

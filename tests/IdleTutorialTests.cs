@@ -28,6 +28,8 @@ namespace Game.Tests
             Assert.Equal("Welcome to your farm! Tap the field to plant.", Shown<TutorialDialogMenu>().dialogLabel.text);
             Assert.False(Menu.bottomUIWidget.activeSelf);
             Assert.NotNull(GameObject.Find("GameObjectPool/ob_flecha"));
+            Assert.NotNull(GameObject.Find("MapController/Farm0/EmptyCrop1"));
+            Assert.Null(GameObject.Find("MapController/Farm0/EmptyCrop1/Dialog"));
 
             while (Farm(0).plants < 30) Tap("MapController/Farm0/Crop0");
             RunUntil(() => Step(main) == "BuildCrop");
@@ -39,6 +41,7 @@ namespace Game.Tests
             CropPopup crops = Shown<CropPopup>();
             Game.model.currentMoney = crops.cropWidgets[1].price;
             crops.OnCropWidgetClick(crops.cropWidgets[1]);
+            Assert.Null(GameObject.Find("MapController/Farm0/EmptyCrop1"));
             crops.OnCloseButtonClick();
             RunUntil(() => Step(main) == "Depot");
             Tap("MapController/Farm0/ShippingDepot");
@@ -51,6 +54,7 @@ namespace Game.Tests
             Assert.Equal(TutorialController.COMPLETED_PROGRESS_LEVEL, main.GetProgress());
             Assert.True(Menu.bottomUIWidget.activeSelf && Menu.topButtonsWidget.activeSelf);
             Assert.Null(Shown<TutorialDialogMenu>());
+            Assert.NotNull(GameObject.Find("MapController/Farm0/EmptyCrop2/Dialog"));
             Assert.False(Container.Resolve<FilteredInputModule>().isFilterEnabled);
             Tap("MapController/Farm0/ShippingDepot");
             Assert.NotNull(Shown<ShippingDepotPopup>());
@@ -80,6 +84,8 @@ namespace Game.Tests
             Assert.Equal("Start", Step(Game.discoverTutorial));
             FilteredInputModule input = Container.Resolve<FilteredInputModule>();
             Assert.Equal("plantBarWidgets0", input.clickableObject);
+            Tap("MapController/Farm0/CropHut");
+            Assert.Null(Shown<CropPopup>());
 
             Assert.False(Pointer.Click(GameObject.Find("IdleUI/MainMenu/googlePlayButton/button")));
             Assert.True(Pointer.Click(GameObject.Find("IdleUI/MainMenu/plantBarWidgets0/button/button")));
@@ -94,6 +100,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheEvolveTutorialGoesBackToItsFirstStepWhenThePopupIsClosedAndEndsWithTheEvolution()
+        {
+            StartIdle(tutorials: true);
+            Game.mainTutorial.GetComponent<PlayMakerFSM>().SetState("End");
+            Farm(0).fruitLevelDiscovered = 1;
+            Game.model.currentMoney = Farm(0).staticModel.evolve_prices[1];
+            Engine.Step();
+            GameObject plantButton = GameObject.Find("IdleUI/MainMenu/plantBarWidgets0/button/button");
+
+            Assert.True(Pointer.Click(plantButton));
+            RunUntil(() => Step(Game.evolveTutorial) == "Open");
+            Shown<EvolutionPopup>().OnCloseButtonClick();
+            RunUntil(() => Step(Game.evolveTutorial) == "Start");
+            Assert.True(Pointer.Click(plantButton));
+            RunUntil(() => Step(Game.evolveTutorial) == "Open");
+            Shown<EvolutionPopup>().OnEvolveButtonClick();
+            RunUntil(() => !Game.evolveTutorial.isRunning, 15f);
+
+            Assert.Equal(1, Farm(0).dynamicModel.level);
+        }
+
+        [Fact]
         public void ThePrestigeTutorialLeadsToTheFirstPrestigeWithItsExtraSeedsAndTheLastOneExplainsThem()
         {
             StartIdle(tutorials: true);
@@ -104,6 +132,10 @@ namespace Game.Tests
             Assert.Equal("Start", Step(Game.prestigeTutorial));
             double earned = Game.farmSystem.GetPrestigeEarned();
 
+            Assert.True(Pointer.Click(GameObject.Find("IdleUI/MainMenu/prestigeButton/button")));
+            RunUntil(() => Step(Game.prestigeTutorial) == "Open");
+            Shown<PrestigePopup>().OnCloseButtonClick();
+            RunUntil(() => Step(Game.prestigeTutorial) == "Start");
             Assert.True(Pointer.Click(GameObject.Find("IdleUI/MainMenu/prestigeButton/button")));
             RunUntil(() => Step(Game.prestigeTutorial) == "Open");
             Shown<PrestigePopup>().OnPrestigeButtonClick();

@@ -88,7 +88,7 @@ namespace zaltanix.idlecats
             _characterSystem.CreateFarmCharacters(farmModel);
         }
 
-        /// <summary>Shows a crop once built, with the view of its level; its plant mode keeps the level shown (-2 for none yet).</summary>
+        /// <summary>Shows a crop once built, with the view of its level, and the empty crop until then; its plant mode keeps the level shown (-2 for none yet).</summary>
         public void RefreshMapCrop(FarmModel farmModel, int cropIndex)
         {
             MapFarmModel mapFarm = MapFarm(farmModel);
@@ -99,6 +99,7 @@ namespace zaltanix.idlecats
             MapCropModel crop = mapFarm.crops[cropIndex];
             int level = farmModel.GetCropLevel(cropIndex);
             SetActive(crop.cropTransform?.gameObject, level >= 0);
+            SetActive(crop.emptyCrop?.gameObject, level < 0);
             for (int i = 0; i < crop.levelViews.Length; i++)
             {
                 SetActive(crop.levelViews[i], level >= 0 && i == Mathf.Min(level, crop.levelViews.Length - 1));

@@ -681,5 +681,58 @@ public class WaitUntilPrestige : FsmStateAction
     }
 }
 
+[ActionCategory("Tutorial")]
+[Tooltip("Sends an event when PrestigePopup is closed without a prestige")]
+public class WaitUntilPrestigePopupClosed : FsmStateAction
+{
+    public FsmEvent closedEvent;
+    private PrestigePopup _prestigePopup;
+    private GameController _gameController;
+    private bool _wasVisible;
+
+    public override void Reset()
+    {
+        base.Reset();
+        _prestigePopup = null;
+        _gameController = null;
+    }
+
+    public override void OnEnter()
+    {
+        IdleCatsTutorialController controller = Owner.GetComponent<IdleCatsTutorialController>();
+        _prestigePopup = controller.menuProvider.GetMenuNow<PrestigePopup>("PrestigePopup");
+        _gameController = controller.gameController;
+        _wasVisible = _prestigePopup.isVisible;
+    }
+
+    public override void OnUpdate()
+    {
+        // Same open-then-close rule as the research popup wait. A prestige closes the popup with
+        // the game stopped for its sequence, which WaitUntilPrestige waits for, so the step just
+        // finishes; closed with the game running, the popup was left without a prestige.
+        if (!_wasVisible && _prestigePopup.isVisible)
+        {
+            _wasVisible = true;
+        }
+        else if (_wasVisible && !_prestigePopup.isVisible)
+        {
+            if (_gameController.isEnabled)
+            {
+                Fsm.Event(closedEvent);
+            }
+            else
+            {
+                Finish();
+            }
+        }
+    }
+
+    public override void OnExit()
+    {
+        _prestigePopup = null;
+        _gameController = null;
+    }
+}
+
 
 }
