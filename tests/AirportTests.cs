@@ -113,6 +113,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterAnEvolutionTheTransportsDropThePassengersThatThePlanesDrop()
+        {
+            StartIdle();
+            Farm(0).dynamicModel.level = 1;
+            Airport.LandingAreas.Refresh();
+            Engine.Step();
+
+            RunUntil(() => Area(0).PassengersWaitingPlane != null && Area(0).PassengersWaitingTransport != null, 40f);
+
+            Assert.Equal("Passengers2(Clone)", Area(0).PassengersWaitingTransport.name);
+            Assert.Equal("Passengers2(Clone)", Area(0).PassengersWaitingPlane.name);
+        }
+
+        [Fact]
         public void HangarsAreTheVehiclesAndUpgradeFromLevelOneUpToTheLastPriceLevel()
         {
             StartIdle();

@@ -130,6 +130,7 @@ namespace Zaltanix.Airport.Transport {
         }
 
         private void OnDropPassengersOnLadingArea() {
+            Level = AirportSystem.Level;
             LandingAreaController landingArea = this.AirportSystem.LandingAreas.FindLandingArea(SelectedLandingAreaIndex);
             AirportSystem.Passengers.SendPassengersFromTransportToLandingArea(this, landingArea);
         }
