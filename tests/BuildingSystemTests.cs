@@ -73,5 +73,22 @@ namespace Game.Tests
             Engine.Run(200f);
             Assert.Equal(100, _buildings.CollectResources("mine"));
         }
+
+        [Fact]
+        public void ACollectAfterTheBoostsEndGetsTheBoostedPartAndTheUnboostedRestAsTheServerDoes()
+        {
+            _buildings.CreateInstantly("mine", "TEST_MINE", true);
+            _buildings.BoostProduction("mine", true);
+            Engine.Run(30f);
+            _buildings.CollectResources("mine", true);
+            Engine.Run(60f);
+            int gold = _user.GetResourceAmount("gold");
+
+            int collected = _buildings.CollectResources("mine", true);
+            Engine.Run(1f);
+
+            Assert.InRange(collected, 85, 95);
+            Assert.Equal(gold + collected, _user.GetResourceAmount("gold"));
+        }
     }
 }

@@ -197,6 +197,12 @@ namespace GameServer
         {
             if (b.Value<int>("bIsBuilding") == 1 || b.Value<int>("level") < 0) return;
             JObject template = Template(b);
+            int boostEnd = b.Value<int>("boostStartTime") + template.Value<int>("boost_time");
+            if (b.Value<int>("bIsBoosted") == 1 && time > boostEnd)
+            {
+                Produce(b, boostEnd);
+                b["bIsBoosted"] = 0;
+            }
             int level = b.Value<int>("level");
             int periods = (time - b.Value<int>("lastProductionTime")) / template.Value<int>("production_time");
             if (periods <= 0) return;

@@ -172,6 +172,7 @@ namespace zaltanix.buildings
             BuildingDynamicModel model = _dynamicModel.GetBuilding(id);
             if (model == null || model.bIsBuilding == 1) return 0;
 
+            UpdateBoostState(id);
             Produce(id, Now);
             int collected = model.storedResources;
             _userModel.GetResource(Static(model).resource_produced[model.level]).Value += collected;
@@ -233,6 +234,7 @@ namespace zaltanix.buildings
                 return ErrorCodes.BuildingsNotEnoughResources;
             }
 
+            UpdateBoostState(id);
             Produce(id, Now);
             model.level = next;
             model.bIsBuilding = instantly ? 0 : 1;
