@@ -100,6 +100,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARelaunchOnAKeptDeviceLogsTheSamePlayerInOnTheServersKeptStateAndLoadsItsSave()
+        {
+            string data = Path.Combine(Application.dataPath, "Resources", "Data", "IdleGame.json"), state = Path.Combine(Application.persistentDataPath, "server.json");
+            string[] players = new string[2];
+            for (int launch = 0; launch < 2; launch++)
+            {
+                using (GameServer.Server server = GameServer.Server.Start(GameServer.Server.FreePort(), data, state))
+                {
+                    Player.Scenes.ServerUrl = server.Url;
+                    StartIdle();
+                    players[launch] = Container.Resolve<zaltanix.corebase.user.UserModel>("localplayer").id_user;
+                    if (launch == 0) Farm(0).dynamicModel.cropLevels.Add(0);
+                    Application.Quit();
+                    Engine.Step();
+                }
+            }
+
+            Assert.Equal(players[0], players[1]);
+            Assert.Equal(new[] { 0, 0 }, Farm(0).dynamicModel.cropLevels);
+        }
+
+        [Fact]
         public void EarningsAreThePlantsFruitUpToWhatTheVehiclesCarryTimesTheFruitValue()
         {
             StartIdle();

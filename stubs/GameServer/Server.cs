@@ -3,7 +3,8 @@
 // the static game data of a data file, answers the geo-IP look-up, the bundle downloads and the idle
 // game's save downloads (saves/USER), and keeps a clock that runs at least as fast as the game clock
 // its client's requests carry (X-StandIn-Clock); it refuses calls from a client older than its
-// minimum version.
+// minimum version. Given a state file, it keeps its users and its clock there: it loads them at its
+// start and saves them after each call.
 using System;
 using System.Globalization;
 using System.IO;
@@ -21,7 +22,11 @@ namespace GameServer
         readonly HttpListener _listener = new HttpListener();
         readonly Thread _thread;
         readonly object _lock = new object();
+        readonly string _stateFile;
         double _clockOffset;
+
+        /// <summary>How far the server's clock was ahead of the game clock of the last request.</summary>
+        double _lead;
 
         internal readonly GameData data;
         internal readonly Users users = new Users();
@@ -39,17 +44,25 @@ namespace GameServer
         /// <summary>The server's unix time with its fraction of a second, as the answers give it.</summary>
         internal double Clock => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0 + _clockOffset;
 
-        Server(int port, string dataFile)
+        Server(int port, string dataFile, string stateFile)
         {
             Port = port;
             data = new GameData(dataFile);
+            _stateFile = stateFile;
+            if (File.Exists(stateFile))
+            {
+                JObject state = JObject.Parse(File.ReadAllText(stateFile));
+                _clockOffset = state.Value<double>("clockOffset");
+                JsonConvert.PopulateObject(state["users"].ToString(), users);
+            }
             _listener.Prefixes.Add(Url);
             _listener.Start();
             _thread = new Thread(Listen) { IsBackground = true, Name = "GameServer" };
             _thread.Start();
         }
 
-        public static Server Start(int port, string dataFile) => new Server(port, dataFile);
+        /// <summary>Starts a server; with a state file, on the users and clock kept there.</summary>
+        public static Server Start(int port, string dataFile, string stateFile = null) => new Server(port, dataFile, stateFile);
 
         internal bool IsOutdated(string version) =>
             Version.TryParse(MinClientVersion, out Version min) && (!Version.TryParse(version, out Version client) || client < min);
@@ -86,6 +99,7 @@ namespace GameServer
                         answer = e.Message;
                     }
                     catch (Exception e) { answer = JsonConvert.SerializeObject(new { result = -1, errorCode = Errors.ServerError, serverTime = Now, message = e.Message }); }
+                    if (_stateFile != null) Save();
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 context.Response.ContentType = "application/json";
@@ -94,12 +108,24 @@ namespace GameServer
             }
         }
 
+        /// <summary>Writes the users and the clock to the state file, whole or not at all.</summary>
+        void Save()
+        {
+            File.WriteAllText(_stateFile + ".new", new JObject { ["clockOffset"] = _clockOffset, ["users"] = JObject.FromObject(users) }.ToString());
+            File.Move(_stateFile + ".new", _stateFile, true);
+        }
+
         string Answer(HttpListenerRequest request)
         {
             string path = request.Url.AbsolutePath.Trim('/');
             string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+            // The server's clock moves on at least as far as the game clock did since the last request,
+            // also when it started ahead of it (a game started again on the clock kept in the state file).
             if (double.TryParse(request.Headers["X-StandIn-Clock"], NumberStyles.Float, CultureInfo.InvariantCulture, out double gameClock))
-                _clockOffset = Math.Max(_clockOffset, gameClock - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0);
+            {
+                _clockOffset = Math.Max(_clockOffset, gameClock + _lead - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0);
+                _lead = Clock - gameClock;
+            }
             switch (path)
             {
                 case "geoip/json.gp":
@@ -124,10 +150,10 @@ namespace GameServer
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: GameServer PORT DATA-FILE");
+                Console.Error.WriteLine("usage: GameServer PORT DATA-FILE [STATE-FILE]");
                 return 2;
             }
-            using (Start(int.Parse(args[0]), args[1]))
+            using (Start(int.Parse(args[0]), args[1], args.Length > 2 ? args[2] : null))
             {
                 Console.Error.WriteLine("game server stand-in on 127.0.0.1:" + args[0]);
                 Thread.Sleep(Timeout.Infinite);

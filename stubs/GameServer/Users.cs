@@ -1,7 +1,8 @@
 // Stand-in for the game server's users (not the real one): each player's account, resources and
-// data, kept in memory.
+// data, kept in memory (and in the server's state file, when it has one).
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -36,8 +37,8 @@ namespace GameServer
 
     sealed class Users
     {
-        readonly Dictionary<string, User> _users = new Dictionary<string, User>();
-        int _guests;
+        [JsonProperty] readonly Dictionary<string, User> _users = new Dictionary<string, User>();
+        [JsonProperty] int _guests;
 
         public User Create(GameData data)
         {
