@@ -103,8 +103,13 @@ namespace GameServer
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                // A server stopped while it answers ends here, as its listener has closed.
+                try
+                {
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+                catch (Exception) when (!_listener.IsListening) { return; }
             }
         }
 
