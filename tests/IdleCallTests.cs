@@ -48,9 +48,12 @@ namespace Game.Tests
         public void TheServerGivesBackTheSaveItKept()
         {
             SaveSystem saves = Container.Resolve<SaveSystem>();
+            UserModel user = Container.Resolve<UserModel>("localplayer");
+            RunUntil(() => user.data_saved_time > 0);   // the starter save that the splash sent
+            user.data_saved_time = 0;
             Game.model.currentMoney = 1234;
             saves.Save();
-            RunUntil(() => Container.Resolve<UserModel>("localplayer").data_saved_time > 0);
+            RunUntil(() => user.data_saved_time > 0);
 
             SaveModel loaded = null;
             saves.ServerLoad(save => loaded = save, error => Assert.Fail("error " + error));
