@@ -192,7 +192,11 @@ namespace GameServer
             b["storedResources"] = 0;
         });
 
-        /// <summary>Stores what a done building produced in the whole production periods up to a time, twice as much while boosted, up to its limit.</summary>
+        /// <summary>
+        /// Stores what a done building produced in the whole production periods up to a time, twice
+        /// as much while boosted, up to its limit; a boost that ended before that time is produced
+        /// boosted up to its end, and is over.
+        /// </summary>
         void Produce(JObject b, int time)
         {
             if (b.Value<int>("bIsBuilding") == 1 || b.Value<int>("level") < 0) return;
@@ -206,7 +210,7 @@ namespace GameServer
             int level = b.Value<int>("level");
             int periods = (time - b.Value<int>("lastProductionTime")) / template.Value<int>("production_time");
             if (periods <= 0) return;
-            bool boosted = b.Value<int>("bIsBoosted") == 1 && time <= b.Value<int>("boostStartTime") + template.Value<int>("boost_time");
+            bool boosted = b.Value<int>("bIsBoosted") == 1 && time <= boostEnd;
             int produced = periods * At(template, "production_amount", level) * (boosted ? template.Value<int>("boost_factor") : 1);
             b["storedResources"] = Math.Min(At(template, "max_stored", level), b.Value<int>("storedResources") + produced);
             b["lastProductionTime"] = b.Value<int>("lastProductionTime") + periods * template.Value<int>("production_time");

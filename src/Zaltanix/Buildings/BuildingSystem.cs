@@ -172,7 +172,6 @@ namespace zaltanix.buildings
             BuildingDynamicModel model = _dynamicModel.GetBuilding(id);
             if (model == null || model.bIsBuilding == 1) return 0;
 
-            UpdateBoostState(id);
             Produce(id, Now);
             int collected = model.storedResources;
             _userModel.GetResource(Static(model).resource_produced[model.level]).Value += collected;
@@ -234,7 +233,6 @@ namespace zaltanix.buildings
                 return ErrorCodes.BuildingsNotEnoughResources;
             }
 
-            UpdateBoostState(id);
             Produce(id, Now);
             model.level = next;
             model.bIsBuilding = instantly ? 0 : 1;
@@ -250,16 +248,25 @@ namespace zaltanix.buildings
             model.lastProductionTime = Now;
         }
 
-        /// <summary>Stores what a done building produced in the whole production periods up to a time.</summary>
+        /// <summary>
+        /// Stores what a done building produced in the whole production periods up to a time; a
+        /// boost that ended before that time is produced boosted up to its end, and is over.
+        /// </summary>
         private void Produce(string id, int time)
         {
             BuildingDynamicModel model = _dynamicModel.GetBuilding(id);
             if (model.bIsBuilding == 1 || model.level < 0) return;
             BuildingStaticModel template = Static(model);
+            int boostEnd = model.boostStartTime + template.boost_time;
+            if (model.bIsBoosted == 1 && time > boostEnd)
+            {
+                Produce(id, boostEnd);
+                model.bIsBoosted = 0;
+            }
             int periods = (time - model.lastProductionTime) / template.production_time;
             if (periods <= 0) return;
 
-            int factor = model.bIsBoosted == 1 && time <= model.boostStartTime + template.boost_time ? template.boost_factor : 1;
+            int factor = model.bIsBoosted == 1 && time <= boostEnd ? template.boost_factor : 1;
             model.storedResources = Math.Min(template.max_stored[model.level], model.storedResources + periods * template.production_amount[model.level] * factor);
             model.lastProductionTime += periods * template.production_time;
         }
