@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GooglePlayGames;
 using Player;
@@ -18,8 +17,6 @@ namespace Game.Tests
     /// <summary>The idle game's settings, quit, review, login and message dialogs and its achievements, as a player reaches them.</summary>
     public class IdleDialogTests : IdleGameTest
     {
-        private static readonly string IdleData = Path.Combine(Application.dataPath, "Resources", "Data", "IdleGame.json");
-
         private static T Shown<T>() where T : BasicMenu => Object.FindObjectsOfType<T>().FirstOrDefault(m => m.isVisible);
 
         /// <summary>A player's touch on a UI object at that path, and the frame after it.</summary>

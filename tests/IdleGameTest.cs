@@ -16,8 +16,10 @@ namespace Game.Tests
     /// </summary>
     public abstract class IdleGameTest : PlayerTest
     {
-        private static readonly GameServer.Server IdleServer = GameServer.Server.Start(GameServer.Server.FreePort(),
-            Path.Combine(Application.dataPath, "Resources", "Data", "IdleGame.json"));
+        /// <summary>The idle game's data, which its server stand-in serves.</summary>
+        protected static readonly string IdleData = Path.Combine(Application.dataPath, "Resources", "Data", "IdleGame.json");
+
+        private static readonly GameServer.Server IdleServer = GameServer.Server.Start(GameServer.Server.FreePort(), IdleData);
 
         protected IdleGameTest()
         {

@@ -115,11 +115,11 @@ namespace Game.Tests
         [Fact]
         public void ARelaunchOnAKeptDeviceLogsTheSamePlayerInOnTheServersKeptStateAndLoadsItsSave()
         {
-            string data = Path.Combine(Application.dataPath, "Resources", "Data", "IdleGame.json"), state = Path.Combine(Application.persistentDataPath, "server.json");
+            string state = Path.Combine(Application.persistentDataPath, "server.json");
             string[] players = new string[2];
             for (int launch = 0; launch < 2; launch++)
             {
-                using (GameServer.Server server = GameServer.Server.Start(GameServer.Server.FreePort(), data, state))
+                using (GameServer.Server server = GameServer.Server.Start(GameServer.Server.FreePort(), IdleData, state))
                 {
                     Player.Scenes.ServerUrl = server.Url;
                     StartIdle();

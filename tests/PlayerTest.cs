@@ -16,6 +16,9 @@ namespace Game.Tests
     /// </summary>
     public abstract class PlayerTest : IDisposable
     {
+        /// <summary>The template game's data, which the server stand-in serves.</summary>
+        protected static readonly string TemplateData = Path.Combine(UnityEngine.Application.dataPath, "Resources", "Data", "TemplateGame.json");
+
         private static readonly GameServer.Server Server = StartServer();
         private readonly string _persistent = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
@@ -29,8 +32,7 @@ namespace Game.Tests
 
         private static GameServer.Server StartServer()
         {
-            return GameServer.Server.Start(GameServer.Server.FreePort(),
-                Path.Combine(UnityEngine.Application.dataPath, "Resources", "Data", "TemplateGame.json"));
+            return GameServer.Server.Start(GameServer.Server.FreePort(), TemplateData);
         }
 
         /// <summary>Sends a call and runs frames until it is answered; succeeded says which callback ran.</summary>

@@ -50,7 +50,7 @@ namespace Game.Tests
             Scenes.Start("GameTemplate");
             RunUntil(() => Object.FindObjectOfType<LoginFailPopup>() != null && Object.FindObjectOfType<LoginFailPopup>().isVisible);
 
-            using (GameServer.Server.Start(port, Path.Combine(Application.dataPath, "Resources", "Data", "TemplateGame.json")))
+            using (GameServer.Server.Start(port, TemplateData))
             {
                 Type("tap Splash/LoginFailPopup/acceptButton");
                 RunUntil(() => SceneManager.GetSceneByName("TemplateGame").isLoaded, 30f);
