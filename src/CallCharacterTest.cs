@@ -38,7 +38,7 @@ public class CallCharacterTest : MonoBehaviour  {
         callRegister.Call(
             (CallBase callObject) => {
                 CallUserRegister callObjectUserRegister = ((CallUserRegister)callObject);
-                if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callObjectUserRegister.session))
+                if (!player.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callObjectUserRegister.session))
                 {
                     IntegrationTest.Fail();
                 }else

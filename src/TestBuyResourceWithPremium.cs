@@ -50,7 +50,7 @@ public class TestBuyResourceWithPremium : MonoBehaviour  {
             (CallBase callObject) => {
                 CallUserRegister callObjectUserRegister = ((CallUserRegister)callObject);
 
-                if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callObjectUserRegister.session))
+                if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callObjectUserRegister.session))
                 {
                     IntegrationTest.Fail();
                 }else

@@ -32,12 +32,12 @@ public class TestCallCreate : MonoBehaviour  {
         player = container.Resolve<UserController>();
         timeController = container.Resolve<ServerTimeController>();
         callRegister.device = "EDITOR TEST DEVICE";
-        // Passes unless the nick lacks the "guest" prefix while a session was returned. A
-        // non-guest nick with an empty session still goes on.
+        // Goes on only when the nick has the "guest" prefix and a session was returned; a
+        // non-guest nick or an empty session fails.
         callRegister.Call(
             (CallBase callObject) => {
                 CallUserRegister callObjectUserRegister = ((CallUserRegister)callObject);
-                if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callObjectUserRegister.session))
+                if (!player.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callObjectUserRegister.session))
                 {
                     IntegrationTest.Fail();
                 }else

@@ -49,9 +49,9 @@ public class TestFillWarehouseCall : MonoBehaviour
           (CallBase callObject) =>
           {
               CallUserRegister callRegister = (CallUserRegister)callObject;
-              // Fails only when the nick is not a guest one and a session came back; any other
-              // outcome goes on to the fill.
-              if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callRegister.session))
+              // Fails when the nick is not a guest one or no session came back; only a guest with a
+              // session goes on to the fill.
+              if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callRegister.session))
               {
                   Fail();
               }

@@ -50,7 +50,7 @@ public class TestGameDataUpdateOnlyChanged : MonoBehaviour
           (CallBase callObject) =>
           {
               CallUserRegister callRegister = (CallUserRegister)callObject;
-              if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callRegister.session))
+              if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callRegister.session))
               {
                   Fail();
               }

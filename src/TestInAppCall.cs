@@ -48,7 +48,7 @@ public class TestInAppCall : MonoBehaviour
           (CallBase callObject) =>
           {
               CallUserRegister callRegister = (CallUserRegister)callObject;
-              if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callRegister.session))
+              if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callRegister.session))
               {
                   Fail();
               }

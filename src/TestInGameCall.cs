@@ -45,7 +45,7 @@ public class TestInGameCall : MonoBehaviour
           (CallBase callObject) =>
           {
               CallUserRegister callRegister = (CallUserRegister)callObject;
-              if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callRegister.session))
+              if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callRegister.session))
               {
                   Fail();
               }

@@ -34,7 +34,7 @@ public class TestInventory : MonoBehaviour  {
         callRegister.Call(
             (CallBase callObject) => {
                 CallUserRegister callObjectUserRegister = ((CallUserRegister)callObject);
-                if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callObjectUserRegister.session))
+                if (!player.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callObjectUserRegister.session))
                 {
                     IntegrationTest.Fail();
                 }else

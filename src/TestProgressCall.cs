@@ -54,7 +54,7 @@ public class TestProgressCall : MonoBehaviour
           (CallBase callObject) =>
           {
               CallUserRegister callRegister = (CallUserRegister)callObject;
-              if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callRegister.session))
+              if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callRegister.session))
               {
                   Fail();
               }

@@ -39,7 +39,7 @@ public class TestRegisterAndSubscribeResources : MonoBehaviour
       (CallBase callObject) =>
       {
         CallUserRegister callRegister = (CallUserRegister)callObject;
-        if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callRegister.session))
+        if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callRegister.session))
         {
           Fail();
         }

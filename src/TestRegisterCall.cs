@@ -40,9 +40,9 @@ public class TestRegisterCall : MonoBehaviour
         callRegister.Call(
           (CallBase callObject) => {
               CallUserRegister callRegister = (CallUserRegister)callObject;
-              // Success means either a guest nick or no session returned; a non-guest player with
-              // a session fails.
-              if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callRegister.session))
+              // Success means a guest nick and a session returned; a non-guest player or an empty
+              // session fails.
+              if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callRegister.session))
               {
                   Fail();
               }
