@@ -65,9 +65,10 @@ public class TestInventory : MonoBehaviour  {
         }
         Slot source = inv.GetSlotByPosition(0);
         Slot target = inv.GetSlotByPosition(1);
+        string sourceItemId = source.itemId, targetItemId = target.itemId;
         swapSlot.SourceInventoryId = inv.id;
-        // Swaps slots 1 and 0; the slots are taken by position before the call so the items can be
-        // compared afterwards.
+        // Swaps slots 1 and 0; the slots' item ids are taken by position before the call so they can
+        // be compared afterwards.
         swapSlot.SoruceSlotID = "1";
         swapSlot.TargetSlotID = "0";
         swapSlot.Time = timeController.GetServerTimestamp();
@@ -83,7 +84,7 @@ public class TestInventory : MonoBehaviour  {
             }
             // Passes only if the item ids crossed over. It compares the ids captured before the
             // call, not the slot objects, which may be reused.
-            if(currentSource.itemId == target.itemId && currentTarget.itemId == source.itemId)
+            if(currentSource.itemId == targetItemId && currentTarget.itemId == sourceItemId)
             {
                 DoMoveTest();
             }else
@@ -116,6 +117,7 @@ public class TestInventory : MonoBehaviour  {
         }
         // After the swap, position 0 holds the item that started in position 1.
         Slot itemGold = playeBase.GetSlotByPosition(0);
+        string itemGoldId = itemGold.itemId;
         moveSlot.SourceInventoryId = playeBase.id;
         moveSlot.TargetInventoryId = equipement.id;
         moveSlot.SoruceSlotID = "0";
@@ -130,7 +132,7 @@ public class TestInventory : MonoBehaviour  {
                 IntegrationTest.Fail();
             }
                 
-            if(slot.itemId == itemGold.itemId)
+            if(slot.itemId == itemGoldId)
             {
                 DoRemoveTest();
             }else
@@ -159,6 +161,7 @@ public class TestInventory : MonoBehaviour  {
         // Position 1 of the base now holds what the swap put there, since position 0 was moved
         // out; one unit of that item is removed.
         Slot itemGold = playeBase.GetSlotByPosition(1);
+        string itemGoldId = itemGold.itemId;
         callRemove.SourceInventoryId = playeBase.id;
         callRemove.ItemId = itemGold.itemId;
         callRemove.Quantity = 1;
@@ -168,14 +171,15 @@ public class TestInventory : MonoBehaviour  {
         int numItems = playeBase.Count();
         callRemove.Call((CallBase callObject) =>
         {
-            Slot slot = playeBase.GetSlotByItemId(itemGold.itemId);
+            Slot slot = playeBase.GetSlotByItemId(itemGoldId);
             int i = playeBase.Count();
-            // Neither Pass nor Fail is called when this check fails, so the test then ends only by
-            // its 30-second timeout.
             if (slot == Slot.NullSlot && (numItems - 1) == i)
             {
                 IntegrationTest.Pass();
-            }       
+            }else
+            {
+                IntegrationTest.Fail();
+            }
         }, (CallBase callObject) => { IntegrationTest.Fail(); }
         );
     }
