@@ -65,7 +65,7 @@ public class TestBuilding : MonoBehaviour
 
     private void OnSyncError(Zaltanix.Messaging.IMessageBusEvent busEvent)
     {
-        IntegrationTest.Fail("Sync error");
+        Fail("Sync error");
     }
 
     private IEnumerator DoTest()
@@ -95,6 +95,7 @@ public class TestBuilding : MonoBehaviour
 
         // A one-second pause after the last step before Pass.
         yield return new WaitForSeconds(1);
+        if (_failed) yield break;
         Pass();
     }
 

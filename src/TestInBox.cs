@@ -85,7 +85,7 @@ public class TestInBox: MonoBehaviour
 
     private void OnSyncError(IMessageBusEvent busEvent)
     {
-        IntegrationTest.Fail("Sync error");
+        Fail("Sync error");
     }
 
     private IEnumerator DoTest()
@@ -135,6 +135,7 @@ public class TestInBox: MonoBehaviour
         
         // The one second wait gives the claim callbacks time to log before Pass is called.
         yield return new WaitForSeconds(1);
+        if (_failed) yield break;
         
         IntegrationTest.Pass();
     }

@@ -65,7 +65,7 @@ public class TestItem : MonoBehaviour
 
     private void OnSyncError(IMessageBusEvent busEvent)
     {
-        IntegrationTest.Fail("Sync error");
+        Fail("Sync error");
     }
 
     private IEnumerator DoTest()
@@ -95,6 +95,7 @@ public class TestItem : MonoBehaviour
 
         //draining time
         yield return new WaitForSeconds(1);
+        if (_failed) yield break;
 
         IntegrationTest.Pass();
     }
