@@ -170,13 +170,10 @@ namespace Zaltanix.Tests.ExpirablePartialList
             _expirablePartialUniqueList.SetAsUpdated(1);
             IntegrationTest.Assert(!_expirablePartialUniqueList.IsExpired(1), "Should not be expired just after updating.");
 
-            // Pass is reported before the last wait, so the final assert runs after the result is
-            // already set.
-            IntegrationTest.Pass();
-
             // 2.2 seconds goes just past the restarted 2 second window.
             yield return new WaitForSeconds(2.2f);
             IntegrationTest.Assert(_expirablePartialUniqueList.IsExpired(1), "Should have expired");
+            IntegrationTest.Pass();
 
             yield return null;
         }
