@@ -172,7 +172,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void QuestsMenuShowsEachGroupWithItsQuests()
+        public void QuestsMenuShowsEachGroupWithItsQuestsWhichFollowTheirStatistic()
         {
             Scenes.Start("QuestsMenu");
             Engine.Run(1f);
@@ -185,6 +185,10 @@ namespace Game.Tests
             int quest = System.Array.IndexOf(lines, "Title: text \"KILL_ZOMBIES_5-001\"");
             Assert.True(group >= 0 && quest > group, screen.ToString());
             Assert.Contains("Progress0: text \"0/5\"", lines);
+
+            DiContainer scene = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+            scene.Resolve<IStatisticsProvider>().AddProgress("KILLED_ZOMBIES", 5);
+            Assert.True(scene.Resolve<QuestsSystem>().CheckQuestCompletion(scene.Resolve<IWarehouse<Quest>>().Find("KILL_ZOMBIES_5-001")));
         }
     }
 }

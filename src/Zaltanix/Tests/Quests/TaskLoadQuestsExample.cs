@@ -32,7 +32,7 @@ namespace Zaltanix.Tests.Quests
                 id = "KILL_ZOMBIES_5",
                 reward_resource = new[] {"gold"},
                 reward_amount = new[] {100},
-                goal_check = new[] {"CHECK_STAT"},
+                goal_check = new[] {"CHECK_STATISTIC"},
                 goal_context = new[] {"GLOBAL"},
                 goal_parameter = new[] {"KILLED_ZOMBIES"},
                 goal_value = new[] {5},
