@@ -83,14 +83,16 @@ namespace zaltanix.kernel
                     }
 
                     yield return request.Send();
-                    // The hash is saved before the error check, so a failed download is still
-                    // marked as current.
-                    PlayerPrefs.SetString(model.name, model.hash);
 
                     if (request.isNetworkError)
                     {
                         splashScreen.downloadingText.text = "Error " + request.error;
+                        request.Dispose();
+                        continue;
                     }
+                    // The hash is saved only after a download without error, so a failed one is
+                    // tried again next time.
+                    PlayerPrefs.SetString(model.name, model.hash);
 
 
                     AssetBundle bundle = ((DownloadHandlerAssetBundle) request.downloadHandler).assetBundle;
@@ -109,6 +111,7 @@ namespace zaltanix.kernel
                     // Unload(false) frees the bundle but leaves any assets already loaded from it
                     // in place.
                     bundle.Unload(false);
+                    request.Dispose();
                 }
             }
 

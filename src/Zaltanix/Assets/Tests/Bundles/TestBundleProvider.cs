@@ -73,6 +73,7 @@ namespace Zaltanix.Assets.Tests.Bundles
             // Unload(true) also frees loaded assets. Only the names recorded in PlayerPrefs and
             // the model are kept.
             bundle.Unload(true);
+            request.Dispose();
 
             TestBundleModel demoModel2 = new TestBundleModel("demobundle2-android", "file:///" + Application.dataPath + "/Bundles/Build/Android/demobundle2-android", "59237829249dde59242c8d490272419f", "2707450591");
             request = UnityWebRequestAssetBundle.GetAssetBundle(demoModel2.URL, demoModel2.HASH, demoModel2.CRC);
@@ -82,6 +83,7 @@ namespace Zaltanix.Assets.Tests.Bundles
             LoadNames(assetsDB, bundle, demoModel2);
 
             bundle.Unload(true);
+            request.Dispose();
 
             ((GameStaticModel)gameModel).bundles = assetsDB;
 
