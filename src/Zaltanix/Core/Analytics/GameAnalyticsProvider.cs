@@ -8,7 +8,7 @@ namespace Zaltanix.Core.Analytics
 {
     /// <summary>
     /// Sends the events to GameAnalytics, in the forms its SDK takes. The ids and names in an event
-    /// must be fields GameAnalytics takes (see IsValidResourceId), or the event is not sent. A design
+    /// must be fields GameAnalytics takes (see IsValidResourceId and AllValid), or the event is not sent. A design
     /// event's name is its id, sub-id and categories joined by ':' (at most five parts); a video ad
     /// event goes as the design event "VideoAd:action[:network][:placement]".
     /// </summary>
@@ -16,16 +16,17 @@ namespace Zaltanix.Core.Analytics
     {
         private const int MaxDesignParts = 5;
         private static readonly Regex EventPart = new Regex(@"^[A-Za-z0-9\s\-_\.\(\)\!\?]{1,64}$");
+        private static readonly Regex ResourceId = new Regex(@"^[A-Za-z0-9]{1,64}$");
 
         public GameAnalyticsProvider()
         {
             GameAnalytics.Initialize();
         }
 
-        /// <summary>Whether GameAnalytics takes the id as a field: 1 to 64 letters, digits, spaces or - _ . ( ) ! ?</summary>
+        /// <summary>Whether GameAnalytics takes the id as a resource currency: 1 to 64 letters or digits, as GenerateValidResourceId makes.</summary>
         public static bool IsValidResourceId(string resourceId)
         {
-            return resourceId != null && EventPart.IsMatch(resourceId);
+            return resourceId != null && ResourceId.IsMatch(resourceId);
         }
 
         /// <summary>An id made of the name's letters and digits only (at most 64), which every GameAnalytics field takes.</summary>
@@ -123,7 +124,8 @@ namespace Zaltanix.Core.Analytics
             return true;
         }
 
-        private static bool AllValid(params string[] fields) => fields.All(IsValidResourceId);
+        /// <summary>Whether GameAnalytics takes each as a field: 1 to 64 letters, digits, spaces or - _ . ( ) ! ?</summary>
+        private static bool AllValid(params string[] fields) => fields.All(field => field != null && EventPart.IsMatch(field));
 
         private static GAErrorSeverity Severity(ErrorEvent.ESeverity severity)
         {

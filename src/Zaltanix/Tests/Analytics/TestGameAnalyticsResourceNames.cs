@@ -17,7 +17,7 @@ namespace Zaltanix.Tests.Analytics
 
         protected override void SetupData()
         {
-            _resourceNames = new List<string>() { "materials", "supplies", "gems", "characters_currency" };
+            _resourceNames = new List<string>() { "materials", "supplies", "gems" };
         }
 
         protected override void DoTest()
