@@ -57,6 +57,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithNoTerminalBuiltNorLandingAreaUnlockedATransportPicksNeither()
+        {
+            StartIdle();
+            Animator trips = GameObject.Find("MapController/Farm0/ShippingDepot/Vehicle0").GetComponent<Animator>();
+            Farm(0).dynamicModel.cropLevels[0] = -1;
+            Farm(0).dynamicModel.vehicleLevels[0] = -1;
+
+            RunUntil(() => Describe(trips).Contains("Terminal=0 LandingArea=0"), 13f);
+        }
+
+        [Fact]
         public void PlanesTakeOffFlyForATimeLandAndDropPassengersWithTheEngineSoundTweened()
         {
             StartIdle();

@@ -169,6 +169,8 @@ namespace Zaltanix.Airport
 				}
 			}
 
+			// No terminal built: -1, which the vehicle's one-based Terminal turns into 0, no terminal.
+			if (_availableTerminalIndexes.Count < 1) return -1;
 
 			// Random.Range with ints excludes the upper bound, so the pick is a valid position
 			// when the list is not empty.
@@ -198,6 +200,9 @@ namespace Zaltanix.Airport
 					_availableLandingAreaIndexes.Add(i);
 				}
 			}
+
+			// No landing area unlocked: -1, which the vehicle's LandingArea turns into 0, none.
+			if (_availableLandingAreaIndexes.Count < 1) return -1;
 
 			// Takes a random remaining index and removes it, so indexes only repeat after a
 			// refill.

@@ -63,6 +63,8 @@ namespace Zaltanix.Airport.Passengers {
         
         //vehicle drops passengers in landing area
         public bool SendPassengersFromTransportToLandingArea(TransportVehicleController vehicle, LandingAreaController landingArea) {
+            // A vehicle that found no landing area unlocked has none to go to.
+            if (landingArea == null) return false;
             UnityEngine.Debug.Log("#Landing Areas# Dropping passengers from vehicle "+ vehicle.name + " to landing area " + landingArea.name);
             LevelSetup setup = FindLevelSetup(vehicle.Level+1);
             landingArea.DropPassengersFromTransport(setup);
@@ -71,6 +73,8 @@ namespace Zaltanix.Airport.Passengers {
         
         //vehicle loads passengers from landing area
         public bool SendPassengersFromLandingAreaToTransport(TransportVehicleController vehicle, LandingAreaController landingArea) {
+            // A vehicle that found no landing area unlocked has none to go to.
+            if (landingArea == null) return false;
             UnityEngine.Debug.Log("#Landing Areas# Boarding passengers from landing area "+ landingArea.name + " into transport " + vehicle.name);
             landingArea.BoardPassengersOnTransport(vehicle);
             return true;

@@ -37,7 +37,8 @@ namespace Zaltanix.Airport.Transport {
         public int SelectedLandingAreaPosition { get; private set; }
         
         /// <summary>
-        /// Choices are made on Start so that drop and boarding events always have a target.
+        /// Choices are made on Start so that drop and boarding events have a target, or none (0)
+        /// while no terminal or landing area is there.
         /// </summary>
         protected void Start() {
             SubscribeToEvents();
