@@ -110,12 +110,17 @@ namespace Game.Tests
         {
             StartIdle();
             Farm(0).dynamicModel.level = 1;
+            Farm(0).dynamicModel.cropLevels.Add(0);
             Farm(0).dynamicModel.vehicleLevels.AddRange(new[] { 0, 0 });
             Airport.LandingAreas.Refresh();
             Engine.Step();
             Assert.Equal("LandingArea2(Clone) leftPiece Plane2(Clone) #2", Shown(1));
+            // The transports' next picks are the first terminal and landing area, which leaves the second of each to pick.
+            Random.InitState(1);
+            Assert.Equal((0, 0), (Airport.RandomTerminalIndex(), Airport.RandomLandingAreaIndex()));
 
             Game.DoPrestige(0, false);
+            Assert.Equal((0, 0), (Airport.RandomTerminalIndex(), Airport.RandomLandingAreaIndex()));
             RunUntil(() => Area(0).Level == 0, 10f);
             Engine.Step();
 

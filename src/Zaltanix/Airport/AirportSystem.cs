@@ -158,6 +158,8 @@ namespace Zaltanix.Airport
 				_availableTerminalIndexes = new System.Collections.Generic.List<int>(terminalsAmount);
 			}
 
+			// Indexes of terminals no longer built (after a prestige or an evolution) are dropped.
+			_availableTerminalIndexes.RemoveAll(i => i >= terminalsAmount);
 			// refill the collection before if its empty
 			if (_availableTerminalIndexes.Count < 1)
 			{
@@ -192,6 +194,7 @@ namespace Zaltanix.Airport
 				_availableLandingAreaIndexes = new System.Collections.Generic.List<int>(unlockedCount);
 			}
 
+			_availableLandingAreaIndexes.RemoveAll(i => i >= unlockedCount);
 			// refill the collection before if its empty
 			if (_availableLandingAreaIndexes == null || _availableLandingAreaIndexes.Count < 1)
 			{
