@@ -11,6 +11,7 @@ namespace Zaltanix.Airport.Planes {
     /// </summary>
     public class PlaneController : MonoBehaviour {
         private AudioSource _audioSource;
+        private Sequence _travelTween;
 
         /// <summary>
         /// The travel time in the air is drawn from [min, max]; keep min at or below max.
@@ -103,6 +104,8 @@ namespace Zaltanix.Airport.Planes {
 
         private void OnDestroy() {
             UnSubscribeToEvents();
+            // A pending travel interval would trigger Land on the destroyed animator.
+            _travelTween?.Kill();
         }
 
 
@@ -146,7 +149,7 @@ namespace Zaltanix.Airport.Planes {
         /// </summary>
         private void OnTakeOffFinished() {
             var tweenDuration = UnityEngine.Random.Range(_minTravelDuration, _maxTravelDuration);
-            var tween = DOTween.Sequence();
+            var tween = _travelTween = DOTween.Sequence();
             tween.AppendInterval(tweenDuration);
             tween.AppendCallback(() => {
                 Animator.SetTrigger("Land");
