@@ -59,22 +59,22 @@ namespace Zaltanix.Airport.LandingAreas
 
 		public void ShowBothCornersSidewalk()
         {
-			LandingAreaView.ShowBothCorners();
+			if (LandingAreaView != null) LandingAreaView.ShowBothCorners();
 		}
 
 		public void ShowLeftCornerSidewalk()
         {
-			LandingAreaView.ShowLeftCorner();
+			if (LandingAreaView != null) LandingAreaView.ShowLeftCorner();
 		}
 
 		public void ShowRightCornerSidewal()
         {
-			LandingAreaView.ShowRightCorner();
+			if (LandingAreaView != null) LandingAreaView.ShowRightCorner();
 		}
 
 		public void ShowNoCornersSidewalk()
         {
-			LandingAreaView.ShowNoCorners();
+			if (LandingAreaView != null) LandingAreaView.ShowNoCorners();
 		}
 
 		public void DropPassengersFromTransport(PassengersSystem.LevelSetup levelSetup)
@@ -154,8 +154,8 @@ namespace Zaltanix.Airport.LandingAreas
 
 		LandingAreaView CreateLandingArea(LandingAreasSystem.LevelSetup setup, Transform parent)
 		{
-			// An unset path logs an error and gives a null view, so the corner methods would fail
-			// on it later.
+			// An unset path or a missing prefab logs an error and gives a null view, which the
+			// corner methods skip.
 			if(string.IsNullOrEmpty(setup.LandingAreaPrefabPath))
             {
 				Debug.LogError("#Landing Areas# No prefab path setup for landing area of level " + (setup.Level + 1));
@@ -164,6 +164,7 @@ namespace Zaltanix.Airport.LandingAreas
 
 			Debug.Log("#Landing Areas# Creating landing area using prefab at " + setup.LandingAreaPrefabPath);
 			var go = AirportSystem.CreateVisual(setup.LandingAreaPrefabPath, parent);
+			if (go == null) return null;
 			// The prefab must carry a LandingAreaView at its root.
 			return go.GetComponent<LandingAreaView>();
 		}
@@ -175,6 +176,7 @@ namespace Zaltanix.Airport.LandingAreas
 
             Debug.Log("#Landing Areas# Creating plane using prefab at " + setup.PlanePrefabPath);
 			var go = AirportSystem.CreateVisual(setup.PlanePrefabPath, parent);
+			if (go == null) return null;
 			var plane = go.GetComponent<PlaneController>();
 			// Initialize runs first, then the plane is tied to this landing area, then its
 			// animation is randomized.
