@@ -158,6 +158,8 @@ namespace Zaltanix.Airport
 				_availableTerminalIndexes = new System.Collections.Generic.List<int>(terminalsAmount);
 			}
 
+			// Indexes of terminals no longer built (after a prestige or an evolution) are dropped.
+			_availableTerminalIndexes.RemoveAll(i => i >= terminalsAmount);
 			// refill the collection before if its empty
 			if (_availableTerminalIndexes.Count < 1)
 			{
@@ -169,6 +171,8 @@ namespace Zaltanix.Airport
 				}
 			}
 
+			// No terminal built: -1, which the vehicle's one-based Terminal turns into 0, no terminal.
+			if (_availableTerminalIndexes.Count < 1) return -1;
 
 			// Random.Range with ints excludes the upper bound, so the pick is a valid position
 			// when the list is not empty.
@@ -190,6 +194,7 @@ namespace Zaltanix.Airport
 				_availableLandingAreaIndexes = new System.Collections.Generic.List<int>(unlockedCount);
 			}
 
+			_availableLandingAreaIndexes.RemoveAll(i => i >= unlockedCount);
 			// refill the collection before if its empty
 			if (_availableLandingAreaIndexes == null || _availableLandingAreaIndexes.Count < 1)
 			{
@@ -198,6 +203,9 @@ namespace Zaltanix.Airport
 					_availableLandingAreaIndexes.Add(i);
 				}
 			}
+
+			// No landing area unlocked: -1, which the vehicle's LandingArea turns into 0, none.
+			if (_availableLandingAreaIndexes.Count < 1) return -1;
 
 			// Takes a random remaining index and removes it, so indexes only repeat after a
 			// refill.
