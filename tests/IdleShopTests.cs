@@ -142,7 +142,13 @@ namespace Game.Tests
             BuyBooster(5);
             double money = Game.model.currentMoney, hour = Game.farmSystem.CalculateMoneyEarned(Now, Now + 3600);
 
-            UseBooster(5);
+            // Its widget is hidden while the server consumes it.
+            Click("MainMenu/boosterInventoryButton");
+            Engine.Run(0.3f);
+            BoosterItemWidget widget = Object.FindObjectOfType<BoosterInventoryPopup>().boosterItemWidgets[5];
+            Pointer.Click(widget.useButton.gameObject);
+            widget.Hide();
+            RunUntil(() => !Visible<BoosterInventoryPopup>());
 
             Assert.True(Visible<TimeMachineLoadingScreen>());
             Assert.InRange(Game.model.currentMoney - money, hour, hour + Game.model.moneyEarnings * 2);

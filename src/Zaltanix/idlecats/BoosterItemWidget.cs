@@ -211,7 +211,7 @@ namespace zaltanix.idlecats
 			{
 				int timestampNow = _serverTimeController.GetServerTimestamp();
 				// Time machine credits the earnings for the next duration seconds immediately.
-				int timestampNowWithDuration = timestampNow + boosterStaticModel.duration;
+				int timestampNowWithDuration = timestampNow + booster.duration;
 
 				// Add money earned
 				double moneyEarned = _farmSystem.CalculateMoneyEarned(timestampNow, timestampNowWithDuration);
@@ -230,14 +230,14 @@ namespace zaltanix.idlecats
 					// they are.
 					if (boosterEndTimestamp > timestampNow)
 					{
-						gameModel.boosterEndTimestamps[id] -= boosterStaticModel.duration;
+						gameModel.boosterEndTimestamps[id] -= booster.duration;
 					}
 				}
 
 				// Modify the timestamp for the video power up
 				if (gameModel.finishVideoPowerUpTimestamp > timestampNow)
 				{
-					gameModel.finishVideoPowerUpTimestamp -= boosterStaticModel.duration;
+					gameModel.finishVideoPowerUpTimestamp -= booster.duration;
 				}
 			}
 			else
@@ -257,7 +257,7 @@ namespace zaltanix.idlecats
 				}
 			}
 
-			string boostId = boosterStaticModel.id.ToString();
+			string boostId = booster.id.ToString();
 			ItemDynamicModel itemDynamicModel = _gameDynamicModel.GetItemByTemplateId(boostId);
 
 			// The item is removed locally only when it was the last one, judged by the quantity
@@ -270,7 +270,11 @@ namespace zaltanix.idlecats
 			MainMenu mainMenu = _menuProvider.GetMenuNow<MainMenu>("MainMenu");
 			mainMenu.RefreshBoosterInventoryNotificationIcon();
 
-			RefreshButton();
+			// A widget hidden while the call was pending has no booster to show.
+			if (boosterStaticModel != null)
+			{
+				RefreshButton();
+			}
 		}
 
 		private void ShowEffect(BoosterStaticModel booster)
