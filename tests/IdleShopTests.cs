@@ -248,6 +248,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATutorialThatTheTimeAwayPaysForStartsInsteadOfTheWelcomeBackPopupAndTheStartGoesOn()
+        {
+            StartIdle(tutorials: true);
+            Game.mainTutorial.GetComponent<PlayMakerFSM>().SetState("End");
+            Game.model.currentMoney = Farm(0).staticModel.discover_prices[1] - Game.farmSystem.CalculateSilosMoneyEarned(0, 3600) / 2;
+            Engine.Step();
+
+            Engine.Pause(7200);
+            Object.FindObjectOfType<Kernel>().Restart();
+            RunUntil(() => Game != null && Game.discoverTutorial.isRunning, 30f);
+
+            RunUntil(() => Object.FindObjectOfType<TaskShowWelcomeBackPopup>().isCompleted);
+            Assert.False(Visible<WelcomeBackPopup>());
+        }
+
+        [Fact]
         public void TheSilosKeepTheEarningsOfTheTimeAwayUpToTheirDuration()
         {
             StartIdle();

@@ -67,7 +67,10 @@ public class TaskShowWelcomeBackPopup : Task
 
         // The tutorial may have started during the frame that was just waited.
         if (_userModel.isTutorialRunning)    // Yes, check it again!
+        {
+            Complete();
             yield break;
+        }
 
         WelcomeBackPopup _welcomeBackPopup = _menuProvider.GetMenuNow<WelcomeBackPopup>("WelcomeBackPopup");
 
