@@ -345,6 +345,7 @@ namespace Game.Tests
             ChallengeWidget widget = Object.FindObjectOfType<ChallengeWidget>();
             Assert.True(widget.claimButton.gameObject.activeSelf);
             Pointer.Click(widget.claimButton.gameObject);
+            Object.FindObjectOfType<ChallengesPopup>().HideNow(); // closed before the answer
             RunUntil(() => !Game.model.currentLocalChallenges.ContainsKey(0));
             Assert.True(Game.model.currentMoney >= money + 1000);
         }

@@ -376,10 +376,14 @@ namespace zaltanix.idlecats
 				_mainMenu.LockMoney();
 			}
 
-			_questsSystem.Claim(questGroup, questModel, OnClaimedOk, OnClaimedFail);
+			// The quest and the menu are passed on because OnDisable drops them, which may happen
+			// before the answer comes.
+			QuestStaticModel claimedQuestStaticModel = questStaticModel;
+			MainMenu mainMenu = _mainMenu;
+			_questsSystem.Claim(questGroup, questModel, call => OnClaimedOk(call, claimedQuestStaticModel, mainMenu), OnClaimedFail);
 		}
 
-		private void OnClaimedOk(CallQuestsClaim call)
+		private void OnClaimedOk(CallQuestsClaim call, QuestStaticModel questStaticModel, MainMenu mainMenu)
 		{
 			_isClaiming = false;
 			// Removing the group entry is what ends the completed state for this group.
@@ -431,7 +435,7 @@ namespace zaltanix.idlecats
 			}
 
 			_gameController.SetNewChallenge();
-			_mainMenu.RefreshNewQuestButton();
+			mainMenu.RefreshNewQuestButton();
 			
 			if (_claimCallback != null)
 			{
