@@ -95,18 +95,24 @@ namespace zaltanix.idlecats {
                 mainMenu.LockMoney();
             }
             var pool = WidgetPool.instance;
+            bool isFlying = false;
             if(pool != null) {
                 GameObject flyingGold = pool.getObject("FlyingGoldWidget");
                 if(flyingGold != null) {
                     var flyingGoldWidget = flyingGold.GetComponent<FlyingResourceWidget>();
                     if(flyingGoldWidget != null) {
                         flyingGoldWidget.Init(this.transform.position);
+                        isFlying = true;
                     }
                 }
             }
             if(_gameController != null && _gameController.model != null) {
                 // The gold is added whether or not a flying widget was found.
                 _gameController.model.AddMoney(_giftAmount);
+            }
+            // With no flying widget to unlock it, the money display is unlocked here.
+            if(!isFlying && mainMenu != null) {
+                mainMenu.UnlockMoney();
             }
             Hide();
         }
@@ -133,8 +139,10 @@ namespace zaltanix.idlecats {
                     } else if(mainMenu != null) {
                         mainMenu.UnlockGems();
                     }
-                    Hide();
+                } else if(mainMenu != null) {
+                    mainMenu.UnlockGems();
                 }
+                Hide();
             }, (callObject) => {
                 if(mainMenu != null) {
                     mainMenu.UnlockGems();

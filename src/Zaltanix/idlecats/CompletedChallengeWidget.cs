@@ -53,8 +53,7 @@ namespace zaltanix.idlecats
 			if (questId.Length >= 2)
 			{
 				int index = -1;
-				int.TryParse(questId[1], out index);
-				if (index > -1)
+				if (int.TryParse(questId[1], out index) && index > -1)
 				{
 					index++;
 					challengeIndex = index.ToString();

@@ -39,12 +39,16 @@ namespace zaltanix.idlecats
         }
 
         /// <summary>
-        /// Opens the store URL from GameSettings. The popup stays open, so the player can't carry
-        /// on without updating.
+        /// Opens the store URL from GameSettings, then runs the callback when one is set. The popup
+        /// stays open, so the player can't carry on without updating.
         /// </summary>
         public void OnAcceptButtonClick()
         {
             Application.OpenURL(_gameSettings.URL_GOOGLE_PLAY);
+            if (_acceptCallback != null)
+            {
+                _acceptCallback();
+            }
         }
 
         public override void OnNativeBackButtonClick()

@@ -78,6 +78,7 @@ namespace zaltanix.idlecats
         private bool _lockMoney = false;
         private QuestGroup _challengesGroup;
         private eQuestMode _questMode = eQuestMode.NONE;
+        private IDisposable _gemsSubscription;
 
         /// <summary>
         /// These colours come from the colour library once per process and are shared by every
@@ -148,8 +149,8 @@ namespace zaltanix.idlecats
             _challengesGroup = _questsGroupsWarehouse.Find("CHALLENGES");
             // The subscription writes the gem count straight to the label unless gems are locked.
             // While a flying-gems animation holds the lock, the label keeps its old value until
-            // UnlockGems writes the current amount.
-            _userController.SubscribeLocal("gems", (gems) => {
+            // UnlockGems writes the current amount. It is dropped when the menu hides or goes.
+            _gemsSubscription = _userController.SubscribeLocal("gems", (gems) => {
                 if(!_lockGems) {
                     gemsLabel.text = gems.ToDotSeparated("N0");
                 }
@@ -204,12 +205,24 @@ namespace zaltanix.idlecats
         /// </summary>
         public void OnOutAnimationStart()
         {
+            if(_gemsSubscription != null) {
+                _userController.UnSubscribeLocal(_gemsSubscription);
+                _gemsSubscription = null;
+            }
             _challengesGroup = null;
             _lockMoney = false;
             _lockGems = false;
             plantsSelectorFx.Stop();
 
             LoseFocus();
+        }
+
+        /// <summary>A menu destroyed while shown drops its gem subscription too.</summary>
+        void OnDestroy()
+        {
+            if(_gemsSubscription != null) {
+                _userController.UnSubscribeLocal(_gemsSubscription);
+            }
         }
 
         /// <summary>

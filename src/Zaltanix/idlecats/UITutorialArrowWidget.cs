@@ -71,5 +71,14 @@ namespace zaltanix.idlecats
 
             _sequence.Play();
         }
+
+        /// <summary>The looping sequence is never auto-killed, so it is killed with the widget.</summary>
+        void OnDestroy()
+        {
+            if (_sequence != null)
+            {
+                _sequence.Kill();
+            }
+        }
     }
 }
