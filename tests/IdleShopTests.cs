@@ -142,7 +142,13 @@ namespace Game.Tests
             BuyBooster(5);
             double money = Game.model.currentMoney, hour = Game.farmSystem.CalculateMoneyEarned(Now, Now + 3600);
 
-            UseBooster(5);
+            // Its widget is hidden while the server consumes it.
+            Click("MainMenu/boosterInventoryButton");
+            Engine.Run(0.3f);
+            BoosterItemWidget widget = Object.FindObjectOfType<BoosterInventoryPopup>().boosterItemWidgets[5];
+            Pointer.Click(widget.useButton.gameObject);
+            widget.Hide();
+            RunUntil(() => !Visible<BoosterInventoryPopup>());
 
             Assert.True(Visible<TimeMachineLoadingScreen>());
             Assert.InRange(Game.model.currentMoney - money, hour, hour + Game.model.moneyEarnings * 2);
@@ -242,6 +248,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATutorialThatTheTimeAwayPaysForStartsInsteadOfTheWelcomeBackPopupAndTheStartGoesOn()
+        {
+            StartIdle(tutorials: true);
+            Game.mainTutorial.GetComponent<PlayMakerFSM>().SetState("End");
+            Game.model.currentMoney = Farm(0).staticModel.discover_prices[1] - Game.farmSystem.CalculateSilosMoneyEarned(0, 3600) / 2;
+            Engine.Step();
+
+            Engine.Pause(7200);
+            Object.FindObjectOfType<Kernel>().Restart();
+            RunUntil(() => Game != null && Game.discoverTutorial.isRunning, 30f);
+
+            RunUntil(() => Object.FindObjectOfType<TaskShowWelcomeBackPopup>().isCompleted);
+            Assert.False(Visible<WelcomeBackPopup>());
+        }
+
+        [Fact]
         public void TheSilosKeepTheEarningsOfTheTimeAwayUpToTheirDuration()
         {
             StartIdle();
@@ -323,6 +345,7 @@ namespace Game.Tests
             ChallengeWidget widget = Object.FindObjectOfType<ChallengeWidget>();
             Assert.True(widget.claimButton.gameObject.activeSelf);
             Pointer.Click(widget.claimButton.gameObject);
+            Object.FindObjectOfType<ChallengesPopup>().HideNow(); // closed before the answer
             RunUntil(() => !Game.model.currentLocalChallenges.ContainsKey(0));
             Assert.True(Game.model.currentMoney >= money + 1000);
         }
