@@ -102,6 +102,7 @@ namespace Game.Tests
             Assert.Equal(1, fertilizer.level);
             Assert.InRange(Money, 900, 901);
             Assert.Equal(0.1f, Farm(0).fruitsMultiplier);
+            Assert.Equal("9", GameObject.Find(Researches + "4").GetComponent<ResearchTierCellView>().researchRequiredLabel.text);
             Type("tap " + Researches + "0/upgradeButton/button");
             Assert.Equal(30, Farm(0).plantsIncreasePerMin);
             Assert.InRange(Money, 400, 401);

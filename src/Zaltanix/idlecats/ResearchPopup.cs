@@ -179,13 +179,14 @@ namespace zaltanix.idlecats
 					}
 
 					// Regular research upgrades by the cell's levelsEarned, which can be more than
-					// one.
+					// one. Its levels count toward the tiers, hence RefreshResearchRequired.
 					couldUpgrade = _farmSystem.UpgradeResearch(_farmModel, researchCellView.researchModel, researchCellView.levelsEarned);
 
 					if (couldUpgrade)
 					{
 						researchCellView.Refresh();
 						researchCellView.ShowUpgradeFx();
+						researchesScroller.RefreshResearchRequired();
 					}
 					break;
 				case ResearchesScroller.eCellType.TIER:
