@@ -68,6 +68,10 @@ namespace Game.Tests
             Assert.Equal(60, Farm(0).vehicleCapacity);
             Assert.Equal("Vehicles 2/4", Shown<ShippingDepotPopup>().title.text);
             Assert.True(GameObject.Find("MapController/Farm0/ShippingDepot/Vehicle1").activeSelf);
+
+            Money = 10000;
+            Type("hold " + Vehicles + "1/emptyContainer/upgradeButton/button 0.55");
+            Assert.Equal(new[] { 0, 1 }, Farm(0).dynamicModel.vehicleLevels);
         }
 
         [Fact]

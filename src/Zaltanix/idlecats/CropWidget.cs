@@ -229,7 +229,11 @@ namespace zaltanix.idlecats
 		
 		public void OnButtonPointerUp()
 		{
-			StopRefreshButtonHold();
+			// Stops the repeat upgrades but keeps the handle: the click that follows reads it.
+			if (_refreshButtonHoldCoroutine != null)
+			{
+				StopCoroutine(_refreshButtonHoldCoroutine);
+			}
 		}
 		
 		public void OnButtonPointerExit()

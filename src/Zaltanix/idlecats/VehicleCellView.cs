@@ -291,7 +291,11 @@ namespace zaltanix.idlecats
 
         public void OnButtonPointerUp()
         {
-            StopRefreshButtonHold();
+            // Stops the repeat buying but keeps the handle: the click that follows reads it.
+            if (_refreshButtonHoldCoroutine != null)
+            {
+                StopCoroutine(_refreshButtonHoldCoroutine);
+            }
         }
 
         public void OnButtonPointerExit()
