@@ -138,6 +138,7 @@ namespace Game.Tests
             Type("tap " + Premium + "5/premiumResearchWidgets0/priceButton/button");
             RunUntil(() => Object.FindObjectOfType<WaitPopup>() == null);
             Assert.Equal(0, Game.model.GetResearchByTemplateId("research_pure_water").level);
+            Assert.Null(GameObject.Find(Premium + "5/premiumResearchWidgets0/FX_UpgradePremiumButton"));
         }
 
         [Fact]

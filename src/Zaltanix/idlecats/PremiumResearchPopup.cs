@@ -72,8 +72,8 @@ namespace zaltanix.idlecats
             var researchType = research.type;
             if (research.staticModel.is_in_app)
             {
-                // The wait popup stays up until the purchase callback hides it; only the success
-                // callback is passed, so it is only hidden from there.
+                // The wait popup stays up until the purchase callback hides it. The callback runs
+                // whatever the result; only a delivered purchase (1) shows the upgrade effect.
                 ShowWaitPopup();
                 var inApp = _gameStaticModel.GetInApp(research.staticModel.in_app);
                 _inAppSystem.Purchase(inApp, "PREMIUM_RESEARCH", (call) =>
@@ -83,7 +83,10 @@ namespace zaltanix.idlecats
                     _gameController.RefreshPremiumResearches();
                     RefreshResearches(researchType);
                     premiumResearchWidget.Refresh();
-                    premiumResearchWidget.ShowUpgradeFx();
+                    if (call.result == 1)
+                    {
+                        premiumResearchWidget.ShowUpgradeFx();
+                    }
                     premiumResearchWidget.SetProcessed();
                     researchesScroller.RefreshResearches();
                 });
