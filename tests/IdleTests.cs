@@ -63,6 +63,10 @@ namespace Game.Tests
             Hold(Crop, 2f);
             Assert.True(Farm(0).plants >= plants + 6, "held: " + (Farm(0).plants - plants));
 
+            GameObject lawn = new GameObject("Lawn") { layer = LayerMask.NameToLayer("Gameplay") };
+            lawn.AddComponent<Collider>();
+            Hold("Lawn", 1f);
+
             Container.Resolve<SelectSystem>().Filter(SelectController.eType.INVALID, 0);
             plants = Farm(0).plants;
             Tap(Crop);

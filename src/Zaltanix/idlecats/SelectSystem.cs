@@ -126,7 +126,7 @@ namespace zaltanix.idlecats {
 
       bool result = (filterType == SelectController.eType.NONE) ||
                     (filterType != SelectController.eType.INVALID &&
-                    selectController.type == filterType &&
+                    selectController != null && selectController.type == filterType &&
                     (selectController.farmTypeIndex == filterFarmTypeIndex ||
                      filterFarmTypeIndex == ALL_VALID_FARM_TYPE_INDEX));
 
@@ -167,7 +167,7 @@ namespace zaltanix.idlecats {
           var prevSelectController = _selectedControllers[fingerIndex];
           // The while loop fires once per elapsed sleepTime, so a long frame catches up on every
           // missed plant instead of dropping them.
-          if (prevSelectController == selectController) {
+          if (selectController != null && prevSelectController == selectController) {
             _selectedControllersTimeLeft[fingerIndex] -= Time.deltaTime;
             while (_selectedControllersTimeLeft[fingerIndex] <= 0) {
               if (selectController.type == SelectController.eType.CROP && IsValidSelectController(selectController)) {
@@ -176,8 +176,9 @@ namespace zaltanix.idlecats {
               _selectedControllersTimeLeft[fingerIndex] += sleepTime;
             }
           } else {
-            // Moving onto another object keeps the key but sets it to null. After that the finger
-            // no longer matches any controller until it is lifted.
+            // Moving onto another object, or onto a collider without a SelectController, keeps the
+            // key but sets it to null. After that the finger no longer matches any controller until
+            // it is lifted.
             _selectedControllers[fingerIndex] = null;
           }
         } else {
@@ -269,13 +270,13 @@ namespace zaltanix.idlecats {
         return;
       }
 
-      // With multiFarmTap on, plants go to every farm. Only the result of the last farm decides
-      // between the fail sound and success.
+      // With multiFarmTap on, plants go to every farm. A farm that took plants counts as success;
+      // the fail sound plays only when none did.
       if (_gameController.model.multiFarmTap) {
         bool added = false;
         for (int i = 0, iMax = _farmSystem.modelManager.models.Count; i < iMax; i++) {
           var model = _farmSystem.modelManager.models[i];
-          added = _farmSystem.AddPlants(model);
+          added |= _farmSystem.AddPlants(model);
         }
         if (!added) {
           _musicSystem.PlayCropFail();
