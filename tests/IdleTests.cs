@@ -104,6 +104,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGameDisabledDuringTheArcaneSequenceStaysDisabled()
+        {
+            StartIdle();
+            Game.ShowArcaneLoading(5, 0);
+            Engine.Run(1f);
+
+            Game.Disable();
+            Engine.Run(12f);
+
+            Assert.False(Game.isEnabled);
+        }
+
+        [Fact]
         public void EachOfTwoRestartsInOneRunReachesTheGameWithTheDaysOneSale()
         {
             StartIdle();

@@ -117,9 +117,8 @@ namespace zaltanix.idlecats {
         }
 
         /// <summary>
-        /// Stops the evolution and prestige sequences so their coroutines cannot later set
-        /// isEnabled back to true or touch the cleared mapController. The arcane sequence is not
-        /// stopped here.
+        /// Stops the evolution, prestige and arcane sequences so their coroutines cannot later set
+        /// isEnabled back to true or touch the cleared mapController.
         /// </summary>
         public void Disable() 
         {
@@ -135,13 +134,14 @@ namespace zaltanix.idlecats {
             _challengesGroup = null;
             
             _inputModule.clickableObject = null;
-            _tutorialArrows.Clear();
+            HideTutorialArrows();
             
             _selectSystem.Disable();
             _farmSystem.Disable();
             
             StopShowEvolutionLoading();
             StopShowPrestigeLoading();
+            StopShowArcaneLoading();
         }
 
         /// <summary>
