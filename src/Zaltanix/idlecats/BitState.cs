@@ -33,15 +33,15 @@ namespace zaltanix.idlecats
             // Copies the old bits, since the property then gets a new array.
             var oldActive = new BitArray (active.Value);
 
-            active.Value = new BitArray ( newCount );
+            var newActive = new BitArray ( newCount );
 
             // Keeps the flags at indices within both sizes; growth adds false bits, shrinking
-            // drops the high ones.
-            for (int i = 0, min = Mathf.Min( countBefore, Count ); i < min; ++i ) {
-                active.Value.Set( i, oldActive.Get(i) );
+            // drops the high ones. Observers hear only the finished array.
+            for (int i = 0, min = Mathf.Min( countBefore, newCount ); i < min; ++i ) {
+                newActive.Set( i, oldActive.Get(i) );
             }
 
-            active.SetValueAndForceNotify ( active.Value );
+            active.SetValueAndForceNotify ( newActive );
         }
 
         public void SetActiveDirect( int act, bool on ) {
