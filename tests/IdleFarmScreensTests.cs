@@ -68,6 +68,10 @@ namespace Game.Tests
             Assert.Equal(60, Farm(0).vehicleCapacity);
             Assert.Equal("Vehicles 2/4", Shown<ShippingDepotPopup>().title.text);
             Assert.True(GameObject.Find("MapController/Farm0/ShippingDepot/Vehicle1").activeSelf);
+
+            Money = 10000;
+            Type("hold " + Vehicles + "1/emptyContainer/upgradeButton/button 0.55");
+            Assert.Equal(new[] { 0, 1 }, Farm(0).dynamicModel.vehicleLevels);
         }
 
         [Fact]
@@ -102,6 +106,7 @@ namespace Game.Tests
             Assert.Equal(1, fertilizer.level);
             Assert.InRange(Money, 900, 901);
             Assert.Equal(0.1f, Farm(0).fruitsMultiplier);
+            Assert.Equal("9", GameObject.Find(Researches + "4").GetComponent<ResearchTierCellView>().researchRequiredLabel.text);
             Type("tap " + Researches + "0/upgradeButton/button");
             Assert.Equal(30, Farm(0).plantsIncreasePerMin);
             Assert.InRange(Money, 400, 401);
@@ -133,6 +138,7 @@ namespace Game.Tests
             Type("tap " + Premium + "5/premiumResearchWidgets0/priceButton/button");
             RunUntil(() => Object.FindObjectOfType<WaitPopup>() == null);
             Assert.Equal(0, Game.model.GetResearchByTemplateId("research_pure_water").level);
+            Assert.Null(GameObject.Find(Premium + "5/premiumResearchWidgets0/FX_UpgradePremiumButton"));
         }
 
         [Fact]

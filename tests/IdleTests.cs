@@ -63,6 +63,10 @@ namespace Game.Tests
             Hold(Crop, 2f);
             Assert.True(Farm(0).plants >= plants + 6, "held: " + (Farm(0).plants - plants));
 
+            GameObject lawn = new GameObject("Lawn") { layer = LayerMask.NameToLayer("Gameplay") };
+            lawn.AddComponent<Collider>();
+            Hold("Lawn", 1f);
+
             Container.Resolve<SelectSystem>().Filter(SelectController.eType.INVALID, 0);
             plants = Farm(0).plants;
             Tap(Crop);
@@ -97,6 +101,19 @@ namespace Game.Tests
             Assert.Equal(0, Farm(0).dynamicModel.level);
             Assert.InRange(Game.model.currentMoney, money, money + Game.model.moneyEarnings * 5);
             Assert.InRange(Farm(0).plants, plants, plants + 1);
+        }
+
+        [Fact]
+        public void AGameDisabledDuringTheArcaneSequenceStaysDisabled()
+        {
+            StartIdle();
+            Game.ShowArcaneLoading(5, 0);
+            Engine.Run(1f);
+
+            Game.Disable();
+            Engine.Run(12f);
+
+            Assert.False(Game.isEnabled);
         }
 
         [Fact]
