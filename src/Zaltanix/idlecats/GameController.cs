@@ -1243,7 +1243,7 @@ namespace zaltanix.idlecats {
                         if (areResearchTiersAlreadyAchieved != null) {
                             areResearchTiersAlreadyAchieved[i] = true; 
                         }
-                        var achievementId = Zaltanix.Airport.Achievements.AchievementsIds.SelectSciencieAchievementId(i);
+                        var achievementId = Zaltanix.Airport.Achievements.AchievementsIds.SelectScienceAchievementId(i);
                         if (!AchievementsSystem.IsUnlocked(achievementId)) {
                             AchievementsSystem.Unlock(achievementId);
                         }

@@ -84,7 +84,7 @@ namespace Zaltanix.Airport.Achievements
 		/// <summary>
 		/// Maps a science tier from 1 to 12 to its achievement id, so tier 3 gives SCIENCE_3.
 		/// </summary>
-		public static string SelectSciencieAchievementId(int tier)
+		public static string SelectScienceAchievementId(int tier)
         {
 			switch (tier)
             {
