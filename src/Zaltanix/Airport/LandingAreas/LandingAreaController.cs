@@ -67,7 +67,7 @@ namespace Zaltanix.Airport.LandingAreas
 			if (LandingAreaView != null) LandingAreaView.ShowLeftCorner();
 		}
 
-		public void ShowRightCornerSidewal()
+		public void ShowRightCornerSidewalk()
         {
 			if (LandingAreaView != null) LandingAreaView.ShowRightCorner();
 		}

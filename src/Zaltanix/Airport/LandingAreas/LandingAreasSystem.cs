@@ -151,7 +151,7 @@ namespace Zaltanix.Airport.LandingAreas
                 }
 				else if(!isUnlocked && hasRight)
                 {
-					controller.ShowRightCornerSidewal();
+					controller.ShowRightCornerSidewalk();
 				}
                 else
                 {
