@@ -58,7 +58,7 @@ namespace Zaltanix.Airport.Transport {
             
             _animatorBinder.OnTaskFinished.AddListener(OnTaskFinished);
             _animatorBinder.OnGetPassengersFromTerminal.AddListener(OnGetPassengersFromTerminal);
-            _animatorBinder.OnDropPassengersOnLandingArea.AddListener(OnDropPassengersOnLadingArea);
+            _animatorBinder.OnDropPassengersOnLandingArea.AddListener(OnDropPassengersOnLandingArea);
             _animatorBinder.OnGetPassengersFromLandingArea.AddListener(OnGetPassengersFromLandingArea);
             _animatorBinder.OnDropPassengersOnTerminal.AddListener(OnDropPassengersOnTerminal);
 
@@ -72,7 +72,7 @@ namespace Zaltanix.Airport.Transport {
             
             _animatorBinder.OnTaskFinished.RemoveListener(OnTaskFinished);
             _animatorBinder.OnGetPassengersFromTerminal.RemoveListener(OnGetPassengersFromTerminal);
-            _animatorBinder.OnDropPassengersOnLandingArea.RemoveListener(OnDropPassengersOnLadingArea);
+            _animatorBinder.OnDropPassengersOnLandingArea.RemoveListener(OnDropPassengersOnLandingArea);
             _animatorBinder.OnGetPassengersFromLandingArea.RemoveListener(OnGetPassengersFromLandingArea);
             _animatorBinder.OnDropPassengersOnTerminal.RemoveListener(OnDropPassengersOnTerminal);
             
@@ -130,7 +130,7 @@ namespace Zaltanix.Airport.Transport {
             AirportSystem.Passengers.SendPassengersFromTerminalToTransport(this, SelectedTerminalIndex);
         }
 
-        private void OnDropPassengersOnLadingArea() {
+        private void OnDropPassengersOnLandingArea() {
             Level = AirportSystem.Level;
             LandingAreaController landingArea = this.AirportSystem.LandingAreas.FindLandingArea(SelectedLandingAreaIndex);
             AirportSystem.Passengers.SendPassengersFromTransportToLandingArea(this, landingArea);
