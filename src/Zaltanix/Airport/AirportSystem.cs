@@ -102,17 +102,17 @@ namespace Zaltanix.Airport
 		{
 			get
 			{
-				var numLocked = 0;
+				var numBuilt = 0;
 				// Counts terminals whose level is above NOT_BUILT_LEVEL; for levels -1, 0, 2 the
 				// count is 2.
 				for (int i = 0, count = Model.dynamicModel.cropLevels.Count; i < count; i++)
 				{
 					if (Model.dynamicModel.cropLevels[i] > NOT_BUILT_LEVEL)
 					{
-						numLocked++;
+						numBuilt++;
 					}
 				}
-				return numLocked;
+				return numBuilt;
 			}
 		}
 
