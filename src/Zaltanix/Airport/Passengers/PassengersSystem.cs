@@ -49,14 +49,14 @@ namespace Zaltanix.Airport.Passengers {
         }
         
         //vehicle loads passengers from terminal
-        public bool SendPassengersFromTerminalToTransport(TransportVehicleController vehicle, int hangarIndex) {
-            UnityEngine.Debug.Log("#Transport# Boarding passengers from terminal " + (hangarIndex + 1) + " to transport " + vehicle.name);
+        public bool SendPassengersFromTerminalToTransport(TransportVehicleController vehicle, int terminalIndex) {
+            UnityEngine.Debug.Log("#Transport# Boarding passengers from terminal " + (terminalIndex + 1) + " to transport " + vehicle.name);
             return true;
         }
 
         //vehicle drops passengers inside terminal
-        public bool SendPassengersFromTransportToTerminal(TransportVehicleController vehicle, int hangarIndex) {
-            UnityEngine.Debug.Log("#Transport# Dropping passengers from vehicle " + vehicle.name + " on terminal  " + (hangarIndex + 1));
+        public bool SendPassengersFromTransportToTerminal(TransportVehicleController vehicle, int terminalIndex) {
+            UnityEngine.Debug.Log("#Transport# Dropping passengers from vehicle " + vehicle.name + " on terminal  " + (terminalIndex + 1));
             return true;
         }
         
