@@ -105,10 +105,10 @@ namespace Zaltanix.Airport.Transport {
             SelectedTerminalPosition = SelectRandomTerminal();
             SelectedLandingAreaPosition = SelectRandomLandingArea();
 
-            var randomHangarSelector = UnityEngine.Random.Range(0f, 1f);
+            var randomRouteSelector = UnityEngine.Random.Range(0f, 1f);
             var randomTime = UnityEngine.Random.Range(0f, 1f);
 
-            if (randomHangarSelector < 0.3f) {
+            if (randomRouteSelector < 0.3f) {
                 // The state name is built from the position, such as "Vehicle@GoToTerminal2", and
                 // needs a matching animator state.
                 animator.Play("Vehicle@GoToTerminal" + SelectedTerminalPosition, 0, randomTime);
