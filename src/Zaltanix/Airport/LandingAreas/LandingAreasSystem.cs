@@ -105,8 +105,7 @@ namespace Zaltanix.Airport.LandingAreas
 		public static int GetLandingAreaLevel(FarmModel model)
 		{
 			// Every landing area shares the farm's level.
-			var count = model.dynamicModel.level;
-			return count;
+			return model.dynamicModel.level;
 		}
         
 		// Methods

@@ -68,8 +68,7 @@ namespace Zaltanix.Airport.Transport {
                 return -1;
             }
             
-            var level = model.GetVehicleLevel(hangarIndex);
-            return level;
+            return model.GetVehicleLevel(hangarIndex);
         }
 
         /// <summary>
