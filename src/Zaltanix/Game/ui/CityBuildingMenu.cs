@@ -121,8 +121,6 @@ namespace zaltanix.game.ui
             List<string> templateIds = new List<string>();
             foreach (string buildingId in _gameStaticModel.Buildings)
             {
-                BuildingStaticModel building = _gameStaticModel.GetBuilding(buildingId);
-                // The looked-up static model is not used; only the id goes into the list.
                 templateIds.Add(buildingId);
             }
             templateIdDropdown.AddOptions(templateIds);
