@@ -37,8 +37,6 @@ namespace Game.Scripts.Installers
 			Container.Bind<IWarehouse<Player>>().To<PlayerWarehouse>().FromResolve();
 			Container.Bind<PlayerWarehouse>().AsSingle().NonLazy();
 
-			// The full namespace is written out here, likely because the short name Progress would
-			// be ambiguous with the imports above.
 			Container.Bind<IWarehouse<Zaltanix.Core.Game.Base.Model.Progress.Progress>>().To<ProgressWarehouse>().FromResolve();
 			Container.Bind<ProgressWarehouse>().AsSingle().NonLazy();
             
