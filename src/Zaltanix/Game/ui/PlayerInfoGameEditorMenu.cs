@@ -48,7 +48,7 @@ namespace zaltanix.game.ui
         private IMessageBusGlobalSubscriber _messageBus;
         private bool _collapsibleOpen;
 
-        private Vector2 _coreServerScrollViewPos = new Vector2(0, 0);
+        private Vector2 _playerScrollViewPos = new Vector2(0, 0);
         private string _newLocalUserId = string.Empty;
 
         public string name { get { return "Player"; } }
@@ -56,7 +56,7 @@ namespace zaltanix.game.ui
 
         public void Enable()
         {
-            _coreServerScrollViewPos = Vector2.zero;
+            _playerScrollViewPos = Vector2.zero;
 
             if (_container == null)
             {
@@ -84,7 +84,7 @@ namespace zaltanix.game.ui
 
         public void DrawEditor()
         {
-            CoreServerInfo();
+            PlayerScrollView();
         }
 
         public void DrawGizmos()
@@ -92,11 +92,11 @@ namespace zaltanix.game.ui
 
         }
 
-        private void CoreServerInfo()
+        private void PlayerScrollView()
         {
             GameEditorSettings settings = GameEditor.instance.settings;
 
-            _coreServerScrollViewPos = GUILayout.BeginScrollView(_coreServerScrollViewPos, GUILayout.Width(settings.menuWidth), GUILayout.Height(settings.menuHeight));
+            _playerScrollViewPos = GUILayout.BeginScrollView(_playerScrollViewPos, GUILayout.Width(settings.menuWidth), GUILayout.Height(settings.menuHeight));
 
             PlayerInfo();
 
