@@ -97,7 +97,7 @@ public class TestCallCreate : MonoBehaviour  {
             // passes on its buildingId; it does not check the building.
             if (callFinish != null)
             {
-                DolevelUpInstantlyTest(callFinish.buildingId);
+                DoLevelUpInstantlyTest(callFinish.buildingId);
             }else
             {
                 
@@ -107,7 +107,7 @@ public class TestCallCreate : MonoBehaviour  {
         );
     }
 
-    private void DolevelUpInstantlyTest(string id)
+    private void DoLevelUpInstantlyTest(string id)
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
