@@ -44,7 +44,7 @@ namespace Zaltanix.Test.TestSales
                     // The warehouse is rebuilt only after registration, since the sale list comes
                     // from the registered player's data.
                     RefreshWarehouses();
-                    _salesSystem.Purchase(SaleId, onSuccessPurchase, () => Fail());
+                    _salesSystem.Purchase(SaleId, OnSuccessPurchase, () => Fail());
                 },
                 onFailure: () =>
                 {
@@ -92,7 +92,7 @@ namespace Zaltanix.Test.TestSales
             _salesWarehouse.ResolveAllReferences();
         }
 
-        private void onSuccessPurchase(CallPurchaseSale reply)
+        private void OnSuccessPurchase(CallPurchaseSale reply)
         {
             Pass();
         }
