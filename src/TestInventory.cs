@@ -55,11 +55,11 @@ public class TestInventory : MonoBehaviour  {
         InventoryDynamicModel inv = null;
         // Picks the first inventory whose template is "PLAYERBASE"; if none exists, inv stays null
         // and the next line throws.
-        foreach (InventoryDynamicModel i in model.inventories.Values)
+        foreach (InventoryDynamicModel inventory in model.inventories.Values)
         {
-            if (i.templateId == "PLAYERBASE")
+            if (inventory.templateId == "PLAYERBASE")
             {
-                inv = i;
+                inv = inventory;
                 break;
             }
         }
@@ -102,30 +102,30 @@ public class TestInventory : MonoBehaviour  {
         IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallMove moveSlot = container.Resolve<CallMove>();
         Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)moveSlot.dynamicData;
-        InventoryDynamicModel playeBase = null;
-        InventoryDynamicModel equipement = null;
-        foreach (InventoryDynamicModel i in model.inventories.Values)
+        InventoryDynamicModel playerBase = null;
+        InventoryDynamicModel equipment = null;
+        foreach (InventoryDynamicModel inventory in model.inventories.Values)
         {
-            if (i.templateId.Equals("PLAYERBASE"))
+            if (inventory.templateId.Equals("PLAYERBASE"))
             {
-                playeBase = i;
+                playerBase = inventory;
             }
-            else if (i.templateId.Equals("EQUIPMENT"))
+            else if (inventory.templateId.Equals("EQUIPMENT"))
             {
-                equipement = i;
+                equipment = inventory;
             }
         }
         // After the swap, position 0 holds the item that started in position 1.
-        Slot itemGold = playeBase.GetSlotByPosition(0);
+        Slot itemGold = playerBase.GetSlotByPosition(0);
         string itemGoldId = itemGold.itemId;
-        moveSlot.SourceInventoryId = playeBase.id;
-        moveSlot.TargetInventoryId = equipement.id;
+        moveSlot.SourceInventoryId = playerBase.id;
+        moveSlot.TargetInventoryId = equipment.id;
         moveSlot.SoruceSlotID = "0";
         moveSlot.TargetSlotID = "1";
         moveSlot.Time = timeController.GetServerTimestamp();
         moveSlot.Call((CallBase callObject) =>
         {
-            Slot slot = equipement.GetSlotByPosition(1);
+            Slot slot = equipment.GetSlotByPosition(1);
             // Fail does not return here, so the id check below still runs.
             if (slot == Slot.NullSlot)
             {
@@ -150,30 +150,30 @@ public class TestInventory : MonoBehaviour  {
         IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallRemove callRemove = container.Resolve<CallRemove>();
         Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)callRemove.dynamicData;
-        InventoryDynamicModel playeBase = null;
-        foreach (InventoryDynamicModel i in model.inventories.Values)
+        InventoryDynamicModel playerBase = null;
+        foreach (InventoryDynamicModel inventory in model.inventories.Values)
         {
-            if (i.templateId.Equals("PLAYERBASE"))
+            if (inventory.templateId.Equals("PLAYERBASE"))
             {
-                playeBase = i;
+                playerBase = inventory;
             }
         }
         // Position 1 of the base now holds what the swap put there, since position 0 was moved
         // out; one unit of that item is removed.
-        Slot itemGold = playeBase.GetSlotByPosition(1);
+        Slot itemGold = playerBase.GetSlotByPosition(1);
         string itemGoldId = itemGold.itemId;
-        callRemove.SourceInventoryId = playeBase.id;
+        callRemove.SourceInventoryId = playerBase.id;
         callRemove.ItemId = itemGold.itemId;
         callRemove.Quantity = 1;
         callRemove.Time = timeController.GetServerTimestamp();
         // Count is taken before the call so it can be compared after: for example, 5 before should
         // give 4 after.
-        int numItems = playeBase.Count();
+        int numItems = playerBase.Count();
         callRemove.Call((CallBase callObject) =>
         {
-            Slot slot = playeBase.GetSlotByItemId(itemGoldId);
-            int i = playeBase.Count();
-            if (slot == Slot.NullSlot && (numItems - 1) == i)
+            Slot slot = playerBase.GetSlotByItemId(itemGoldId);
+            int count = playerBase.Count();
+            if (slot == Slot.NullSlot && (numItems - 1) == count)
             {
                 IntegrationTest.Pass();
             }else
