@@ -122,10 +122,10 @@ public class TestItem : MonoBehaviour
         foreach (string inventoryDynamicId in _gameDynamicModel.Inventories)
         {
             InventoryDynamicModel inventoryModel = _gameDynamicModel.GetInventory(inventoryDynamicId);
-            InventoryStaticModel itemConfig = _gameStaticModel.GetInventory(inventoryModel.templateId);
+            InventoryStaticModel inventoryConfig = _gameStaticModel.GetInventory(inventoryModel.templateId);
 
             Inventory inventory = _container.Resolve<Inventory>();
-            inventory.Init(itemConfig, inventoryModel, _itemWarehouse, _gameDynamicModel);
+            inventory.Init(inventoryConfig, inventoryModel, _itemWarehouse, _gameDynamicModel);
             _inventoryWarehouse.Register(inventoryDynamicId, inventory);
         }
         _inventoryWarehouse.ResolvePending();
