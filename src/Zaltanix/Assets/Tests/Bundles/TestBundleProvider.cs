@@ -96,16 +96,16 @@ namespace Zaltanix.Assets.Tests.Bundles
 
             for (int i = 0; i < keys.Length; i++)
             {
-                string[] vector = keys[i].Split('/');
-                string name = vector[vector.Length - 1];
+                string[] paths = keys[i].Split('/');
+                string assetName = paths[paths.Length - 1];
                 // Keeps the file name without its extension. For example,
                 // assets/icons/goldicon.prefab gives goldicon. Unity returns asset paths in lower
                 // case.
-                string extension = name.Substring(0, name.LastIndexOf('.'));
+                string assetKey = assetName.Substring(0, assetName.LastIndexOf('.'));
 
                 // Maps each asset name to its bundle. A later bundle overwrites the entry for a
                 // name it shares.
-                PlayerPrefs.SetString(extension, model.name);
+                PlayerPrefs.SetString(assetKey, model.name);
             }
 
             // Dictionary.Add throws if two models share a name.
@@ -114,8 +114,8 @@ namespace Zaltanix.Assets.Tests.Bundles
 
         private void DoTest()
         {
-            GameObject pepe = assetProvider.ProvideResourceByName<GameObject>("redGoldIcon", false, CleanType.ON_EXIT_SCENE);
-            GameObject pepe2 = assetProvider.ProvideResourceByName<GameObject>("Slime_Blue", false, CleanType.ON_EXIT_SCENE);
+            GameObject redGoldIcon = assetProvider.ProvideResourceByName<GameObject>("redGoldIcon", false, CleanType.ON_EXIT_SCENE);
+            GameObject slimeBlue = assetProvider.ProvideResourceByName<GameObject>("Slime_Blue", false, CleanType.ON_EXIT_SCENE);
 
             GameObject gold = assetProvider.ProvideResourceByName<GameObject>("goldIcon", false, CleanType.ON_EXIT_SCENE);
 
@@ -123,7 +123,7 @@ namespace Zaltanix.Assets.Tests.Bundles
 
             // Passes only if redGoldIcon is null while Slime_Blue and goldIcon both load. The
             // provider is disposed before Pass.
-            if (pepe == null && gold != null && pepe2 != null)
+            if (redGoldIcon == null && gold != null && slimeBlue != null)
             {
                 ((System.IDisposable)this.assetProvider).Dispose();
                 IntegrationTest.Pass();
