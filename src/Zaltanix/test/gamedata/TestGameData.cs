@@ -51,9 +51,9 @@ namespace zaltanix.test.gamedata
                 IntegrationTest.Fail("Failed to deserialize json. Error: " + e);
             }
 
-            foreach (var b in data.gameData.Buildings)
+            foreach (var buildingId in data.gameData.Buildings)
             {
-                Debug.Log("#Test# " + b);
+                Debug.Log("#Test# " + buildingId);
             }
             
             IntegrationTest.Pass();
