@@ -52,8 +52,8 @@ public class TestAssertions : MonoBehaviour
 
         _assertionSystem.IsTrue(cut != null, "Class is null", EErrorMode.OnFalse);
 
-        bool var = false;
-        if (_assertionSystem.IsFalse(var, "Is not true", EErrorMode.OnTrue))
+        bool condition = false;
+        if (_assertionSystem.IsFalse(condition, "Is not true", EErrorMode.OnTrue))
         {
             Debug.Log("OK");
         }
