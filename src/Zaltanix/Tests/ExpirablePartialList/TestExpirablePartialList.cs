@@ -133,11 +133,11 @@ namespace Zaltanix.Tests.ExpirablePartialList
         {
             CallUserRegister callRegister = _callRegisterFactory.Create();
             // The timing checks start only after a user has registered.
-            callRegister.Call((CallBase reply) => { StartCoroutine(Coroutine()); },
+            callRegister.Call((CallBase reply) => { StartCoroutine(CheckExpiration()); },
                 (CallBase reply) => { IntegrationTest.Fail("Failed to register user."); });
         }
 
-        private IEnumerator Coroutine()
+        private IEnumerator CheckExpiration()
         {
             _expirablePartialUniqueList.Add(1);
 
