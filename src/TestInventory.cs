@@ -75,7 +75,6 @@ public class TestInventory : MonoBehaviour  {
         swapSlot.Call((CallBase callObject) =>
         {
             Slot oldSource = source;
-            Slot oldTarget = target;
             Slot currentSource = inv.GetSlotByPosition(0);
             Slot currentTarget = inv.GetSlotByPosition(1);
             if (object.ReferenceEquals(oldSource, currentSource))

@@ -217,8 +217,6 @@ public class TestItem : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        Item itemMutated = inventoryModel.GetItemBySlotPosition(0);
-
         // Checks the Item fetched before the improve call, so this passes only if that same object
         // is changed in place.
         if (item.Level != 2)
@@ -241,8 +239,6 @@ public class TestItem : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
-
-        Item item = inventoryModel.GetItemBySlotPosition(0);
     }
 
     /// <summary>

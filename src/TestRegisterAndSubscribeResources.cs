@@ -58,7 +58,7 @@ public class TestRegisterAndSubscribeResources : MonoBehaviour
   {
     // The next stage starts from inside the gold notification, so it runs only if adding gold
     // notifies subscribers.
-    IDisposable subscribtion = userController.SubscribeLocal("gold", x =>
+    userController.SubscribeLocal("gold", x =>
     {
       DoResourcesTestWithoutSubscribers(userController, container);
 
@@ -82,7 +82,7 @@ public class TestRegisterAndSubscribeResources : MonoBehaviour
         Fail("Invocada la primera subscripcion y no debería");
     });
     userController.UnSubscribeLocal(disposable);
-    IDisposable disposable2 = userController.SubscribeLocal("gems", x =>
+    userController.SubscribeLocal("gems", x =>
     {
       Pass();
     });

@@ -54,7 +54,6 @@ public class TestUpgradeItem : MonoBehaviour  {
     private void DoUpgradeTest()
     {
         CallImproveItem callImprove = Container.Resolve<CallImproveItem>();
-        ItemDynamicModel idm = null;
         InventoryDynamicModel crafting = dynamicData.GetInventory("CRAFTING");
         // Expects the fresh guest's CRAFTING inventory to hold an item at position 0; otherwise
         // the lookups below have nothing to work on.
