@@ -52,7 +52,6 @@ public class TestCallCreate : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallCreate callBuild = container.Resolve<CallCreate>();
         // The server creates from the "HOUSE" template; "House1" is the client id, while later
         // steps use the buildingId the server returns.
@@ -82,7 +81,6 @@ public class TestCallCreate : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallFinishLevelUp finishLevelUp = container.Resolve<CallFinishLevelUp>();
         finishLevelUp.Id = id;
         // Ten seconds after the creation time, still in the past, so the finish call comes after
@@ -111,7 +109,6 @@ public class TestCallCreate : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallLevelUpInstantly callLevelUp = container.Resolve<CallLevelUpInstantly>();
         callLevelUp.Id = id;
         callLevelUp.Time = (int)TestUtil.UnixTimestampFromDateTime(DateTime.Now.Subtract(TimeSpan.FromHours(1))); //subtract to be sure to give enough time too construct the building to get 0 stored res
@@ -143,7 +140,6 @@ public class TestCallCreate : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallBoost callBoost = container.Resolve<CallBoost>();
         callBoost.Id = id;
         callBoost.Time = (int)TestUtil.UnixTimestampFromDateTime(DateTime.Now.Subtract(TimeSpan.FromHours(1))); //subtract to be sure to give enough time too construct the building to get 0 stored res
@@ -175,7 +171,6 @@ public class TestCallCreate : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallProduce callProduce = container.Resolve<CallProduce>();
         callProduce.Id = id;
         // Uses server time, not the local clock, 30 seconds ahead so production has run for a
@@ -211,7 +206,6 @@ public class TestCallCreate : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
        CallCollect callCollect = container.Resolve<CallCollect>();
         callCollect.Id = id;
         callCollect.Time = (int)TestUtil.UnixTimestampFromDateTime(DateTime.Now.Subtract(TimeSpan.FromHours(1))); //subtract to be sure to give enough time too construct the building to get 0 stored res

@@ -49,7 +49,6 @@ public class TestInventory : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallSwap swapSlot = container.Resolve<CallSwap>();
         Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)swapSlot.dynamicData;
         InventoryDynamicModel inv = null;
@@ -98,7 +97,6 @@ public class TestInventory : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallMove moveSlot = container.Resolve<CallMove>();
         Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)moveSlot.dynamicData;
         InventoryDynamicModel playerBase = null;
@@ -146,7 +144,6 @@ public class TestInventory : MonoBehaviour  {
     {
         Zenject.SceneContext sceneContext = FindObjectOfType<Zenject.SceneContext>();
         Zenject.DiContainer container = sceneContext.Container;
-        IWebCallEngine webEngine = container.Resolve<IWebCallEngine>();
         CallRemove callRemove = container.Resolve<CallRemove>();
         Zaltanix.Game.GameDynamicModel model = (Zaltanix.Game.GameDynamicModel)callRemove.dynamicData;
         InventoryDynamicModel playerBase = null;
