@@ -14,8 +14,8 @@ namespace zaltanix.buildings
 {
     /// <summary>
     /// The player's buildings on the server's clock. A building's level is the one it has or is
-    /// being built to (-1 before its first one is done); while building it produces nothing, once
-    /// done it stores what it produces up to its level's limit, twice as fast while boosted. Each
+    /// being built to (0 for a new one); while building it produces nothing, once done it stores
+    /// what it produces up to its level's limit, boost_factor times as fast while boosted. Each
     /// action is checked and applied here at once and returns an ErrorCodes value; with the server
     /// flag it is also sent to the server, and a refusal there is a SyncErrorEvent.
     /// </summary>
