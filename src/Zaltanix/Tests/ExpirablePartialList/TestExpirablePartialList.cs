@@ -39,7 +39,7 @@ namespace Zaltanix.Tests.ExpirablePartialList
             // Reset the reference time before building the list, because the list reads its time
             // from this controller.
             _timeProvider.ServerReferenceTime = 0;
-            // The second argument is taken here as the expiry span. The expiration test passes 2
+            // The second argument is the expiry span in seconds. The expiration test passes 2
             // and then expects about 2 seconds until expiry.
             _expirablePartialUniqueList = new ExpirablePartialUniqueList<int>(_timeProvider, 1);
         }
