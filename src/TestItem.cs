@@ -122,10 +122,10 @@ public class TestItem : MonoBehaviour
         foreach (string inventoryDynamicId in _gameDynamicModel.Inventories)
         {
             InventoryDynamicModel inventoryModel = _gameDynamicModel.GetInventory(inventoryDynamicId);
-            InventoryStaticModel itemConfig = _gameStaticModel.GetInventory(inventoryModel.templateId);
+            InventoryStaticModel inventoryConfig = _gameStaticModel.GetInventory(inventoryModel.templateId);
 
             Inventory inventory = _container.Resolve<Inventory>();
-            inventory.Init(itemConfig, inventoryModel, _itemWarehouse, _gameDynamicModel);
+            inventory.Init(inventoryConfig, inventoryModel, _itemWarehouse, _gameDynamicModel);
             _inventoryWarehouse.Register(inventoryDynamicId, inventory);
         }
         _inventoryWarehouse.ResolvePending();
@@ -217,8 +217,6 @@ public class TestItem : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        Item itemMutated = inventoryModel.GetItemBySlotPosition(0);
-
         // Checks the Item fetched before the improve call, so this passes only if that same object
         // is changed in place.
         if (item.Level != 2)
@@ -241,8 +239,6 @@ public class TestItem : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.5f);
-
-        Item item = inventoryModel.GetItemBySlotPosition(0);
     }
 
     /// <summary>
