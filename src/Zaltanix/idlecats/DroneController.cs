@@ -124,7 +124,7 @@ namespace zaltanix.idlecats
 					{
 						// premio en efectivo
 						_prizeAmount = CalculateCashPrize(droneStaticModel);
-						StartCoroutine(WaitAndShowPrize(ShowChashVideoPopup)); //mostrar el popup para pedir un video, y dar el premio en efectivo
+						StartCoroutine(WaitAndShowPrize(ShowCashVideoPopup)); //mostrar el popup para pedir un video, y dar el premio en efectivo
 					}
 					else
 					{
@@ -185,7 +185,7 @@ namespace zaltanix.idlecats
 			isProcessing = false;
 		}
 
-		private void ShowChashVideoPopup()
+		private void ShowCashVideoPopup()
 		{
 			BirdVideoPopup birdVideoPopup = _menuProvider.GetMenuNow<BirdVideoPopup>("BirdVideoPopup");
 			birdVideoPopup.SetGift(BirdVideoPopup.eGiftType.GOLD, _prizeAmount);
