@@ -170,8 +170,7 @@ namespace zaltanix.idlecats
 			float birdBonus = 1 + _gameController.model.crowRewardBonusMultiplier;
 			// Example: earnings 1000, ratio 2.5 and a bonus multiplier of 0.2 give 1000 * 2.5 *
 			// 1.2 = 3000 coins.
-			double cashPrize = farmEarnings * randomCoinsRatio * birdBonus;
-			return cashPrize;
+			return farmEarnings * randomCoinsRatio * birdBonus;
 		}
 
 		private void ShowGiftWidget()

@@ -100,22 +100,19 @@ namespace zaltanix.idlecats
 			// Levels past the table reuse its last entry; a negative level or an empty array
 			// throws.
 			int lastIndex = Mathf.Min(farmLevel,staticModel.fruit_values.Length - 1);
-			float mul = staticModel.fruit_values[lastIndex];
-			return mul;
+			return staticModel.fruit_values[lastIndex];
 		}
 
 		public double GetVehicleMaxFruits(int vehicleLevel)
 		{
 			int lastIndex = Mathf.Min(vehicleLevel,staticModel.vehicle_max_fruits.Length - 1);
-			double max = staticModel.vehicle_max_fruits[lastIndex];
-			return max;
+			return staticModel.vehicle_max_fruits[lastIndex];
 		}
 
 		public double GetMaxPlants(int cropLevel)
 		{
 			int lastIndex = Mathf.Min(cropLevel,staticModel.crop_max_plants.Length - 1);
-			double max = staticModel.crop_max_plants[lastIndex];
-			return max;
+			return staticModel.crop_max_plants[lastIndex];
 		}
 		
 		public int GetCropLevel(int index)
@@ -215,8 +212,7 @@ namespace zaltanix.idlecats
 		public float GetResistancePercentage()
 		{
 			// Yields infinity or NaN when maxResistance is 0.
-			float p = resistance / maxResistance;
-			return p;
+			return resistance / maxResistance;
 		}
 		
 

@@ -33,8 +33,7 @@ public class IdleCatsTutorialController : TutorialController
             }
         }
         GameModel model = gameController.model;
-        int progress = model.GetTutorialProgress(progressId);
-        return progress;
+        return model.GetTutorialProgress(progressId);
     }
 
     /// <summary>
