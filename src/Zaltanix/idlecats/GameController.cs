@@ -439,8 +439,6 @@ namespace zaltanix.idlecats {
             // lengthened. Either way the end is capped at the maximum duration after now. For
             // example, with a 10 min bonus, a 30 min cap and 25 min left, 25 + 10 = 35 is cut to
             // now + 30.
-            var gameConfigStaticModel = gameStaticModel.GetGameConfig();
-            
             var currentTimestamp = _serverTimeController.GetServerTimestamp();
             if (model.finishVideoPowerUpTimestamp < currentTimestamp) {
                 model.finishVideoPowerUpTimestamp = 
