@@ -246,7 +246,7 @@ namespace zaltanix.idlecats {
                 var questTemplate = quest.Template;
                 if (model.currentLocalChallenges.ContainsKey(questTemplate.group_id)) continue;
 
-                var okToMove = true;
+                var levelsMatch = true;
                 // local_goal_values is read in pairs: the even entry j is the exact level needed
                 // by farm j/2. For example, [3, x, 1, x] needs farm 0 at level 3 and farm 1 at
                 // level 1, and the odd entries are skipped. A missing farm fails the check.
@@ -255,12 +255,12 @@ namespace zaltanix.idlecats {
                     var requiredLevel = (int)questTemplate.local_goal_values[j];
                     var farmModel = _farmSystem.GetModel(farmIndex);
                     if (farmModel == null || farmModel.dynamicModel.level != requiredLevel) {
-                        okToMove = false;
+                        levelsMatch = false;
                         break;
                     }
                 }
 
-                if (okToMove) {
+                if (levelsMatch) {
                     model.currentChallenge = quest;
                     var localQuestModel = new LocalQuestModel();
                     model.currentLocalChallenge = localQuestModel;
@@ -614,10 +614,10 @@ namespace zaltanix.idlecats {
                 return;
             }
             var quest = _questGroup.Quests[localQuestModel.id];
-            var questModel = quest.Template;
+            var questTemplate = quest.Template;
             // Reads the template from the default quest group, so currentLocalQuest must be a
             // quest of that group whenever it is set.
-            if (localQuestModel.progressValue >= questModel.local_goal_values[0]) {
+            if (localQuestModel.progressValue >= questTemplate.local_goal_values[0]) {
                 return;
             }
             switch (localQuestModel.type) {
@@ -709,8 +709,8 @@ namespace zaltanix.idlecats {
             }
             // Assumes the injected farm system is an AirportSystem; for any other type the cast
             // gives null and the next line throws.
-            var farmSystemT = (_farmSystem as Zaltanix.Airport.AirportSystem);
-            farmSystemT.LandingAreas.Refresh();
+            var airportSystem = (_farmSystem as Zaltanix.Airport.AirportSystem);
+            airportSystem.LandingAreas.Refresh();
             
             _mapSystem.ClearMapSilos();
 
@@ -782,19 +782,19 @@ namespace zaltanix.idlecats {
             
             yield return new WaitForSeconds(1f);
             
-            var fx1 = WidgetPool.instance.getObject("FX_GoldenHole").GetComponent<UIPooledParticle>();
-            fx1.effect.Play();
+            var goldenHoleFx = WidgetPool.instance.getObject("FX_GoldenHole").GetComponent<UIPooledParticle>();
+            goldenHoleFx.effect.Play();
             
             yield return new WaitForSeconds(1f);
             
-            var fx2 = WidgetPool.instance.getObject("FX_ArcaneSeed").GetComponent<UIPooledParticle>();
-            fx2.effect.Play();
+            var arcaneSeedFx = WidgetPool.instance.getObject("FX_ArcaneSeed").GetComponent<UIPooledParticle>();
+            arcaneSeedFx.effect.Play();
 
             yield return new WaitForSeconds(6f);
             
-            fx1.effect.Stop();
-            fx1.effect.Clear();
-            fx2.effect.Stop();
+            goldenHoleFx.effect.Stop();
+            goldenHoleFx.effect.Clear();
+            arcaneSeedFx.effect.Stop();
             
             var fx = WidgetPool.instance.getObject("FX_ArcaneEnd").GetComponent<UIPooledParticle>();
             fx.effect.Play();
