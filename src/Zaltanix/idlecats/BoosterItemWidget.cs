@@ -261,7 +261,7 @@ namespace zaltanix.idlecats
 			ItemDynamicModel itemDynamicModel = _gameDynamicModel.GetItemByTemplateId(boostId);
 
 			// The item is removed locally only when it was the last one, judged by the quantity
-			// from the last refresh. Higher counts presumably update through another path.
+			// from the last refresh. Higher counts come with the server's answer.
 			if (itemDynamicModel != null && _quantity == 1)
 			{
 				_gameDynamicModel.RemoveItem(itemDynamicModel.id);

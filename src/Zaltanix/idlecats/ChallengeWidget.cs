@@ -402,7 +402,7 @@ namespace zaltanix.idlecats
 				else if (resource == "ancient_seeds")
 				{
 					isGlobalReward = true;
-					// The user amount apparently already includes the reward, so the amount before
+					// The user amount already includes the reward, so the amount before
 					// the reward is passed as the starting value for the animation.
 					int resourceAmount = questStaticModel.reward_amount[0];					
 					int currentResource = _userController.GetResourceAmount("ancient_seeds");
