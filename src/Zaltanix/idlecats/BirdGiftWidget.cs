@@ -20,10 +20,10 @@ namespace zaltanix.idlecats
 
 		public void Show()
 		{
-			string tmpUnit;
-			string text = _money.ToShortUnit(out tmpUnit);
-			moneyLabel.text = text;
-			moneyUnitLabel.text = tmpUnit;
+			string unit;
+			string shortMoney = _money.ToShortUnit(out unit);
+			moneyLabel.text = shortMoney;
+			moneyUnitLabel.text = unit;
 
 			gameObject.SetActive(true);
 

@@ -42,10 +42,10 @@ namespace zaltanix.idlecats {
             // Preloads when the popup opens, so the video may be ready once accept is pressed.
             _videoSystem.PreloadVideo();
             if(_giftType == eGiftType.GOLD) {
-                string shortUnit;
-                string shortenGift = _giftAmount.ToLongUnit(out shortUnit);
+                string longUnit;
+                string longGift = _giftAmount.ToLongUnit(out longUnit);
                 // Amount and unit are split so the unit gets its own colour.
-                giftLabel.text = shortenGift + COLOR_INFIX + shortUnit;
+                giftLabel.text = longGift + COLOR_INFIX + longUnit;
                 giftIcon.sprite = _assetProvider.ProvideResourceByName<Sprite>("icon_gold",false,CleanType.ON_EXIT_SCENE);
             } else {
                 giftIcon.sprite = _assetProvider.ProvideResourceByName<Sprite>("icon_gem",false,CleanType.ON_EXIT_SCENE);
@@ -128,11 +128,11 @@ namespace zaltanix.idlecats {
             callDroneClaim.Call((callObject) => {
                 var pool = WidgetPool.instance;
                 if(pool != null) {
-                    GameObject flyingGold = pool.getObject("FlyingGemsWidget");
-                    if(flyingGold != null) {
-                        var flyingGoldWidget = flyingGold.GetComponent<FlyingResourceWidget>();
-                        if(flyingGoldWidget != null) {
-                            flyingGoldWidget.Init(this.transform.position);
+                    GameObject flyingGems = pool.getObject("FlyingGemsWidget");
+                    if(flyingGems != null) {
+                        var flyingGemsWidget = flyingGems.GetComponent<FlyingResourceWidget>();
+                        if(flyingGemsWidget != null) {
+                            flyingGemsWidget.Init(this.transform.position);
                         } else if(mainMenu != null) {
                             mainMenu.UnlockGems();
                         }
