@@ -115,8 +115,8 @@ namespace zaltanix.idlecats {
         /// Call again whenever the gem balance changes; Show only checks affordability once.
         /// </summary>
         public void RefreshButton() {
-            int agateAmount = _userController.GetResourceAmount("gems");
-            if (agateAmount >= _inGameStaticModel.cost_amount) {
+            int gemsAmount = _userController.GetResourceAmount("gems");
+            if (gemsAmount >= _inGameStaticModel.cost_amount) {
                 purchaseButton.gameObject.SetActive(true);
                 disabledPurchaseButton.gameObject.SetActive(false);
             }
@@ -142,8 +142,8 @@ namespace zaltanix.idlecats {
         /// RefreshButton.
         /// </summary>
         public void OnButtonClick() {
-            int agateAmount = _userController.GetResourceAmount("gems");
-            if (agateAmount < _inGameStaticModel.cost_amount) {
+            int gemsAmount = _userController.GetResourceAmount("gems");
+            if (gemsAmount < _inGameStaticModel.cost_amount) {
                 return;
             }
 

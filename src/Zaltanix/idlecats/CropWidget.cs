@@ -165,9 +165,9 @@ namespace zaltanix.idlecats
 				FarmStaticModel staticModel = farmModel.staticModel;
 				// Price depends on how many crops already sit at the target level.
 				// buildingCostMultiplier is a discount fraction, so 0.2 turns 1000 into 800.
-				double[] cropSubpricePrices = staticModel.crop_prices[cropLevel + 1];
+				double[] levelPrices = staticModel.crop_prices[cropLevel + 1];
 				int numCropsAtLevel = farmModel.GetNumCropsAtLevel(cropLevel + 1);
-				price = cropSubpricePrices[numCropsAtLevel];
+				price = levelPrices[numCropsAtLevel];
 				price = price - (price * farmModel.buildingCostMultiplier);
 
 				string unit;

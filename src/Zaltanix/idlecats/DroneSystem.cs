@@ -180,9 +180,9 @@ namespace zaltanix.idlecats
 
 			if (intersection)
 			{
-				Vector3 toScreen = ray.GetPoint(intersectionDistance);
-				toScreen.y = 0;
-				return toScreen;
+				Vector3 groundPoint = ray.GetPoint(intersectionDistance);
+				groundPoint.y = 0;
+				return groundPoint;
 			}
 
 			return Vector3.zero;

@@ -109,13 +109,13 @@ namespace zaltanix.idlecats
         /// </summary>
         void Refresh()
         {
-            int highestLevelFruitIndex = _farmModel.staticModel.fruit_values.Length;
-            for (int i = 0; i < highestLevelFruitIndex; i++)
+            int fruitsCount = _farmModel.staticModel.fruit_values.Length;
+            for (int i = 0; i < fruitsCount; i++)
             {
                 var pageIcon = pageIcons[i];
                 pageIcon.gameObject.SetActive(true);
             }
-            for (int i = highestLevelFruitIndex; i < pageIcons.Length; i++)
+            for (int i = fruitsCount; i < pageIcons.Length; i++)
             {
                 var pageIcon = pageIcons[i];
                 pageIcon.gameObject.SetActive(false);
@@ -130,7 +130,7 @@ namespace zaltanix.idlecats
             {
                 // Default is the tier after the current level, capped at the last tier. Example:
                 // level 2 with 5 tiers gives 3, level 4 gives 4.
-                _currentFruitIndex = Mathf.Min(_farmModel.dynamicModel.level + 1, highestLevelFruitIndex - 1);
+                _currentFruitIndex = Mathf.Min(_farmModel.dynamicModel.level + 1, fruitsCount - 1);
 
                 int fruitLevelDiscovered = _farmModel.fruitLevelDiscovered;
                 double money = _gameController.model.currentMoney;

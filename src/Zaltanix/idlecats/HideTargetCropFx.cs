@@ -8,8 +8,8 @@ namespace zaltanix.idlecats {
         public override void OnEnter() {
             // Same lookup as ShowTargetCropFx, so both act on the same effect instance.
             var controller = Owner.GetComponent<IdleCatsTutorialController>();
-            MapController menu = controller.gameController.mapController;
-            menu.targetCropFx.Stop();
+            MapController mapController = controller.gameController.mapController;
+            mapController.targetCropFx.Stop();
             Finish();
         }
     }

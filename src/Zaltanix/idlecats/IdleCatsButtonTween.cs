@@ -81,11 +81,11 @@ namespace zaltanix.idlecats {
 			Color pressedColor = this._colorLibrary.GetAssociatedColor("buttonPressed");
 			// Component-wise tint, e.g. pressed (0.8,0.8,0.8,0.5) times original (1,0.5,0,0.6)
 			// gives (0.8,0.4,0,0.3); alpha is then put back to 0.6.
-			Color colorUped = pressedColor * this._originalColor;
-			colorUped.a = this._originalColor.a;
+			Color pressedFrameColor = pressedColor * this._originalColor;
+			pressedFrameColor.a = this._originalColor.a;
 			this._pressedSequence = DOTween.Sequence();
 			if(this.shouldColorTween) {
-				this._pressedSequence.Join(this.frame.DOColor(colorUped, TWEEN_DURATION));
+				this._pressedSequence.Join(this.frame.DOColor(pressedFrameColor, TWEEN_DURATION));
 			}
 			this._pressedSequence.Join(frameRect.DOScale(TWEEN_SCALE, TWEEN_DURATION));
 			// Paused and not auto-killed so BasicButton can restart the same sequence on every
