@@ -46,14 +46,14 @@ namespace zaltanix.idlecats
 		{
 			gameObject.SetActive(true);
 
-			string[] questId = questStaticModel.id.Split('_');
+			string[] idParts = questStaticModel.id.Split('_');
 			string challengeIndex = string.Empty;
 			// The second id part is zero-based, so "CHALLENGE_0_1" shows number 1. A missing or
 			// unparsable part leaves the number empty.
-			if (questId.Length >= 2)
+			if (idParts.Length >= 2)
 			{
 				int index = -1;
-				if (int.TryParse(questId[1], out index) && index > -1)
+				if (int.TryParse(idParts[1], out index) && index > -1)
 				{
 					index++;
 					challengeIndex = index.ToString();

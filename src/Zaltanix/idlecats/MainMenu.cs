@@ -477,20 +477,20 @@ namespace zaltanix.idlecats
                     tapBonusWidget.Hide();
                 }
 
-                FullWarningWidget fullWarningWidget1 = fullWarningWidgets[k*2];
+                FullWarningWidget cropWarningWidget = fullWarningWidgets[k*2];
                 if(farmModel.cropWarningMode == FarmModel.eWarningMode.ENABLED) {
-                    fullWarningWidget1.Show();
+                    cropWarningWidget.Show();
                 }
                 else {
-                    fullWarningWidget1.Hide();
+                    cropWarningWidget.Hide();
                 }
 
-                FullWarningWidget fullWarningWidget2 = fullWarningWidgets[k*2+1];
+                FullWarningWidget vehicleWarningWidget = fullWarningWidgets[k*2+1];
                 if(farmModel.vehicleWarningMode == FarmModel.eWarningMode.ENABLED) {
-                    fullWarningWidget2.Show();
+                    vehicleWarningWidget.Show();
                 }
                 else {
-                    fullWarningWidget2.Hide();
+                    vehicleWarningWidget.Hide();
                 }
             }
 
