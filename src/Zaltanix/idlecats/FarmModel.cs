@@ -161,8 +161,8 @@ namespace zaltanix.idlecats
 			List<int> list = dynamicModel.vehicleLevels;
 			for (int i = 0; i < list.Count; i++)
 			{
-				int cropLevel = list[i];
-				if (cropLevel == level)
+				int vehicleLevel = list[i];
+				if (vehicleLevel == level)
 				{
 					numVehiclesLevel++;
 				}

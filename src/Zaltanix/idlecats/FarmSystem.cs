@@ -446,11 +446,11 @@ namespace zaltanix.idlecats
 
         public ResearchTierStaticModel GetResearchTier(int tier)
         {
-            foreach (ResearchTierStaticModel model in _gameStaticModel.researchTiers.Values)
+            foreach (ResearchTierStaticModel tierModel in _gameStaticModel.researchTiers.Values)
             {
-                if (model.id == tier)
+                if (tierModel.id == tier)
                 {
-                    return model;
+                    return tierModel;
                 }
             }
             return null;
