@@ -156,12 +156,12 @@ namespace zaltanix.idlecats
 		/// premium research looked up by model.json. Gems without a gacha send a gems widget. In
 		/// all other cases the popup stays open.
 		/// </summary>
-		void OnClaimedOk(CallQuestsClaim _call) 
+		void OnClaimedOk(CallQuestsClaim call) 
 		{
             string resource = _questToClaim.Template.reward_resource[0];
-			if (_call.questGachaReward != null && _call.questGachaReward.gacha != null && _call.questGachaReward.gacha.Count > 0 ) 
+			if (call.questGachaReward != null && call.questGachaReward.gacha != null && call.questGachaReward.gacha.Count > 0 ) 
 			{
-				GachaPrizesModel model = _call.questGachaReward.gacha[0];
+				GachaPrizesModel model = call.questGachaReward.gacha[0];
 				
 				if (model.Type == GachaType.ITEMS)
 				{
@@ -197,7 +197,7 @@ namespace zaltanix.idlecats
 			claiming = false;
 		}
 
-        private void OnClaimedFail(CallQuestsClaim _call) 
+        private void OnClaimedFail(CallQuestsClaim call) 
 		{
 			claiming = false;
 			MainMenu mainMenu = _menuProvider.GetMenuNow<MainMenu>("MainMenu");

@@ -112,12 +112,12 @@ namespace zaltanix.idlecats
 			}
 		}
 
-		private void SetInfo(QuestStaticModel _template)
+		private void SetInfo(QuestStaticModel template)
 		{
-			dayLabel.text = Language.Get(_template.id, "QUESTS");
+			dayLabel.text = Language.Get(template.id, "QUESTS");
 			// Only the first reward slot is shown. An empty or "none" global resource marks the
 			// other reward kind with purple.
-			string resource = _template.reward_resource[0];
+			string resource = template.reward_resource[0];
 			if (string.IsNullOrEmpty(resource) || resource == "none")
 			{
 				amountFrame.color = _amountFramePurpleColor;
@@ -126,9 +126,9 @@ namespace zaltanix.idlecats
 			{
 				amountFrame.color = _amountFrameBlueColor;
 			}
-			int amount = _template.reward_amount[0];
+			int amount = template.reward_amount[0];
 			amountLabel.text = "+" + amount.ToDotSeparated();
-			icon.sprite = _assetProvider.ProvideResourceByName<Sprite>(_template.icon);
+			icon.sprite = _assetProvider.ProvideResourceByName<Sprite>(template.icon);
 		}
 		
 		public void Hide()
