@@ -40,7 +40,7 @@ namespace zaltanix.idlecats {
         public static float GetTotalBoosterValueBonus(GameStaticModel gameStaticModel) {
             float totalBonus = 0;
             // Sums only the booster ids cast from 0, 1 and 2; each must exist in the static model.
-            for(int i = 0; i <= 2; i++) {
+            for(int i = 0; i <= (int)BoosterStaticModel.eBoosterId.BOLT_50; i++) {
                 BoosterStaticModel.eBoosterId boosterId = (BoosterStaticModel.eBoosterId) i;
                 BoosterStaticModel boosterStaticModel = gameStaticModel.GetBooster(boosterId.ToString());
                 totalBonus += boosterStaticModel.bonus;

@@ -94,7 +94,7 @@ namespace zaltanix.idlecats
 
 			// Gives the death animation two seconds before ClearDrones may return the bird to the
 			// pool; isProcessing keeps it alive past that while a prize is pending.
-			lifeTimeLeft = 2f;
+			lifeTimeLeft = DroneSystem.DIE_ANIMATION_DURATION;
 			Vector3 point = animator.gameObject.transform.position;
 			// Drops the bird to ground level under where its animated body was, so the fall plays
 			// from there.
