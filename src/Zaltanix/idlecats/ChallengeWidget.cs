@@ -289,7 +289,7 @@ namespace zaltanix.idlecats
 				if (farmModel != null && farmModel.dynamicModel.level == fruitLevel)
 				{
 					challengeFruitWidget.SetAsEnabled();
-					double percentage = ((double)farmModel.dynamicModel.plants) / fruitGrowAmount;
+					double percentage = farmModel.dynamicModel.plants / fruitGrowAmount;
 					challengeFruitWidget.progressBar.value = (float)percentage;
 				}
 				else
@@ -351,7 +351,7 @@ namespace zaltanix.idlecats
 					FarmModel farmModel = _farmSystem.GetModel(challengeWidgetIndex);
 					// Only enabled rows are updated, and those are exactly the rows whose farm
 					// model was found in Refresh.
-					double percentage = ((double)farmModel.dynamicModel.plants) / fruitGrowAmount;
+					double percentage = farmModel.dynamicModel.plants / fruitGrowAmount;
 					challengeFruitWidget.progressBar.value = (float)percentage;
 				}
 			}
