@@ -160,8 +160,9 @@ namespace zaltanix.idlecats
         }
 
         /// <summary>
-        /// Redraws only when affording something becomes possible, so the button switches to its
-        /// enabled look as soon as money reaches the price, without a full redraw every frame.
+        /// Redraws while the money pays for an undiscovered tier, or for a discovered one whose
+        /// button is not enabled, so the button switches to its enabled look as soon as money
+        /// reaches the price.
         /// </summary>
         void Update()
         {
