@@ -1224,8 +1224,6 @@ namespace zaltanix.idlecats {
                 areResearchTiersCompleted[i] = true;
             }
 
-            var maxFarmLevels = 0;
-            var farmLevels = 0;
             for (int researchIndex = 0; researchIndex < farmModel.researches.Count; researchIndex++) {
                 var research = farmModel.researches[researchIndex];
                 if (research.level < research.staticModel.max_level) {
