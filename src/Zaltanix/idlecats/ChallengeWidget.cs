@@ -289,7 +289,7 @@ namespace zaltanix.idlecats
 				if (farmModel != null && farmModel.dynamicModel.level == fruitLevel)
 				{
 					challengeFruitWidget.SetAsEnabled();
-					double percentage = ((double)farmModel.dynamicModel.plants) / fruitGrowAmount;
+					double percentage = farmModel.dynamicModel.plants / fruitGrowAmount;
 					challengeFruitWidget.progressBar.value = (float)percentage;
 				}
 				else
@@ -351,7 +351,7 @@ namespace zaltanix.idlecats
 					FarmModel farmModel = _farmSystem.GetModel(challengeWidgetIndex);
 					// Only enabled rows are updated, and those are exactly the rows whose farm
 					// model was found in Refresh.
-					double percentage = ((double)farmModel.dynamicModel.plants) / fruitGrowAmount;
+					double percentage = farmModel.dynamicModel.plants / fruitGrowAmount;
 					challengeFruitWidget.progressBar.value = (float)percentage;
 				}
 			}
@@ -402,7 +402,7 @@ namespace zaltanix.idlecats
 				else if (resource == "ancient_seeds")
 				{
 					isGlobalReward = true;
-					// The user amount apparently already includes the reward, so the amount before
+					// The user amount already includes the reward, so the amount before
 					// the reward is passed as the starting value for the animation.
 					int resourceAmount = questStaticModel.reward_amount[0];					
 					int currentResource = _userController.GetResourceAmount("ancient_seeds");

@@ -94,7 +94,7 @@ namespace zaltanix.idlecats
 
 			// Gives the death animation two seconds before ClearDrones may return the bird to the
 			// pool; isProcessing keeps it alive past that while a prize is pending.
-			lifeTimeLeft = 2f;
+			lifeTimeLeft = DroneSystem.DIE_ANIMATION_DURATION;
 			Vector3 point = animator.gameObject.transform.position;
 			// Drops the bird to ground level under where its animated body was, so the fall plays
 			// from there.
@@ -124,7 +124,7 @@ namespace zaltanix.idlecats
 					{
 						// premio en efectivo
 						_prizeAmount = CalculateCashPrize(droneStaticModel);
-						StartCoroutine(WaitAndShowPrize(ShowChashVideoPopup)); //mostrar el popup para pedir un video, y dar el premio en efectivo
+						StartCoroutine(WaitAndShowPrize(ShowCashVideoPopup)); //mostrar el popup para pedir un video, y dar el premio en efectivo
 					}
 					else
 					{
@@ -170,8 +170,7 @@ namespace zaltanix.idlecats
 			float birdBonus = 1 + _gameController.model.crowRewardBonusMultiplier;
 			// Example: earnings 1000, ratio 2.5 and a bonus multiplier of 0.2 give 1000 * 2.5 *
 			// 1.2 = 3000 coins.
-			double cashPrize = farmEarnings * randomCoinsRatio * birdBonus;
-			return cashPrize;
+			return farmEarnings * randomCoinsRatio * birdBonus;
 		}
 
 		private void ShowGiftWidget()
@@ -185,7 +184,7 @@ namespace zaltanix.idlecats
 			isProcessing = false;
 		}
 
-		private void ShowChashVideoPopup()
+		private void ShowCashVideoPopup()
 		{
 			BirdVideoPopup birdVideoPopup = _menuProvider.GetMenuNow<BirdVideoPopup>("BirdVideoPopup");
 			birdVideoPopup.SetGift(BirdVideoPopup.eGiftType.GOLD, _prizeAmount);
