@@ -217,7 +217,6 @@ namespace zaltanix.idlecats {
                 return;
             }
 
-            GameModel model = _gameController.model;
             string premiumResourceId = _gameStaticModel.GetPremiumResourceId();
             // Compares the player's premium currency with the truncated-source price. Below the
             // price, only the inactive button shows.
@@ -262,7 +261,6 @@ namespace zaltanix.idlecats {
         }
 
         private void Upgrade () {
-            GameModel model = _gameController.model;
             if(researchModel.level >= researchModel.staticModel.max_level){
                 Debug.LogError("CAN'T UPGRADE RESEARCH MAX LEVEL");
                 return;

@@ -186,12 +186,12 @@ namespace zaltanix.idlecats
 
 		public void OnMusicCheckboxClick()
 		{
-			bool wasMuted = this.ToggleCheckbox(this.musicCheckbox, AudioSystem.ECategory.Music);
+			this.ToggleCheckbox(this.musicCheckbox, AudioSystem.ECategory.Music);
 		}
 
 		public void OnSfxCheckboxClick()
 		{
-			bool wasMuted = this.ToggleCheckbox(this.sfxCheckbox, AudioSystem.ECategory.Fx);
+			this.ToggleCheckbox(this.sfxCheckbox, AudioSystem.ECategory.Fx);
 		}
 
 		/// <summary>

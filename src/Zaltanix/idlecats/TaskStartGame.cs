@@ -21,8 +21,6 @@ public class TaskStartGame : Task
 
     protected override void DoStart()
     {
-        Scene scene = SceneManager.GetSceneByBuildIndex(SCENE_BUILD_INDEX);
-
         StartCoroutine(WaitAndSetActiveScene());
     }
 

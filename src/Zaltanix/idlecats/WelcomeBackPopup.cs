@@ -130,8 +130,6 @@ namespace zaltanix.idlecats
 
 		private void RefreshWelcomeBackMultiplier()
 		{
-			GameModel gameModel = _gameController.model;
-
 			if (_multiplierBought)
 			{
 				string tmpUnit;
