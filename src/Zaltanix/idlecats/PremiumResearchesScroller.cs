@@ -60,8 +60,7 @@ namespace zaltanix.idlecats{
         public int GetNumberOfCells(EnhancedScroller scroller){
             // Pairs per row plus the header. For example, 5 researches give ceil(2.5) = 3 rows,
             // plus 1, for 4 cells.
-            int numRows = Mathf.CeilToInt(dataList.Count / 2f) + 1;
-            return numRows;
+            return Mathf.CeilToInt(dataList.Count / 2f) + 1;
         }
 
         // This returns the size of the cell (along the scroller's movement direction) at the specified index.
@@ -78,9 +77,7 @@ namespace zaltanix.idlecats{
         }
 
         public IEnhancedScrollerCellView GetCellView (EnhancedScroller scroller, int dataIndex, int cellIndex) {
-            IEnhancedScrollerCellView cellView = null;
-            cellView = GetPremiumResearchRowCellView(scroller, dataIndex, cellIndex);
-            return cellView;
+            return GetPremiumResearchRowCellView(scroller, dataIndex, cellIndex);
         }
 
         private IEnhancedScrollerCellView GetPremiumResearchRowCellView (EnhancedScroller scroller, int dataIndex, int cellIndex) {

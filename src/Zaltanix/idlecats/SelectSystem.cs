@@ -124,13 +124,11 @@ namespace zaltanix.idlecats {
     /// </summary>
     private bool IsValidSelectController(SelectController selectController) {
 
-      bool result = (filterType == SelectController.eType.NONE) ||
+      return (filterType == SelectController.eType.NONE) ||
                     (filterType != SelectController.eType.INVALID &&
                     selectController != null && selectController.type == filterType &&
                     (selectController.farmTypeIndex == filterFarmTypeIndex ||
                      filterFarmTypeIndex == ALL_VALID_FARM_TYPE_INDEX));
-
-      return result;
     }
 
     private void UnsubscribeToEvents() {

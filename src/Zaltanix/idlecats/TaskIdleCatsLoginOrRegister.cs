@@ -46,18 +46,15 @@ namespace zaltanix.idlecats {
     //DATA SAVE PATHS
 
     public static string GetPersistentPath(string fileName) {
-      var pathResult = Application.persistentDataPath + "/Data/" + fileName + ".bytes";
-      return pathResult;
+      return Application.persistentDataPath + "/Data/" + fileName + ".bytes";
     }
 
     public static string GetResourcesSavePath(string fileName) {
-      var resourcesPath = Application.dataPath + "/Resources/Data/" + fileName + ".bytes";
-      return resourcesPath;
+      return Application.dataPath + "/Resources/Data/" + fileName + ".bytes";
     }
 
     public static string GetResourcesLoadPath(string fileName) {
-      var resourcesPath = "Data/" + fileName;
-      return resourcesPath;
+      return "Data/" + fileName;
     }
 
     /// <summary>

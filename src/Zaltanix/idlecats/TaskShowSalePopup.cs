@@ -59,10 +59,9 @@ public class TaskShowSalePopup : Task
 
             if (saleDynamicModels.Count > 0)
             {
-                int i = 0;
                 // Only the first active sale in the order of _gameDynamicModel.Sales is shown; an
                 // id of "-" shows nothing.
-                SaleDynamicModel saleDynModel = saleDynamicModels[i];
+                SaleDynamicModel saleDynModel = saleDynamicModels[0];
                 if (saleDynModel.id != "-")
                 {
                     _salePopup.SetSaleDynamicModel(saleDynModel);
