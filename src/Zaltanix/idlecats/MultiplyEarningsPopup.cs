@@ -168,7 +168,7 @@ namespace zaltanix.idlecats {
             int endTimestamp = _gameController.model.finishVideoPowerUpTimestamp;
             int currentTimestamp = _serverTimeController.GetServerTimestamp();
             if(endTimestamp > currentTimestamp) {
-                timeLeft = (int)(endTimestamp - currentTimestamp);
+                timeLeft = endTimestamp - currentTimestamp;
             }
             timeLeftLabel.text = timeLeft.ToShortReadableTime(-1, ExtensionMethods.TIME_UNIT.SECOND, ExtensionMethods.TIME_UNIT.DAY);
 
