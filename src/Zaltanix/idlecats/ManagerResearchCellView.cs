@@ -89,8 +89,8 @@ namespace zaltanix.idlecats{
             // becomes 800.
             _price -= _price * farmModel.researchCostMultiplier;
 
-            string shortPriceSufix;
-            upgradeButton.label.text = _price.ToShortUnit(out shortPriceSufix) + shortPriceSufix;
+            string shortPriceSuffix;
+            upgradeButton.label.text = _price.ToShortUnit(out shortPriceSuffix) + shortPriceSuffix;
             disabledUpgradeButton.label.text = upgradeButton.label.text;
             // Resets the state so RefreshTierState and RefreshButton re-evaluate from scratch.
             _buttonState = ResearchCellView.eButtonState.NONE;
