@@ -87,8 +87,8 @@ namespace zaltanix.idlecats {
 		public void UpdateSystem(float deltaTime) {
 			var audioPlayers = _audioSystem.GetAudioPlayers(AudioSystem.ECategory.Music);
 			var play = true;
-			foreach(var temp in audioPlayers){
-				if(temp.isPlaying){
+			foreach(var audioPlayer in audioPlayers){
+				if(audioPlayer.isPlaying){
 					play = false;
 					break;
 				}
