@@ -379,13 +379,13 @@ namespace zaltanix.idlecats
 				case LocalQuestModel.eType.CASH_MONEY:
 				case LocalQuestModel.eType.INFINITY_SEEDS:
 					var suf = "";
-					var num = ExtensionsUtil.ToLongNoDecimalsUnit(progressGoalValue, out suf);
+					var goalText = ExtensionsUtil.ToLongNoDecimalsUnit(progressGoalValue, out suf);
 					if (!string.IsNullOrEmpty(suf))
 					{
-						num += " " + suf;
+						goalText += " " + suf;
 					}
 
-					return num;
+					return goalText;
 				case LocalQuestModel.eType.TRANSPORT_CAPACITY:
 					return progressGoalValue.ToDotSeparated("N0");
 				case LocalQuestModel.eType.TOMATO_EVOLUTION:
