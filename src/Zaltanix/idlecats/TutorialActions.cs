@@ -74,12 +74,12 @@ public class ShowGoal : FsmStateAction
     public override void OnEnter()
     {
         IdleCatsTutorialController controller = Owner.GetComponent<IdleCatsTutorialController>();
-        TutorialGoalMenu dialogMenu = controller.menuProvider.GetMenuNow<TutorialGoalMenu>("TutorialGoalMenu");
+        TutorialGoalMenu goalMenu = controller.menuProvider.GetMenuNow<TutorialGoalMenu>("TutorialGoalMenu");
 
-        dialogMenu.SetTitle(Language.Get(titleKey.Value, "TUTORIAL"));
-        dialogMenu.SetDescription(Language.Get(descriptionKey.Value, "TUTORIAL"));
+        goalMenu.SetTitle(Language.Get(titleKey.Value, "TUTORIAL"));
+        goalMenu.SetDescription(Language.Get(descriptionKey.Value, "TUTORIAL"));
         // Stays visible after the action finishes; HideGoal hides it.
-        dialogMenu.Show();
+        goalMenu.Show();
 
         Finish();
     }
