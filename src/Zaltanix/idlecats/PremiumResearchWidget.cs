@@ -291,22 +291,22 @@ namespace zaltanix.idlecats {
             levelBarFill.GetLocalCorners(corners);
             Vector3 rightSide = corners[3];
 
-            UIPooledParticle fx2 = WidgetPool.instance.getObject("FX_EffectPremiumBar", true).GetComponent<UIPooledParticle>();
-            fx2.SetParentTransform(levelBarFill);
-            Transform fx2Transform = fx2.transform;
+            UIPooledParticle barFx = WidgetPool.instance.getObject("FX_EffectPremiumBar", true).GetComponent<UIPooledParticle>();
+            barFx.SetParentTransform(levelBarFill);
+            Transform barFxTransform = barFx.transform;
 
             // The effect sits at the fill's right edge, with y and z set to 0 in the fill's space.
-            Vector3 r = new Vector3(rightSide.x, 0, 0);
-            fx2Transform.localPosition = r;
+            Vector3 barFxPosition = new Vector3(rightSide.x, 0, 0);
+            barFxTransform.localPosition = barFxPosition;
 
-            fx2.effect.Play();
+            barFx.effect.Play();
 
             // Reads the level as it is when called, so the completion effect plays only once the
             // upgrade has reached max.
             if(researchModel.level >= researchModel.staticModel.max_level){
-                UIPooledParticle fx3 = WidgetPool.instance.getObject("FX_CompletePremiumResearch", true).GetComponent<UIPooledParticle>();
-                fx3.SetParentTransform(transform);
-                fx3.effect.Play();
+                UIPooledParticle completeFx = WidgetPool.instance.getObject("FX_CompletePremiumResearch", true).GetComponent<UIPooledParticle>();
+                completeFx.SetParentTransform(transform);
+                completeFx.effect.Play();
             }
         }
 
