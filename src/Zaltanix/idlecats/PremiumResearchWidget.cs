@@ -218,7 +218,7 @@ namespace zaltanix.idlecats {
             }
 
             string premiumResourceId = _gameStaticModel.GetPremiumResourceId();
-            // Compares the player's premium currency with the truncated-source price. Below the
+            // Compares the player's premium currency with the price before the label's truncation. Below the
             // price, only the inactive button shows.
             if(_userController.GetResourceAmount(premiumResourceId) < _price){
                 _buttonState = eButtonState.DISABLED;
