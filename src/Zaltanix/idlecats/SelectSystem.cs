@@ -100,10 +100,10 @@ namespace zaltanix.idlecats {
 
     private bool IsPointerOverUiObject(Vector2 tapPosition) {
       //Check if tap is over any UIs
-      PointerEventData eventPosition = new PointerEventData(EventSystem.current);
-      eventPosition.position = new Vector2(tapPosition.x, tapPosition.y);
+      PointerEventData eventData = new PointerEventData(EventSystem.current);
+      eventData.position = new Vector2(tapPosition.x, tapPosition.y);
       List<RaycastResult> results = new List<RaycastResult>();
-      EventSystem.current.RaycastAll(eventPosition, results);
+      EventSystem.current.RaycastAll(eventData, results);
       return results.Count > 0;
     }
 
