@@ -151,14 +151,14 @@ namespace zaltanix.idlecats{
             // Buttons are switched only when the state changes, so repeated calls don't toggle the
             // same objects again.
             if(model.currentMoney < _price){
-                if(_buttonState != ResearchCellView.eButtonState.ENABLED){
-                    _buttonState = ResearchCellView.eButtonState.ENABLED;
+                if(_buttonState != ResearchCellView.eButtonState.DISABLED){
+                    _buttonState = ResearchCellView.eButtonState.DISABLED;
                     disabledUpgradeButton.gameObject.SetActive(true);
                     upgradeButton.gameObject.SetActive(false);
                 }
             }else{
-                if(_buttonState != ResearchCellView.eButtonState.DISABLED){
-                    _buttonState = ResearchCellView.eButtonState.DISABLED;
+                if(_buttonState != ResearchCellView.eButtonState.ENABLED){
+                    _buttonState = ResearchCellView.eButtonState.ENABLED;
                     disabledUpgradeButton.gameObject.SetActive(false);
                     upgradeButton.gameObject.SetActive(true);
                 }
