@@ -202,8 +202,8 @@ namespace zaltanix.idlecats
 			
 			GameModel gameModel = _gameController.model;
 			
-			// Adds one more copy of the earnings. The label then shows twice _moneyEarned, which
-			// suggests the base amount was credited elsewhere.
+			// Adds one more copy of the earnings. The label then shows twice _moneyEarned, as
+			// TaskShowWelcomeBackPopup credited the base amount before the popup opened.
 			gameModel.AddMoney(_moneyEarned);
 
 			RefreshWelcomeBackMultiplier();
