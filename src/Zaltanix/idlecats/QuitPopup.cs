@@ -15,10 +15,10 @@ namespace zaltanix.idlecats
 	/// </summary>
 	public class QuitPopup : IdleCatsBasicPopup
 	{
-		private zaltanix.input.FilteredInputModule.OnTouchHandled actualTouch;
-		private zaltanix.input.FilteredInputModule.OnTouchUnhandled actualUnTouch;
+		private zaltanix.input.FilteredInputModule.OnTouchHandled savedOnTouchHandled;
+		private zaltanix.input.FilteredInputModule.OnTouchUnhandled savedOnTouchUnhandled;
 		private string[] clickableWithoutCallbackObjects;
-		private string filteredString = string.Empty;
+		private string savedClickableObject = string.Empty;
 		
 		public void OnPopupInAnimationStart()
 		{
@@ -26,9 +26,9 @@ namespace zaltanix.idlecats
 			// accepts input.
 			if (_filteredInputModule.isFilterEnabled)
 			{
-				filteredString = _filteredInputModule.clickableObject;
-				actualTouch = _filteredInputModule.onTouchHandled;
-				actualUnTouch = _filteredInputModule.onTouchUnhandled;
+				savedClickableObject = _filteredInputModule.clickableObject;
+				savedOnTouchHandled = _filteredInputModule.onTouchHandled;
+				savedOnTouchUnhandled = _filteredInputModule.onTouchUnhandled;
 				clickableWithoutCallbackObjects = _filteredInputModule.clickableWithoutCallbackObjects;
 				_filteredInputModule.clickableWithoutCallbackObjects = null;
 				_filteredInputModule.onTouchHandled = null;
@@ -37,7 +37,7 @@ namespace zaltanix.idlecats
 			}
 			else
 			{
-				filteredString = string.Empty;
+				savedClickableObject = string.Empty;
 			}
 			base.OnPopupInAnimationStart();
 		}
@@ -45,14 +45,14 @@ namespace zaltanix.idlecats
 		public void OnPopupOutAnimationStart()
 		{
 			// An empty saved string means no filter was active on open, so nothing is restored.
-			if (filteredString != string.Empty)
+			if (savedClickableObject != string.Empty)
 			{
-				_filteredInputModule.clickableObject = filteredString;
-				_filteredInputModule.onTouchHandled = actualTouch;
-				_filteredInputModule.onTouchUnhandled = actualUnTouch;
+				_filteredInputModule.clickableObject = savedClickableObject;
+				_filteredInputModule.onTouchHandled = savedOnTouchHandled;
+				_filteredInputModule.onTouchUnhandled = savedOnTouchUnhandled;
 				_filteredInputModule.clickableWithoutCallbackObjects = clickableWithoutCallbackObjects;
 			}
-			filteredString = string.Empty;
+			savedClickableObject = string.Empty;
 			base.OnPopupOutAnimationStart();
 		}
 		
