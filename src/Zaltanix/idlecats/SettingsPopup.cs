@@ -114,10 +114,10 @@ namespace zaltanix.idlecats
 					this.RefreshSocialStatus();
 					this.CheckLink();
 
-				}, (id) =>
+				}, (error) =>
 				{
 					this.RefreshSocialStatus();
-					Debug.LogError("OnSocialConnectButtonClick Authenticate error: " + id);
+					Debug.LogError("OnSocialConnectButtonClick Authenticate error: " + error);
 				});
 			}
 		}
