@@ -18,9 +18,9 @@ namespace zaltanix.idlecats
 			double totalMoney = _gameStaticModel.GetGameConfig().app_review_total_money;
 			string suffix;
 			string totalMoneyString = ExtensionsUtil.ToLongNoDecimalsUnit(totalMoney, out suffix);
-			string totalPoints = totalMoneyString + " " + suffix;
+			string totalMoneyWithUnit = totalMoneyString + " " + suffix;
 
-			descriptionLabel.text = string.Format(Language.Get("UI_POPUP_FEEDBACK_VALUE", "UI"), totalPoints);
+			descriptionLabel.text = string.Format(Language.Get("UI_POPUP_FEEDBACK_VALUE", "UI"), totalMoneyWithUnit);
 		}
 
 		public void OnAcceptButtonClick()
