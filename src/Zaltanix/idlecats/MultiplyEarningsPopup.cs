@@ -47,13 +47,13 @@ namespace zaltanix.idlecats {
         /// Unlike MainMenu, this flag and colour are per instance, so each popup instance reads the
         /// colour once.
         /// </summary>
-        private bool _isStaticInitialized = false;
+        private bool _isColorInitialized = false;
         private Color _timeMarkColor;
 
         public void OnInAnimationStart()
         {
-            if(!_isStaticInitialized) {
-                _isStaticInitialized = true;
+            if(!_isColorInitialized) {
+                _isColorInitialized = true;
                 _timeMarkColor = _colorLibrary.GetAssociatedColor("timeMarkColor");
             }
 
