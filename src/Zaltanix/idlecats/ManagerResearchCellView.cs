@@ -89,8 +89,8 @@ namespace zaltanix.idlecats{
             // becomes 800.
             _price -= _price * farmModel.researchCostMultiplier;
 
-            string shortPriceSufix;
-            upgradeButton.label.text = _price.ToShortUnit(out shortPriceSufix) + shortPriceSufix;
+            string shortPriceSuffix;
+            upgradeButton.label.text = _price.ToShortUnit(out shortPriceSuffix) + shortPriceSuffix;
             disabledUpgradeButton.label.text = upgradeButton.label.text;
             // Resets the state so RefreshTierState and RefreshButton re-evaluate from scratch.
             _buttonState = ResearchCellView.eButtonState.NONE;
@@ -151,14 +151,14 @@ namespace zaltanix.idlecats{
             // Buttons are switched only when the state changes, so repeated calls don't toggle the
             // same objects again.
             if(model.currentMoney < _price){
-                if(_buttonState != ResearchCellView.eButtonState.ENABLED){
-                    _buttonState = ResearchCellView.eButtonState.ENABLED;
+                if(_buttonState != ResearchCellView.eButtonState.DISABLED){
+                    _buttonState = ResearchCellView.eButtonState.DISABLED;
                     disabledUpgradeButton.gameObject.SetActive(true);
                     upgradeButton.gameObject.SetActive(false);
                 }
             }else{
-                if(_buttonState != ResearchCellView.eButtonState.DISABLED){
-                    _buttonState = ResearchCellView.eButtonState.DISABLED;
+                if(_buttonState != ResearchCellView.eButtonState.ENABLED){
+                    _buttonState = ResearchCellView.eButtonState.ENABLED;
                     disabledUpgradeButton.gameObject.SetActive(false);
                     upgradeButton.gameObject.SetActive(true);
                 }

@@ -47,13 +47,13 @@ namespace zaltanix.idlecats {
         /// Unlike MainMenu, this flag and colour are per instance, so each popup instance reads the
         /// colour once.
         /// </summary>
-        private bool _isStaticInitialized = false;
+        private bool _isColorInitialized = false;
         private Color _timeMarkColor;
 
         public void OnInAnimationStart()
         {
-            if(!_isStaticInitialized) {
-                _isStaticInitialized = true;
+            if(!_isColorInitialized) {
+                _isColorInitialized = true;
                 _timeMarkColor = _colorLibrary.GetAssociatedColor("timeMarkColor");
             }
 
@@ -168,7 +168,7 @@ namespace zaltanix.idlecats {
             int endTimestamp = _gameController.model.finishVideoPowerUpTimestamp;
             int currentTimestamp = _serverTimeController.GetServerTimestamp();
             if(endTimestamp > currentTimestamp) {
-                timeLeft = (int)(endTimestamp - currentTimestamp);
+                timeLeft = endTimestamp - currentTimestamp;
             }
             timeLeftLabel.text = timeLeft.ToShortReadableTime(-1, ExtensionMethods.TIME_UNIT.SECOND, ExtensionMethods.TIME_UNIT.DAY);
 

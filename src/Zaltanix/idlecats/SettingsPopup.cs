@@ -114,10 +114,10 @@ namespace zaltanix.idlecats
 					this.RefreshSocialStatus();
 					this.CheckLink();
 
-				}, (id) =>
+				}, (error) =>
 				{
 					this.RefreshSocialStatus();
-					Debug.LogError("OnSocialConnectButtonClick Authenticate error: " + id);
+					Debug.LogError("OnSocialConnectButtonClick Authenticate error: " + error);
 				});
 			}
 		}
@@ -186,12 +186,12 @@ namespace zaltanix.idlecats
 
 		public void OnMusicCheckboxClick()
 		{
-			bool wasMuted = this.ToggleCheckbox(this.musicCheckbox, AudioSystem.ECategory.Music);
+			this.ToggleCheckbox(this.musicCheckbox, AudioSystem.ECategory.Music);
 		}
 
 		public void OnSfxCheckboxClick()
 		{
-			bool wasMuted = this.ToggleCheckbox(this.sfxCheckbox, AudioSystem.ECategory.Fx);
+			this.ToggleCheckbox(this.sfxCheckbox, AudioSystem.ECategory.Fx);
 		}
 
 		/// <summary>
