@@ -75,13 +75,9 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
-
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -109,8 +105,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-
         /// <summary>The direction the object faces: its rotation applied to world forward.</summary>
         public Vector3 forward => rotation * Vector3.forward;
 
@@ -124,10 +118,6 @@ namespace UnityEngine
 
         public Transform root => parentValue == null ? this : parentValue.root;
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -137,8 +127,6 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
         }
 
-        public int GetSiblingIndex() => parentValue == null ? Engine.Roots().ToList().IndexOf(gameObject) : parentValue.children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (parentValue == null) return;
@@ -147,8 +135,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         /// <summary>Finds a child, active or not, by name or by a path of names.</summary>
         public Transform Find(string path)
@@ -160,13 +146,6 @@ namespace UnityEngine
                 if (current == null) return null;
             }
             return current;
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentValue)
-                if (t == other) return true;
-            return false;
         }
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -19,7 +18,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             unscaledTime += step;
             deltaTime = step * timeScale;
             time += deltaTime;
@@ -27,7 +25,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
+            time = deltaTime = unscaledTime = 0;
             timeScale = 1f;
             frameCount = 0;
         }
@@ -45,15 +43,9 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString());
 
-        public static void Log(object message, Object context) => Log(message);
-
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString());
 
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-
         public static void LogError(object message) => Write(LogType.Error, message?.ToString());
-
-        public static void LogError(object message, Object context) => LogError(message);
 
         /// <summary>Prints the exception with the place it was thrown.</summary>
         public static void LogException(Exception exception)

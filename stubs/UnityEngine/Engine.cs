@@ -16,7 +16,6 @@ namespace UnityEngine.StandIn
     internal sealed class Routine
     {
         public MonoBehaviour owner;
-        public IEnumerator root;
         public readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         public object wait;
         public float resumeAt;
@@ -558,7 +557,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Routine r = new Routine { owner = owner, root = routine };
+            Routine r = new Routine { owner = owner };
             r.stack.Push(routine);
             _routines.Add(r);
             Advance(r);
@@ -629,12 +628,6 @@ namespace UnityEngine.StandIn
             if (c?.routine == null) return;
             c.routine.done = true;
             _routines.Remove(c.routine);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Routine r in _routines.Where(r => r.owner == owner && r.root == routine).ToList())
-                StopCoroutine(new Coroutine { routine = r });
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)

@@ -43,17 +43,7 @@ namespace UnityEngine
             return (T)Engine.Instantiate(original, parent, null);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = Instantiate(original, null);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
-
-        public static void Destroy(Object obj, float delay) => Engine.Destroy(obj, delay);
 
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 

@@ -16,11 +16,7 @@ namespace UnityEngine.SceneManagement
 
         public string name => data?.name;
 
-        public int buildIndex => data?.buildIndex ?? -1;
-
         public bool isLoaded => data != null && data.isLoaded;
-
-        public bool IsValid() => data != null;
 
         public GameObject[] GetRootGameObjects() => data.roots.ToArray();
 
@@ -38,8 +34,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Unloaded(SceneData scene) => sceneUnloaded?.Invoke(new Scene(scene));
 
-        public static Scene GetActiveScene() => new Scene(Engine.activeScene);
-
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded) return false;
@@ -50,8 +44,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(Engine.scenes.FirstOrDefault(s => s.buildIndex == buildIndex));
 
         public static Scene GetSceneByName(string name) => new Scene(Engine.scenes.FirstOrDefault(s => s.name == name));
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, mode);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, mode);
 
