@@ -9,7 +9,6 @@ namespace HedgehogTeam.EasyTouch
     {
         public int fingerIndex;
         public Vector2 position;
-        public GameObject pickedObject;
     }
 
     public static class EasyTouch
@@ -44,7 +43,7 @@ namespace HedgehogTeam.EasyTouch
         {
             Pointer.Touch(target, () =>
             {
-                Gesture gesture = new Gesture { fingerIndex = 0, position = Pointer.Position, pickedObject = target };
+                Gesture gesture = new Gesture { fingerIndex = 0, position = Pointer.Position };
                 On_TouchDown?.Invoke(gesture);
                 On_TouchUp?.Invoke(gesture);
                 On_SimpleTap?.Invoke(gesture);
@@ -57,7 +56,7 @@ namespace HedgehogTeam.EasyTouch
         {
             Pointer.Touch(target, () =>
             {
-                Gesture gesture = new Gesture { fingerIndex = 0, position = Pointer.Position, pickedObject = target };
+                Gesture gesture = new Gesture { fingerIndex = 0, position = Pointer.Position };
                 for (float held = 0; held < seconds - Engine.FrameTime / 2; held += Engine.FrameTime)
                 {
                     On_TouchDown?.Invoke(gesture);

@@ -46,11 +46,6 @@ namespace Prime31
             return requestCode;
         }
 
-        public static void cancelNotification(int requestCode)
-        {
-            if (_scheduled.Remove(requestCode)) Device.Record("Prime31 EtceteraAndroid.cancelNotification #" + requestCode);
-        }
-
         public static void cancelAllNotifications()
         {
             if (_scheduled.Count == 0) return;

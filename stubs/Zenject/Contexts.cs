@@ -56,8 +56,6 @@ namespace Zenject
 
         public override DiContainer Container => _container;
 
-        public static bool HasInstance => _instance != null;
-
         public static ProjectContext Instance
         {
             get
