@@ -109,9 +109,9 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>
-        /// A click on a UI object as the input module sends it: enter, down, up, click and exit, each to
-        /// the active handlers of the nearest object upwards that has one. Returns whether an object
-        /// took the click (a Button runs its onClick then).
+        /// A click on a UI object as the input module sends it: enter and exit to the active handlers of
+        /// every object upwards; down, up and click each to those of the nearest object upwards that has
+        /// one. Returns whether an object took the click (a Button runs its onClick then).
         /// </summary>
         public static bool Click(GameObject target)
         {
