@@ -80,8 +80,7 @@ namespace EnhancedUI.EnhancedScroller
             }
             else
             {
-                Component clone = Instantiate((Component)cellPrefab, transform);
-                cell = (IEnhancedScrollerCellView)clone;
+                cell = (IEnhancedScrollerCellView)Instantiate((Component)cellPrefab, transform);
                 cell.cellIdentifier = cellPrefab.cellIdentifier;
             }
             _prefabs[cell] = prefab;

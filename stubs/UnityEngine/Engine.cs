@@ -64,8 +64,7 @@ namespace UnityEngine.StandIn
         /// <summary>Loads a registered scene at once, as the engine does with the first scene.</summary>
         public static void LoadSceneNow(string name, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            AsyncOperation op = new AsyncOperation();
-            Load(name, mode, op);
+            Load(name, mode, new AsyncOperation());
         }
 
         /// <summary>Drops every scene, object and registered scene, and restarts the game's clock (not the world's).</summary>
