@@ -16,8 +16,6 @@ namespace GameServer
 
     sealed partial class Call
     {
-        static readonly Random Birds = new Random();
-
         Action IdleHandler()
         {
             switch (_name)
@@ -95,7 +93,7 @@ namespace GameServer
                 Fail(Errors.NotAvailable);
                 return;
             }
-            double roll = Birds.NextDouble() * 100, sum = 0;
+            double roll = Draws.NextDouble() * 100, sum = 0;
             int tier = 0;
             for (int i = 0; i < chances.Length; i++)
             {

@@ -15,8 +15,6 @@ namespace GameServer
 
     sealed partial class Call
     {
-        static readonly Random Spins = new Random();
-
         Action QuestHandler()
         {
             switch (_name)
@@ -94,7 +92,7 @@ namespace GameServer
         {
             string[] prizes = spin["prizes"].Values<string>().ToArray();
             int[] amounts = spin["amounts"].Values<int>().ToArray();
-            int pick = Spins.Next(prizes.Length);
+            int pick = Draws.Next(prizes.Length);
             return new JObject { ["Type"] = GiveAny(prizes[pick], amounts[pick]), ["json"] = prizes[pick], ["value"] = amounts[pick] };
         }
 
