@@ -60,14 +60,14 @@ namespace GameServer
             }
             int? from = Position(inventory, "SoruceSlotID"), to = Position(inventory, "TargetSlotID");
             if (from == null || to == null) return;
-            JObject a = SlotAt(inventory, from.Value), b = SlotAt(inventory, to.Value);
-            if (a == null && b == null)
+            JObject fromSlot = SlotAt(inventory, from.Value), toSlot = SlotAt(inventory, to.Value);
+            if (fromSlot == null && toSlot == null)
             {
                 Fail(ItemErrors.SlotEmpty);
                 return;
             }
-            if (a != null) a["position"] = to.Value;
-            if (b != null) b["position"] = from.Value;
+            if (fromSlot != null) fromSlot["position"] = to.Value;
+            if (toSlot != null) toSlot["position"] = from.Value;
             DataChanged("inventories", inventory.Value<string>("id"));
         }
 
