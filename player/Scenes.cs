@@ -92,15 +92,7 @@ namespace Player
         static SceneController EnterTasks(params Type[] tasks)
         {
             SceneController controller = new GameObject("SceneController").AddComponent<SceneController>();
-            TaskManager manager = new GameObject("EnterTasks").AddComponent<TaskManager>();
-            manager.transform.SetParent(controller.transform);
-            controller.enterTasks = manager;
-            foreach (Type type in tasks)
-            {
-                GameObject go = new GameObject(type.Name);
-                go.transform.SetParent(manager.transform);
-                manager.tasks.Add((Task)go.AddComponent(type));
-            }
+            controller.enterTasks = Tasks(controller.transform, "EnterTasks", tasks);
             return controller;
         }
     }
