@@ -139,19 +139,7 @@ namespace Player
         static T Installer<T>() where T : MonoInstaller => new GameObject(typeof(T).Name).AddComponent<T>();
 
         /// <summary>Sets a serialized field, as the scene file does, wherever in the type's bases it is declared.</summary>
-        static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + field);
-        }
+        static void Set(object target, string field, object value) => FindField(target.GetType(), field).SetValue(target, value);
 
         static GameObject Child(GameObject parent, string name, params Type[] components)
         {
