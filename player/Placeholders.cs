@@ -53,11 +53,11 @@ namespace Player
             if (type == null || !typeof(UnityEngine.Object).IsAssignableFrom(type) || depth > 3) return null;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                bool transform = typeof(Transform).IsAssignableFrom(type);
-                GameObject child = transform ? new GameObject(name, type)
+                bool isTransform = typeof(Transform).IsAssignableFrom(type);
+                GameObject child = isTransform ? new GameObject(name, type)
                     : owner.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
-                Component component = type == typeof(GameObject) || transform ? child.transform : child.AddComponent(type);
+                Component component = type == typeof(GameObject) || isTransform ? child.transform : child.AddComponent(type);
                 Fill(child, depth + 1);
                 return type == typeof(GameObject) ? child : (object)component;
             }
