@@ -20,7 +20,7 @@ namespace Player
     public static partial class Scenes
     {
         /// <summary>The assembly that holds the game and its [DynamicTest] components.</summary>
-        public static readonly System.Reflection.Assembly Game = typeof(Kernel).Assembly;
+        public static readonly System.Reflection.Assembly GameAssembly = typeof(Kernel).Assembly;
 
         static readonly Dictionary<string, Action> Programs = new Dictionary<string, Action>
         {

@@ -34,7 +34,7 @@ namespace Player
         };
 
         /// <summary>The scenes that a [DynamicTest] names, and those with placed tests.</summary>
-        public static IEnumerable<string> TestScenes => Game.GetTypes()
+        public static IEnumerable<string> TestScenes => GameAssembly.GetTypes()
             .Select(t => t.GetCustomAttributes(typeof(IntegrationTest.DynamicTestAttribute), false).FirstOrDefault())
             .OfType<IntegrationTest.DynamicTestAttribute>().Select(a => a.sceneName)
             .Concat(PlacedTests.Keys).Distinct().OrderBy(n => n, StringComparer.Ordinal);
@@ -43,7 +43,7 @@ namespace Player
 
         /// <summary>The tests of a scene: its [DynamicTest] components, then the ones placed in it.</summary>
         public static IEnumerable<Type> Tests(string scene) =>
-            IntegrationTestRunner.DynamicTests(scene, Game).Concat(PlacedTests.TryGetValue(scene, out var placed) ? placed.Select(p => p.test) : new Type[0]);
+            IntegrationTestRunner.DynamicTests(scene, GameAssembly).Concat(PlacedTests.TryGetValue(scene, out var placed) ? placed.Select(p => p.test) : new Type[0]);
 
         /// <summary>Runs one test component in a fresh load of its scene.</summary>
         public static TestResult RunTest(Type test)

@@ -96,7 +96,7 @@ namespace Game.Tests
         {
             DiContainer container = Scenes.LoadTestScene("TestWebEngine");
             MonoInstaller installer = (MonoInstaller)new GameObject("Achievements")
-                .AddComponent(Scenes.Game.GetType("Zaltanix.Airport.Achievements.DiAirportAchievementsInstaller"));
+                .AddComponent(Scenes.GameAssembly.GetType("Zaltanix.Airport.Achievements.DiAirportAchievementsInstaller"));
             container.Inject(installer);
             installer.InstallBindings();
             IAchievementSystem achievements = container.Resolve<IAchievementSystem>();

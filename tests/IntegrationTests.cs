@@ -18,7 +18,7 @@ namespace Game.Tests
         [MemberData(nameof(DynamicTests))]
         public void DynamicTestPasses(string name)
         {
-            Type test = Scenes.Game.GetTypes().Single(t => t.Name == name);
+            Type test = Scenes.GameAssembly.GetTypes().Single(t => t.Name == name);
             TestResult result = Scenes.RunTest(test);
             Assert.True(result.passed, result.ToString());
         }
