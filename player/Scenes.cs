@@ -20,7 +20,7 @@ namespace Player
     public static partial class Scenes
     {
         /// <summary>The assembly that holds the game and its [DynamicTest] components.</summary>
-        public static readonly System.Reflection.Assembly Game = typeof(Kernel).Assembly;
+        public static readonly System.Reflection.Assembly GameAssembly = typeof(Kernel).Assembly;
 
         static readonly Dictionary<string, Action> Programs = new Dictionary<string, Action>
         {
@@ -92,15 +92,7 @@ namespace Player
         static SceneController EnterTasks(params Type[] tasks)
         {
             SceneController controller = new GameObject("SceneController").AddComponent<SceneController>();
-            TaskManager manager = new GameObject("EnterTasks").AddComponent<TaskManager>();
-            manager.transform.SetParent(controller.transform);
-            controller.enterTasks = manager;
-            foreach (Type type in tasks)
-            {
-                GameObject go = new GameObject(type.Name);
-                go.transform.SetParent(manager.transform);
-                manager.tasks.Add((Task)go.AddComponent(type));
-            }
+            controller.enterTasks = Tasks(controller.transform, "EnterTasks", tasks);
             return controller;
         }
     }
