@@ -9,9 +9,9 @@ namespace zaltanix.idlecats {
             // The effect lives on the map controller, not on a menu, so it is reached through
             // gameController.
             var controller = Owner.GetComponent<IdleCatsTutorialController>();
-            MapController map = controller.gameController.mapController;
+            MapController mapController = controller.gameController.mapController;
             // Finishes at once, so the effect keeps playing until HideTargetCropFx stops it.
-            map.targetCropFx.Play();
+            mapController.targetCropFx.Play();
             Finish();
         }
     }
